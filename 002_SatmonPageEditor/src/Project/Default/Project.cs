@@ -1,0 +1,14 @@
+namespace SatmonPageEditor.Project.Default
+{
+	public  class Project : ProjectBase
+	{
+
+        /// <summary>
+        /// Uses the base behaviour without any conversion.
+        /// </summary>
+        public Project()
+        {
+           mDatabase = Database.Instance;
+        }
+	}
+}
