@@ -149,7 +149,7 @@ namespace GALNONIX.Satmon.CoreLib2 {
             if(object.ReferenceEquals(a, null) || object.ReferenceEquals(b, null)) {
                 return false;
             }
-            if(a.mData.Length != b.mData.Length) {
+            if(a.mCount != b.mCount || a.mData.Length != b.mData.Length) {
                 return false;
             }
             for(var i = 0; i < a.mData.Length; ++i) {

@@ -167,14 +167,14 @@ namespace GALNONIX.Satmon.CoreLib2 {
 					// Skips the two prefix bytes written by Create before inflating.
 					ms.ReadByte();
 					ms.ReadByte();
-					return StreamUtils.ReadAllBytes(
+					return StreamExtensions.ReadAllBytes(
 						new DeflateStream(ms, CompressionMode.Decompress, true));
 				}
 				case CompressionEnum.GZIP: {
 					if (Bytes.Length == 0) {
 						return Bytes;
 					}
-					return StreamUtils.ReadAllBytes(new GZipStream(new MemoryStream(Bytes),
+					return StreamExtensions.ReadAllBytes(new GZipStream(new MemoryStream(Bytes),
 						CompressionMode.Decompress, true));
 				}
 				default: {

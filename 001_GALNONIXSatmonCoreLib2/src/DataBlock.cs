@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using Google.ProtocolBuffers;
 using com.dalleria.satmon.messages;
 using com.dalleria.satmon.messages.archive;
 
@@ -91,7 +90,7 @@ namespace GALNONIX.Satmon.CoreLib2 {
 		private static void ReverseByteOrder(byte[] data, int offset, int length, int stride) {
 			for (int i = 0; i < length; i += stride) {
 				for (int j = 0; j < stride / 2; j++) {
-					Xchg(ref data[offset + i + j], ref data[offset + i + stride - 1 - j + offset]);
+					Xchg(ref data[offset + i + j], ref data[offset + i + stride - 1 - j]);
 				}
 			}
 		}

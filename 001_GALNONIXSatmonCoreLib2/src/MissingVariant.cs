@@ -1,6 +1,6 @@
 namespace GALNONIX.Satmon.CoreLib2 {
-    using com.heavensabove.satmon.messages;
-    using static com.heavensabove.satmon.messages.PUSVariantMessage;
+    using com.dalleria.satmon.messages;
+    using static com.dalleria.satmon.messages.PUSVariantMessage;
 
     /// <summary>
     /// Marker for a missing value. The private constructor leaves the shared instance as the only

@@ -1,6 +1,6 @@
 namespace GALNONIX.Satmon.CoreLib2 {
-    using com.heavensabove.satmon.messages;
-    using static com.heavensabove.satmon.messages.PUSVariantMessage;
+    using com.dalleria.satmon.messages;
+    using static com.dalleria.satmon.messages.PUSVariantMessage;
 
     /// <summary>
     /// Marker for a null value. It is distinct from the absent and missing markers even though

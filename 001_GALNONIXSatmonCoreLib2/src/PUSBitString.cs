@@ -12,6 +12,7 @@ namespace GALNONIX.Satmon.CoreLib2 {
 
 		public override PUSVariantMessage ToMessage() {
 			PUSVariantMessage vm = new PUSVariantMessage {
+				ptc = (uint)PTC,
 				bitstring_value = mValue.ToByteArray()
 			};
 			// The PFC is written only when the length is not a whole number of bytes. For

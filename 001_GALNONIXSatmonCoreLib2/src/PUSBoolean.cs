@@ -14,7 +14,7 @@ namespace GALNONIX.Satmon.CoreLib2
 
         public override PUSVariantMessage ToMessage()
         {
-            return new PUSVariantMessage { boolean_value = mValue };
+            return new PUSVariantMessage { ptc = (uint)PTC, boolean_value = mValue };
         }
 
         public override PTCEnum PTC => PTCEnum.PTC_BOOLEAN;

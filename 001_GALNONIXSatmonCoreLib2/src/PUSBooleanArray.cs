@@ -26,7 +26,7 @@ namespace GALNONIX.Satmon.CoreLib2 {
 		}
 
 		protected override Variant VariantAt(int index) {
-			return Variant.Create(this[index]);
+			return Variant.Create(mValue[index]);
 		}
 		/// <summary>
 		/// The whole bit string goes into the data field in bulk form; no per-element values are

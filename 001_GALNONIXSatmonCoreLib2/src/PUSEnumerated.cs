@@ -20,7 +20,8 @@ namespace GALNONIX.Satmon.CoreLib2 {
 
 		public override PUSVariantMessage ToMessage() {
 			PUSVariantMessage vm = new PUSVariantMessage {
-				unsigned_value = mValue
+				ptc = (uint)PTC,
+				enumerated_value = mValue
 			};
 			// A PFC of 32 is the default and is left out of the message; any other width is
 			// written.

@@ -17,6 +17,7 @@ namespace GALNONIX.Satmon.CoreLib2 {
 
 		public override PUSVariantMessage ToMessage() {
 			PUSVariantMessage vm = new PUSVariantMessage {
+				ptc = (uint)PTC,
 				real_value = (double)mValue
 			};
 			// IEEE double is the default PFC and is left out of the message. TryReadMessage

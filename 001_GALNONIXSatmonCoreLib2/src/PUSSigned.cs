@@ -9,6 +9,7 @@ namespace GALNONIX.Satmon.CoreLib2 {
 
 		public override PUSVariantMessage ToMessage() {
 			PUSVariantMessage vm = new PUSVariantMessage {
+				ptc = (uint)PTC,
 				signed_value = mValue
 			};
 			if (PFC != PFCFromBits(64)) {

@@ -9,6 +9,7 @@ namespace GALNONIX.Satmon.CoreLib2 {
 
 		public override PUSVariantMessage ToMessage() {
 			PUSVariantMessage vm = new PUSVariantMessage {
+				ptc = (uint)PTC,
 				unsigned_value = mValue
 			};
 			// A 64-bit width is the default and is left out of the message.

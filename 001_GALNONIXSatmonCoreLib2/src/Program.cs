@@ -1,5 +1,5 @@
 namespace GALNONIX.Satmon.CoreLib2 {
-    using com.heavensabove.satmon.messages;
+    using com.dalleria.satmon.messages;
     using System;
     using System.Linq;
     using FastArray = System.ArraySegment<byte>;

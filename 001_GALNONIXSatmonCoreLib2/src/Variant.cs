@@ -65,21 +65,27 @@ namespace GALNONIX.Satmon.CoreLib2
                     return new PUSBoolean(message.boolean_value);
 
                 case PTCEnum.PTC_ENUMERATED:
-                    return new PUSEnumerated(message.enumerated_value, message.pfc);
+                    return new PUSEnumerated(message.enumerated_value,
+                        message.pfcSpecified ? message.pfc : PUSEnumerated.PFCEnumerated_32bit);
 
                 case PTCEnum.PTC_UNSIGNED:
-                    return new PUSUnsigned(message.unsigned_value, message.pfc);
+                    return new PUSUnsigned(message.unsigned_value,
+                        message.pfcSpecified ? message.pfc : PUSUnsigned.PFCFromBits(64));
 
                 case PTCEnum.PTC_SIGNED:
-                    return new PUSSigned(message.signed_value, message.pfc);
+                    return new PUSSigned(message.signed_value,
+                        message.pfcSpecified ? message.pfc : PUSSigned.PFCFromBits(64));
 
                 case PTCEnum.PTC_REAL:
-                    return new PUSReal(message.real_value, message.pfc);
+                    return new PUSReal(message.real_value,
+                        message.pfcSpecified ? message.pfc : PUSReal.PFC_IEEEDouble);
 
-                // The format code is passed on as the bit length of the bit string.
+                // The format code is passed on as the bit length of the bit string; without one
+                // the string is byte-aligned and its length comes from the byte count.
                 case PTCEnum.PTC_BITSTRING:
                     return new PUSBitString(
-                        new BitString(message.bitstring_value, (int)message.pfc));
+                        new BitString(message.bitstring_value, message.pfcSpecified
+                            ? (int)message.pfc : message.bitstring_value.Length * 8));
 
                 case PTCEnum.PTC_OCTETSTRING:
                     return new PUSOctetString((OctetString)message.octetstring_value);
@@ -107,22 +113,22 @@ namespace GALNONIX.Satmon.CoreLib2
         }
 
         /// <summary>
-        /// Casting to long selects the signed overload, so unsigned 32, 16 and 8 bit inputs become
-        /// signed values.
+        /// Casting to ulong selects the unsigned overload, so unsigned 32, 16 and 8 bit inputs stay
+        /// unsigned values of their width.
         /// </summary>
         public static Variant Create(uint value)
         {
-            return Create((long)value, 0x0E);
+            return Create((ulong)value, 0x0E);
         }
 
         public static Variant Create(ushort value)
         {
-            return Create((long)value, 0x0C);
+            return Create((ulong)value, 0x0C);
         }
 
         public static Variant Create(byte value)
         {
-            return Create((long)value, 0x04);
+            return Create((ulong)value, 0x04);
         }
 
         public static Variant Create(long value)
@@ -459,7 +465,7 @@ namespace GALNONIX.Satmon.CoreLib2
                 return false;
             }
 
-            return a.Equals(b);
+            return a.Equals((object)b);
         }
 
         public static bool operator !=(Variant a, Variant b)

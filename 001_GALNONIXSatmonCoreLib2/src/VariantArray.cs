@@ -161,7 +161,7 @@ namespace GALNONIX.Satmon.CoreLib2
             return new PUSRealArray(values);
         }
 
-        public static VariantArray Create(String[] values)
+        public static VariantArray Create(params String[] values)
         {
             return new PUSCharStringArray(values);
         }
@@ -555,10 +555,10 @@ namespace GALNONIX.Satmon.CoreLib2
                             BulkSerialization.ToBitString(msg.data));
 
                     case PTCEnum.PTC_ENUMERATED:
-                        // For enumerated arrays the byte width is the format code divided by 8,
-                        // with no mapping table.
+                        // For enumerated arrays the format code is the bit width, rounded up to
+                        // whole bytes.
                         return new PUSEnumeratedArray(
-                            BulkSerialization.ToUInts(msg.data, (int)msg.pfc / 8),
+                            BulkSerialization.ToUInts(msg.data, PUSEnumerated.BytesFromPFC(msg.pfc)),
                             msg.pfc);
 
                     case PTCEnum.PTC_UNSIGNED:

@@ -3,8 +3,48 @@ using System.IO;
 
 namespace GALNONIX.Satmon.CoreLib2
 {
-    sealed class StreamUtils
+    /// <summary>
+    /// Stream helpers; the extension methods read and write raw bytes and protobuf varints.
+    /// </summary>
+    static class StreamExtensions
     {
+        /// <summary>
+        /// Reads exactly count bytes; a stream that ends first throws EndOfStreamException.
+        /// </summary>
+        public static Byte[] ReadBytes(this Stream stream, Int32 count)
+        {
+            Byte[] buffer = new Byte[count];
+            if (ReadAllBytesInto(stream, buffer) != count)
+            {
+                throw new EndOfStreamException();
+            }
+
+            return buffer;
+        }
+
+        /// <summary>
+        /// Writes the bytes as they are, with no length prefix.
+        /// </summary>
+        public static void WriteRawBytes(this Stream stream, Byte[] bytes)
+        {
+            stream.Write(bytes, 0, bytes.Length);
+        }
+
+        /// <summary>
+        /// Protobuf base-128 varint: seven bits a byte, least significant group first, with the
+        /// high bit set on every byte but the last.
+        /// </summary>
+        public static void WriteRawVarint32(this Stream stream, UInt32 value)
+        {
+            while (value >= 0x80u)
+            {
+                stream.WriteByte((Byte)(value | 0x80u));
+                value >>= 7;
+            }
+
+            stream.WriteByte((Byte)value);
+        }
+
         /// <summary>
         /// Reads until the buffer is full or the stream ends; the count returned is below the
         /// buffer length only when the stream ended early.
