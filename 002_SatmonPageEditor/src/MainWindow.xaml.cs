@@ -366,11 +366,12 @@ namespace SatmonPageEditor
       this.pagePropertiesExpander.Content = (object) this.mANDViewManager.PageProperties;
       this.mSaveCanExecute = true;
       this.mSaveAsCanExecute = true;
-      // A fresh page starts unmodified with empty undo and redo availability. The other new-page
-      // and open paths repeat this reset.
+      // A fresh page starts unmodified with an empty undo history. The other new-page and open
+      // paths repeat this reset.
       this.mPageModified = false;
       this.UndoExecute = false;
       this.RedoExecute = false;
+      this.mController.ClearCommandHistory();
       this.EnableInsertParamButtons(true);
       this.SetCurrentTool("and_move_select_tool");
     }
@@ -401,6 +402,7 @@ namespace SatmonPageEditor
       this.mPageModified = false;
       this.UndoExecute = false;
       this.RedoExecute = false;
+      this.mController.ClearCommandHistory();
       this.EnableInsertParamButtons(false);
       this.SetCurrentTool("proc_move_select_tool");
     }
@@ -433,6 +435,7 @@ namespace SatmonPageEditor
       this.mPageModified = false;
       this.UndoExecute = false;
       this.RedoExecute = false;
+      this.mController.ClearCommandHistory();
       this.EnableInsertParamButtons(false);
       this.SetCurrentTool("plot_move_select_tool");
     }
@@ -463,6 +466,7 @@ namespace SatmonPageEditor
       this.mPageModified = false;
       this.UndoExecute = false;
       this.RedoExecute = false;
+      this.mController.ClearCommandHistory();
       this.EnableInsertParamButtons(false);
       this.SetCurrentTool("plot_move_select_tool");
     }
@@ -493,6 +497,7 @@ namespace SatmonPageEditor
       this.mPageModified = false;
       this.UndoExecute = false;
       this.RedoExecute = false;
+      this.mController.ClearCommandHistory();
       this.EnableInsertParamButtons(false);
       this.SetCurrentTool("plot_move_select_tool");
     }
@@ -622,6 +627,7 @@ namespace SatmonPageEditor
         this.mPageModified = false;
         this.UndoExecute = false;
         this.RedoExecute = false;
+        this.mController.ClearCommandHistory();
       }
     }
 
@@ -800,7 +806,7 @@ namespace SatmonPageEditor
     {
       string path = Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), "Manual.pdf");
       if (File.Exists(path))
-        System.Diagnostics.Process.Start(path);
+        System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(path) { UseShellExecute = true });
       else
         MessageBox.Show("Manual file not found");
     }
@@ -1044,16 +1050,21 @@ namespace SatmonPageEditor
     {
       // The root directory node itself is not shown; its children become the top level of the
       // pages tree.
-      this.mPageRoot = (INode) new DirNode(this.mProject, new DirectoryInfo(directory));
+      this.mPageRoot = (INode) new SatmonPageEditor.PageTree.DirNode(this.mProject, new DirectoryInfo(directory));
       this.pageTree.ItemsSource = (IEnumerable) this.mPageRoot.Children;
-      this.pageTree.MouseDoubleClick += (MouseButtonEventHandler) ((sender, args) =>
-      {
-        // Only file nodes open on double-click. Directory nodes are ignored.
-        if (sender != this.pageTree || !(this.pageTree.SelectedItem is FileNode selectedItem))
-          return;
-        Uri uri = new Uri(selectedItem.FullName);
-        this.OpenPage(uri);
-      });
+    }
+
+    /// <summary>
+    /// Attached once in the XAML, so a double-click opens the page once however often the pages
+    /// folder changes.
+    /// </summary>
+    private void pageTree_MouseDoubleClick(object sender, MouseButtonEventArgs args)
+    {
+      // Only file nodes open on double-click. Directory nodes are ignored.
+      if (sender != this.pageTree || !(this.pageTree.SelectedItem is FileNode selectedItem))
+        return;
+      Uri uri = new Uri(selectedItem.FullName);
+      this.OpenPage(uri);
     }
 
     protected override void OnPreviewKeyDown(KeyEventArgs e)
@@ -1245,9 +1256,13 @@ namespace SatmonPageEditor
         return MessageBoxResult.No;
       MessageBoxResult messageBoxResult = MessageBox.Show("Do you want to save changes to " + this.Page.Title + "?", "Satmon Page Editor", MessageBoxButton.YesNoCancel, MessageBoxImage.Question);
       // On Yes, the page is saved through the normal Save path before the answer is returned.
-      // Callers stop only on Cancel.
+      // Callers stop only on Cancel, which is also the answer when that save was cancelled.
       if (messageBoxResult == MessageBoxResult.Yes)
+      {
         this.SaveExecuted((object) null, (ExecutedRoutedEventArgs) null);
+        if (this.mPageModified)
+          return MessageBoxResult.Cancel;
+      }
       return messageBoxResult;
     }
 

@@ -82,8 +82,9 @@ namespace SatmonPageEditor.Controllers
                     StaticAlpha alpha = (StaticAlpha)obj;
                     // A single underscore in Label content is read as an access-key marker and is
                     // not shown. Doubling it makes the underscore display literally. For example,
-                    // "A_B" is set as "A__B".
-                    view.Content = alpha.Text.Replace("_", "__");
+                    // "A_B" is set as "A__B". Without a resolved text (no database, or no '!'
+                    // in the name) the parameter name is shown.
+                    view.Content = (alpha.Text ?? alpha.ParamName).Replace("_", "__");
                 }
                 else
                 {

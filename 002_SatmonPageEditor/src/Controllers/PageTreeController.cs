@@ -8,7 +8,7 @@ namespace SatmonPageEditor.Controllers
     public class PageTreeController : ControllerBase
     {
         private static PageTreeController mController;
-        private PageTree mPageTree;
+        private Models.PageTree.PageTree mPageTree;
 
         public static PageTreeController Instance
         {
@@ -46,7 +46,7 @@ namespace SatmonPageEditor.Controllers
         {
             // The page must be a PageTree, or the cast throws. The view binds to Children, so
             // changes to the tree collection show up without a rebuild.
-            this.mPageTree = (PageTree)page;
+            this.mPageTree = (Models.PageTree.PageTree)page;
             this.PageTree.pageTree.Tag = mPageTree;
             this.PageTree.pageTree.ItemsSource = this.mPageTree.Children;
         }

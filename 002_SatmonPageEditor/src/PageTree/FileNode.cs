@@ -33,7 +33,7 @@ namespace SatmonPageEditor.PageTree
 						return @"PageTree/Icons/synoptic.ico";
 					case PageType.PageType.Orbit:
 						return @"PageTree/Icons/orbit.ico";
-					// Types not listed here, including Unknown and Other, share the generic page
+					// Types not listed here, including PageTree and Other, share the generic page
 					// icon.
 					default:
 						return @"PageTree/Icons/page.ico"; 

@@ -70,7 +70,7 @@ namespace SatmonPageEditor.PageTree
 
         private void AddPageNode(FileNode fileNode)
         {
-            if (fileNode.Type == PageType.PageType.Unknown
+            if (fileNode.Type == PageType.PageType.Alphanumeric
                 || fileNode.Type == PageType.PageType.Lineplot
                 || fileNode.Type == PageType.PageType.Orbit
                 || fileNode.Type == PageType.PageType.Other

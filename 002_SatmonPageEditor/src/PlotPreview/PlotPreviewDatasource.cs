@@ -159,6 +159,7 @@ namespace SatmonPageEditor.PlotPreview
 
 		public GeneratedParameter(string name, IDataSource datasource, int id)
 		{
+			mName = name;
 			mDatasource = datasource;
 			mID = id;
 
@@ -245,8 +246,9 @@ namespace SatmonPageEditor.PlotPreview
             List<Sample> samples = new List<Sample>();
             long delta, prev;
             // Spreads about a thousand samples over the requested period; for a one-hour period
-            // that is one sample every 3.6 s.
-            delta = period.Duration.Ticks / 1000;
+            // that is one sample every 3.6 s. The step is at least one tick, so a period under
+            // 1000 ticks still ends the loop.
+            delta = Math.Max(period.Duration.Ticks / 1000, 1);
             prev = DateTime.MinValue.Ticks;
 
             // The loop stops at the current time, so a period reaching into the future only gets
@@ -262,11 +264,11 @@ namespace SatmonPageEditor.PlotPreview
                 prev = t;
             }
 
+            history.AddSamples(samples);
             if (history.Count > 0)
             {
                 UpdateFirstReceivedSample(history[0]);
             }
-            history.AddSamples(samples);
 
             return new HistoryResponse(0, period, new ParamHistoryBlock[] { history }, 0, 0, period.Duration);
 		}

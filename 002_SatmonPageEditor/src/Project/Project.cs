@@ -268,13 +268,19 @@ namespace SatmonPageEditor.Project
 
         /// <summary>
         /// Every type assignable to IProject is registered, including the interface and abstract
-        /// classes. Two types whose full names differ only in case make Add throw.
+        /// classes. Two types whose full names differ only in case make Add throw. Types that
+        /// cannot be loaded are skipped.
         /// </summary>
         private void EnumerateTypeConverters(Assembly assembly) {
-            Type[] types = assembly.GetTypes();
+            Type[] types;
+            try {
+                types = assembly.GetTypes();
+            } catch (ReflectionTypeLoadException ex) {
+                types = ex.Types;
+            }
             for (int i = 0; i < types.Length; i++) {
                 Type type = types[i];
-                if (typeof(IProject).IsAssignableFrom(type)) {
+                if (type != null && typeof(IProject).IsAssignableFrom(type)) {
                     mTypesByName.Add(type.FullName.ToLower(), type);
                 }
             }

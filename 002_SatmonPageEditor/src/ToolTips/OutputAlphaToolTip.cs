@@ -2,7 +2,6 @@ using System;
 using SatmonPageEditor.Models.Alphanumeric;
 using System.Windows.Controls;
 using System.Windows;
-using SatmonPageEditor.ViewModels;
 
 namespace SatmonPageEditor.ToolTips
 {

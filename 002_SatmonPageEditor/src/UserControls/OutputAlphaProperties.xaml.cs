@@ -5,7 +5,6 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using SatmonPageEditor.Commands;
 using SatmonPageEditor.Controllers;
-using SatmonPageEditor.ViewControllers;
 using SatmonPageEditor.Views;
 using SatmonPageEditor.Converters;
 using SatmonPageEditor.Models.Alphanumeric;

@@ -10,6 +10,9 @@ using SatmonPageEditor.Commands;
 
 namespace SatmonPageEditor.UserControls
 {
+    // Inside the namespace, so that it is found before the namespace SatmonPageEditor.PageTree.
+    using PageTree = SatmonPageEditor.Models.PageTree.PageTree;
+
     /// <summary>
     /// Interaction logic for PageTreeProperties.xaml
     /// </summary>

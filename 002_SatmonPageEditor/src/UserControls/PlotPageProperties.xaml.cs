@@ -46,7 +46,7 @@ namespace SatmonPageEditor.UserControls
 
             // The datasource reference row is hidden when the configuration turns off writing it;
             // the handler and binding stay attached.
-            if (!Config.Instance.ProcWriteDatasourceRef)
+            if (!Config.Instance.PlotWriteDatasourceRef)
             {
                 this.plotPageDatasourceRefLabel.Visibility = System.Windows.Visibility.Collapsed;
                 this.plotPageDatasourceRef.Visibility = System.Windows.Visibility.Collapsed;

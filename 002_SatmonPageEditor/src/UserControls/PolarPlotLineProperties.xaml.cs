@@ -298,6 +298,8 @@ namespace SatmonPageEditor.UserControls
             // mPolarPlotLine Properties <-> Property Sheet UI Controls (Namely: Text Boxes and Color Picker)
             DataBindingUtils.CreateBinding(mPolarPlotLine, PolarPlotLine.RMnemonicProperty, polarPlotLineRMnemonic, TextBox.TextProperty, ConverterFactory.GetParamNameToStringConverter(), true);
             DataBindingUtils.CreateBinding(mPolarPlotLine, PolarPlotLine.PsiMnemonicProperty, polarPlotLinePsiMnemonic, TextBox.TextProperty, ConverterFactory.GetParamNameToStringConverter(), true);
+            DataBindingUtils.CreateBinding(mPolarPlotLine, PolarPlotLine.RLegendTextProperty, polarPlotLineRLegendText, TextBox.TextProperty);
+            DataBindingUtils.CreateBinding(mPolarPlotLine, PolarPlotLine.PsiLegendTextProperty, polarPlotLinePsiLegendText, TextBox.TextProperty);
             DataBindingUtils.CreateBinding(mPolarPlotLine, PlotLineBase.LineColorProperty, polarPlotLineColor, Button.ContentProperty, ConverterFactory.GetColorStringToColorButtonConverter());
             // The item order in the XAML combo box must match the index order produced by this
             // converter.

@@ -186,7 +186,7 @@ namespace SatmonPageEditor.UserControls
         private void timePlotYMin_Validating(object sender, CancelEventArgs args)
         {
             // if mesh is logarithmic, YMin cannot be <= 0
-            if (this.timePlotYTransform.SelectedIndex == (int)ScaleMode.Logarithmic)
+            if (this.timePlotYTransform.SelectedIndex == (int)ScaleMode.Log)
             {
                 double yMin = 0.0;
                 if (Double.TryParse(timePlotYMin.Text, out yMin) && yMin <= 0)
@@ -221,7 +221,7 @@ namespace SatmonPageEditor.UserControls
         private void timePlotYMax_Validating(object sender, CancelEventArgs args)
         {
             // if mesh is logarithmic, YMax cannot be <= 0
-            if (this.timePlotYTransform.SelectedIndex == (int)ScaleMode.Logarithmic)
+            if (this.timePlotYTransform.SelectedIndex == (int)ScaleMode.Log)
             {
                 double yMax = 0.0;
                 if (Double.TryParse(timePlotYMax.Text, out yMax) && yMax <= 0)
@@ -245,7 +245,7 @@ namespace SatmonPageEditor.UserControls
                     if (tp != null)
                     {
                         // The item text is parsed as a ScaleMode name, so each item Content must
-                        // match an enum member exactly, for example "Logarithmic" and not "Log".
+                        // match an enum member exactly, for example "Log" and not "Logarithmic".
                         commands.Add(UpdatePropertyCommandFactory.CreateCommand(tp,
                             "YTransform",
                             (ScaleMode)Enum.Parse(typeof(ScaleMode),
@@ -265,7 +265,7 @@ namespace SatmonPageEditor.UserControls
         private void timePlotYTransform_Validating(object sender, CancelEventArgs args)
         {
             // if Y-axis is logarithmic, YMin or YMax cannot be <= 0
-            if (this.timePlotYTransform.SelectedIndex == (int)ScaleMode.Logarithmic)
+            if (this.timePlotYTransform.SelectedIndex == (int)ScaleMode.Log)
             {
                 if (mTimePlot.YMin <= 0 || mTimePlot.YMax <= 0)
                 {

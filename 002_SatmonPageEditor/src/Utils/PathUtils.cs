@@ -3,12 +3,12 @@ using System;
 namespace SatmonPageEditor.Utils {
 	public static class PathUtils {
 		/// <summary>
-		/// relativeTo is read as a folder, split on backslashes and compared case-sensitively.
+		/// relativeTo is read as a folder, split on the directory separator and compared case-sensitively.
 		/// Example: "C:\p\a\" to "C:\p\b\x.svg" gives "..\b\x.svg".
 		/// </summary>
 		public static string RelativePath(string relativeTo, string absolutePath) {
-			string[] parts = relativeTo.Split(new[] { '\\' });
-			string[] parts2 = absolutePath.Split(new[] { '\\' });
+			string[] parts = relativeTo.Split(new[] { System.IO.Path.DirectorySeparatorChar });
+			string[] parts2 = absolutePath.Split(new[] { System.IO.Path.DirectorySeparatorChar });
 
 			int len = parts.Length < parts2.Length ? parts.Length : parts2.Length;
 			int lastCommon = -1;
@@ -29,13 +29,13 @@ namespace SatmonPageEditor.Utils {
 			for (int i = lastCommon + 1; i < parts.Length; i++) {
 				// Empty segments, as from a trailing backslash, add no "..".
 				if (parts[i].Length > 0) {
-					sb.Append("..\\");
+					sb.Append(".." + System.IO.Path.DirectorySeparatorChar);
 				}
 			}
 
 			// Now add the rest of the path
 			for (int i = lastCommon + 1; i < parts2.Length - 1; i++) {
-				sb.Append(parts2[i] + "\\");
+				sb.Append(parts2[i] + System.IO.Path.DirectorySeparatorChar);
 			}
 			sb.Append(parts2[parts2.Length - 1]);
 

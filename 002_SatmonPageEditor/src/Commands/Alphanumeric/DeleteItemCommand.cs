@@ -57,10 +57,9 @@ namespace SatmonPageEditor.Commands.Alphanumeric
             }
             else
             {
-                // Any Tag that is not an AlphaBase is treated as a Line; its stored grid units are
-                // scaled back to pixels.
-                Line line = (Line)mItem.Tag;
-                mCanvasManager.AddItem(mItem, line.X1 * mCanvasManager.GridWidth, line.Y1 * mCanvasManager.GridHeight);
+                // Any Tag that is not an AlphaBase is a Line; its bound end points already carry
+                // its position, so the shape goes back at the origin.
+                mCanvasManager.AddItem(mItem, 0, 0);
             }
 
             mPage.AddChild((ModelBase)mItem.Tag);

@@ -178,8 +178,9 @@ namespace SatmonPageEditor.Models.Alphanumeric {
 					var alpha = (AlphaBase)item;
 					// The rectangle is one unit shorter than the field, so fields that only touch
 					// do not count. For example, columns 1 to 3 give a rectangle from 1 to 3, and
-					// the next field starting at 4 does not meet it.
-					var rect = new Rect( alpha.Col, alpha.Row, alpha.Length-1, 1.0 );
+					// the next field starting at 4 does not meet it. A field of length 0 counts as one
+					// cell wide.
+					var rect = new Rect( alpha.Col, alpha.Row, Math.Max( alpha.Length-1, 0 ), 1.0 );
 					List<Utils.Tuple<Rect, ModelBase>> rowAlphas = null;
 					if( rows.TryGetValue( alpha.Row, out rowAlphas ) ) {
 						foreach( var content in rowAlphas ) {

@@ -16,8 +16,8 @@ namespace SatmonPageEditor.Models.PageTree
         /// </summary>
         static NodeBase()
         {
-            RegisterDependencyProperty<string>(ref TextProperty, nameof(Text), typeof(NodeBase), string.Empty);
-            RegisterDependencyProperty<string>(ref IconProperty, nameof(Icon), typeof(NodeBase), string.Empty);
+            RegisterDependencyProperty<string>(out TextProperty, nameof(Text), typeof(NodeBase), string.Empty);
+            RegisterDependencyProperty<string>(out IconProperty, nameof(Icon), typeof(NodeBase), string.Empty);
         }
 
         public abstract void Save(XmlDocument doc, XmlElement elem);

@@ -1,4 +1,3 @@
-using SatmonPageEditor.Validation;
 using System.Xml;
 
 namespace SatmonPageEditor.Models.Plot

@@ -1,4 +1,3 @@
-using SatmonPageEditor.Validation;
 using System;
 using System.Xml;
 
@@ -26,13 +25,13 @@ namespace SatmonPageEditor.Models.Plot
         static PolarPlot()
         {
             RegisterDependencyProperty(out RMinProperty, "RMin", typeof(PolarPlot), 0.0);
-            RegisterDependencyProperty(out RMaxProperty, "RMax", typeof(ParametricPlot), 1.0);
+            RegisterDependencyProperty(out RMaxProperty, "RMax", typeof(PolarPlot), 1.0);
             RegisterDependencyProperty(out RTransformProperty, "RTransform", typeof(PolarPlot), ScaleMode.Linear );
             RegisterDependencyProperty(out RAutoScaleEnabledProperty, "RAutoScaleEnabled", typeof(PolarPlot), false);
             RegisterDependencyProperty(out RAutoScaleModeProperty, "RAutoScaleMode", typeof(PolarPlot), AutoScalerMode.Rounding);
             RegisterDependencyProperty(out PsiMinProperty, "PsiMin", typeof(PolarPlot), 0.0);
-            RegisterDependencyProperty(out PsiMaxProperty, "PsiMax", typeof(ParametricPlot), 2.0*Math.PI);
-            RegisterDependencyProperty(out PsiTransformProperty, "PsiTransform", typeof(ParametricPlot), ScaleMode.Linear);
+            RegisterDependencyProperty(out PsiMaxProperty, "PsiMax", typeof(PolarPlot), 2.0*Math.PI);
+            RegisterDependencyProperty(out PsiTransformProperty, "PsiTransform", typeof(PolarPlot), ScaleMode.Linear);
         }
 
         public double RMin

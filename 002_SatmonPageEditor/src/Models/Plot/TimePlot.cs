@@ -1,4 +1,3 @@
-using SatmonPageEditor.Validation;
 using System;
 using System.Xml;
 

@@ -1,6 +1,5 @@
 using System.Windows;
 using System.Xml;
-using SatmonPageEditor.Models.MiscPagingData;
 
 namespace SatmonPageEditor.Models.Procedure
 {
@@ -11,7 +10,7 @@ namespace SatmonPageEditor.Models.Procedure
         static ProcTextOnly()
         {
             // A new entry starts with the text "Text" rather than an empty string.
-            RegisterDependencyProperty<string>(ref TextProperty, nameof(Text), typeof(ProcTextOnly), "Text", ValidateText);
+            RegisterDependencyProperty<string>(out TextProperty, nameof(Text), typeof(ProcTextOnly), "Text", ValidateText);
         }
 
         private static bool ValidateText(object obj)

@@ -19,7 +19,13 @@ namespace SatmonPageEditor.Project.Columbus
 	{
         public Project()
         {
-           mDatabase = Database.Instance;
+           mDatabase = Columbus.Database.Instance;
+        }
+
+        public override PageType.PageType GetPageType(string path)
+        {
+            // The shared lookup gets a resolver that maps the Satmon 1.4 plot type to Lineplot.
+            return GetPageType(path, new GetPageTypeDelegate(GetPageTypeImpl));
         }
 
         private static PageType.PageType GetPageTypeImpl(string type)
@@ -84,17 +90,11 @@ namespace SatmonPageEditor.Project.Columbus
 			
                 // assembly's directory and string after the last dir char is the xsl url
                 string url = string.Empty;
-                // Only the file name of a path-like href is kept, and it is resolved next to the
-                // executing assembly. A name with a separator only at position 0 is used as is.
+                // Only the file name of the href is kept, and it is resolved next to the
+                // executing assembly, with or without a directory part.
                 int i = xslurl.LastIndexOfAny("\\/".ToCharArray());
-                if (i > 0) 
-                { 
-                    url = Path.Combine(Path.GetDirectoryName(
-                        Assembly.GetExecutingAssembly().Location), xslurl.Substring(i + 1));}
-                else
-                {
-                    url = xslurl;
-                }
+                url = Path.Combine(Path.GetDirectoryName(
+                    Assembly.GetExecutingAssembly().Location), xslurl.Substring(i + 1));
 
                 // Load the stylesheet.
                 try 

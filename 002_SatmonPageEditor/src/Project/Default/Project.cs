@@ -8,7 +8,7 @@ namespace SatmonPageEditor.Project.Default
         /// </summary>
         public Project()
         {
-           mDatabase = Database.Instance;
+           mDatabase = Default.Database.Instance;
         }
 	}
 }

@@ -1,12 +1,143 @@
 using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Windows;
+using System.Windows.Controls;
 using System.Xml;
 
+using SatmonPageEditor.PageTree;
+using SatmonPageEditor.Project.EPS;
 using SatmonPageEditor.Utils;
 
 #pragma warning disable 1591
 
 namespace SatmonPageEditor.Project.EPS
 {
+    /// <summary>
+    /// Bit flags choosing which database sections are read; All = 0x1F is the OR of the five
+    /// sections.
+    /// </summary>
+    [Serializable]
+    [Flags]
+    public enum ReadDatabaseType : int {
+        DatabaseInfo = 0x0001,
+        CMDDefinitions = 0x0002,
+        TLMPoints = 0x0004,
+        GlobalVariables = 0x0008,
+        SpacecraftSystems = 0x0010,
+        All = 0x001F
+    }
+
+    /// <summary>
+    /// The explicit numbers tie each member to a stored code; NotSpecified (10) marks none given.
+    /// </summary>
+    public enum TLMConversionType {
+        DEC_FORMAT = 0,
+        STATE_FORMAT = 1,
+        TIME_FORMAT = 2,
+        HEX_FORMAT = 3,
+        BIN_FORMAT = 4,
+        EU_FORMAT = 5,
+        FLOAT_FORMAT = 6,
+        LINEAR_FORMAT = 7,
+        SC_FORMAT = 8,
+        STRING_FORMAT = 9,
+        NotSpecified = 10
+    }
+
+    /// <summary>
+    /// The EPS parameter database, read from a LIS file: its telemetry points and global
+    /// variables are the parameters, and its spacecraft subsystems give the tree its folders.
+    /// </summary>
+    public class Database : DatabaseBase
+    {
+        private static readonly Database mInstance = new Database();
+
+        private LISDatabase mLISDatabase = new LISDatabase();
+
+        public static Database Instance
+        {
+            get { return mInstance; }
+        }
+
+        /// <summary>
+        /// Reads the whole LIS file first, so a file that fails to parse leaves the previous
+        /// definitions in place. A repeated mnemonic or global variable name throws.
+        /// </summary>
+        public override void Load(Stream database, string filename)
+        {
+            LISDatabase lisDatabase = new LISDatabase();
+            lisDatabase.LoadLIS(database);
+
+            SortedDictionary<string, IParamDef> paramDefs = new SortedDictionary<string, IParamDef>();
+            foreach (TLMPointInfo tlmPoint in lisDatabase.TLMPoints)
+            {
+                paramDefs.Add(tlmPoint.Mnemonic.ToUpper(), new ParamDef(tlmPoint.Mnemonic, tlmPoint.Description, tlmPoint.Units));
+            }
+            foreach (GlobalVariableInfo globalVariable in lisDatabase.GlobalVariables)
+            {
+                paramDefs.Add(globalVariable.Name.ToUpper(), new ParamDef(globalVariable.Name, globalVariable.Description, string.Empty));
+            }
+
+            mLISDatabase = lisDatabase;
+            mParamDefs = paramDefs;
+        }
+
+        /// <summary>
+        /// The lookup ignores case; an unknown mnemonic gives an empty definition and false.
+        /// </summary>
+        public override Utils.Tuple<IParamDef, bool> GetParamDef(string mnemonic)
+        {
+            IParamDef paramDef;
+            if (mParamDefs.TryGetValue(mnemonic.ToUpper(), out paramDef))
+            {
+                return Utils.Tuple.Create(paramDef, true);
+            }
+
+            return Utils.Tuple.Create<IParamDef, bool>(new ParamDef(mnemonic, string.Empty, string.Empty), false);
+        }
+
+        /// <summary>
+        /// A parameter that belongs to a subsystem goes under the path of its parent subsystems,
+        /// root first; any other parameter is grouped by the first two characters as in the base.
+        /// </summary>
+        public override void CreateDirNodes(IDictionary<string, IParamDef> paramDefs, TreeView parameterTree, bool expand)
+        {
+            parameterTree.Items.Clear();
+
+            // Insert a node for parameters which are just text (i.e. are not present in the database.)
+            TreeViewItem textTreeViewItem = new TreeViewItem();
+            textTreeViewItem.Header = "Text";
+            textTreeViewItem.Tag = "Text";
+            parameterTree.Items.Add(textTreeViewItem);
+
+            foreach (IParamDef paramDef in paramDefs.Values)
+            {
+                TreeViewItem dirNode;
+                string subsystem = mLISDatabase.GetSubsystemName(mLISDatabase.ParameterNameToParameterID(paramDef.Mnemonic));
+                if (subsystem != null)
+                {
+                    List<string> path = new List<string>();
+                    string[] parents = mLISDatabase.GetParentSubsystemNames(subsystem);
+                    if (parents != null)
+                    {
+                        path.AddRange(parents);
+                        path.Reverse();
+                    }
+                    path.Add(subsystem);
+                    dirNode = AddNodePath(parameterTree.Items, path.ToArray(), expand);
+                }
+                else
+                {
+                    string mnemonic = GetDisplayMnemonic(paramDef.Mnemonic);
+                    dirNode = AddDirNode(parameterTree.Items, mnemonic.Length > 1 ? mnemonic.Substring(0, 2) : mnemonic, expand);
+                }
+
+                AddParameterNode(dirNode, paramDef.Mnemonic);
+            }
+        }
+    }
+
     //  For messages and parameters
     public class DatabaseInfo
     {

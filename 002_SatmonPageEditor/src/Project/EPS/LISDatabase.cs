@@ -49,8 +49,8 @@ namespace SatmonPageEditor.Project.EPS
 			while (mLISReader.Peek() >= 0)
 			{
 				// When mReadLine is false, the current line is kept and processed again.
-				// ReadSpacecraftSystems clears it when its member loop has already read the next
-				// [SC_SYSTEM] header.
+				// ReadSpacecraftSystems clears it when its member loop has already read the line
+				// after a system.
 				if ( mReadLine )
 				{
 					mLine = mLISReader.ReadLine();
@@ -700,11 +700,9 @@ namespace SatmonPageEditor.Project.EPS
 				// SortedList.Add throws on a duplicate system name. The list is keyed by name, so
 				// SpacecraftSubSystems returns the systems sorted by name.
 				marrSpacecraftSubSystems.Add(ssi.Name, ssi);
-			}
-			// The member loop may stop on the next system's header. Keeping that line lets the
-			// next pass parse it instead of skipping it.
-			if (mLine.StartsWith("[SC_SYSTEM]"))
-			{
+				// The member loop stops on the line after the system, such as the next system's
+				// header or a [TLM_POINT]. Keeping that line lets the next pass parse it instead
+				// of skipping it.
 				mReadLine = false;
 			}
 			return true;

@@ -16,7 +16,7 @@ namespace SatmonPageEditor.Project.EPS
 
         public Project()
         {
-           mDatabase = Database.Instance;
+           mDatabase = EPS.Database.Instance;
         }
 
         public override PageType.PageType GetPageType(string path)

@@ -4,7 +4,6 @@ using SatmonPageEditor.Commands;
 using SatmonPageEditor.Models;
 using SatmonPageEditor.Project.TDX;
 using SatmonPageEditor.Utils;
-using SatmonPageEditor.XmlPage;
 using Microsoft.Win32;
 
 namespace SatmonPageEditor.Project.RAMSES;
@@ -50,6 +49,6 @@ class Project : ProjectBase
 {
     public Project()
     {
-        mDatabase = Database.Instance;
+        mDatabase = RAMSES.Database.Instance;
     }
 }

@@ -18,7 +18,13 @@ namespace SatmonPageEditor.Project.TDX
     {
         public Project()
         {
-            mDatabase = Database.Instance;
+            mDatabase = TDX.Database.Instance;
+        }
+
+        public override PageType.PageType GetPageType(string path)
+        {
+            // The shared lookup gets a resolver that maps the Satmon 1.4 plot type to Lineplot.
+            return GetPageType(path, new GetPageTypeDelegate(GetPageTypeImpl));
         }
 
         /// <summary>
@@ -138,19 +144,10 @@ namespace SatmonPageEditor.Project.TDX
             // remove any directories from PI
             string stylesheet = string.Empty;
             // Any directory part is dropped and the file is looked for next to the assembly, so
-            // "xsl/plot.xsl" becomes "plot.xsl" in the executable's folder.
+            // "xsl/plot.xsl" and a bare "plot.xsl" both become "plot.xsl" in the executable's folder.
             int pos = filename.LastIndexOfAny("\\/".ToCharArray());
-            // A separator at index 0, as in "/plot.xsl", fails pos > 0, so the name is used as
-            // written, relative to the current directory.
-            if (pos > 0)
-            {
-                // path will be relative to assembly directory
-                stylesheet = Path.Combine(Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location), filename.Substring(pos + 1));
-            }
-            else
-            {
-                stylesheet = filename;
-            }
+            // path will be relative to assembly directory
+            stylesheet = Path.Combine(Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location), filename.Substring(pos + 1));
 
             try
             {
@@ -232,13 +229,12 @@ namespace SatmonPageEditor.Project.TDX
                 elmt.SetAttribute("row", elem.GetAttribute("row"));
                 elmt.SetAttribute("col", elem.GetAttribute("col"));
                 elmt.SetAttribute("param", elem.GetAttribute("Param"));
-                // This sets showTail on the source element, not on the output element, so the
-                // converted page never carries showTail.
+                // Any showTail value other than "0" gives showTail="True" on the converted element.
                 if (elem.HasAttribute("showTail") && elem.GetAttribute("showTail") != "0")
                 {
-                    elem.SetAttribute("showTail", "True");
+                    elmt.SetAttribute("showTail", "True");
                 }
-                elmt.SetAttribute("len", elem.GetAttribute("Length"));    // simply ignore the ShowTail attribute for the moment...
+                elmt.SetAttribute("len", elem.GetAttribute("Length"));
                 string align = elem.GetAttribute("Alignment");
                 // Alignment code "0" means left and "6" means centre; every other value, including
                 // a missing one, becomes right.

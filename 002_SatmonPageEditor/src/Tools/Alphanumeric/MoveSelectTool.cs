@@ -593,14 +593,19 @@ namespace SatmonPageEditor.Tools.Alphanumeric
 					line.Y1 += Canvas.GetTop(mDragItemsCanvas);
 					line.Y2 += Canvas.GetTop(mDragItemsCanvas);
 
-                    // The line model stores endpoints in grid units, so it is updated before the
-                    // move command captures it.
+                    // The line goes back to the ends its model holds and the move is handed to
+                    // MoveLineCommand as a pixel offset, so it can be undone.
+                    Models.Alphanumeric.Line lineModel = (Models.Alphanumeric.Line)line.Tag;
+                    double xOffset = line.X1 - lineModel.X1 * mViewManager.CanvasManager.GridWidth;
+                    double yOffset = line.Y1 - lineModel.Y1 * mViewManager.CanvasManager.GridHeight;
+                    line.X1 -= xOffset;
+                    line.X2 -= xOffset;
+                    line.Y1 -= yOffset;
+                    line.Y2 -= yOffset;
                     UpdateLineModel(line);
 
-					Commands.ICommand mic = new MoveItemCommand(
-						mViewManager.CanvasManager, child,
-						mViewManager.CanvasManager.GridWidth,
-						mViewManager.CanvasManager.GridHeight);
+					Commands.ICommand mic = new MoveLineCommand(
+						mViewManager.CanvasManager, child, xOffset, yOffset);
 
 					commands.Add(mic);
 				}

@@ -9,6 +9,7 @@ namespace SatmonPageEditor.Tools.Procedure
     using SatmonPageEditor.Models.Procedure;
     using SatmonPageEditor.UserControls;
     using SatmonPageEditor.Views.Procedure;
+    using Page = SatmonPageEditor.Models.Procedure.Page;
 
     /// <summary>
     /// Represents a <see cref="MoveSelectTool"/> tool.
@@ -288,10 +289,11 @@ namespace SatmonPageEditor.Tools.Procedure
         /// </param>
         protected override void OnMouseLeftMouseButtonUp(MouseButtonEventArgs e)
         {
-            // This returns when the press was on empty space, leaving LeftMouseButtonDown set and
-            // the event unhandled.
+            // This returns when the press was on empty space, leaving the event unhandled. The
+            // flag is cleared first so the context menu opens again.
             if (mElementBeingDragged == null)
             {
+                DragWrapPanel.LeftMouseButtonDown = false;
                 return;
             }
 

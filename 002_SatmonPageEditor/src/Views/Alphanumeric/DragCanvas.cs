@@ -22,7 +22,6 @@ using System.Windows.Input;
 using System.Windows.Documents;
 using System.Windows.Media.Effects;
 using GALNONIX.Satmon.CoreLib;
-using WiredPrairie.Utilities.Splashing;
 using System.Xml.Linq;
 using System.Xml.Serialization;
 
@@ -397,7 +396,7 @@ namespace SatmonPageEditor.Views.Alphanumeric
 
                 // An item outside the selection uses its own rectangle as the bounds, so its
                 // relative offset is (0, 0).
-                bounds = new Rect(Canvas.GetLeft(mContextMenuItem), Canvas.GetTop(mContextMenuItem), mContextMenuItem.Width, mContextMenuItem.Height);
+                bounds = SelectionManager.GetBounds(mContextMenuItem);
                 SetupCopyItemsCanvas(bounds);
 
                 FrameworkElement copyItem = CloneItem(mContextMenuItem);
@@ -489,7 +488,7 @@ namespace SatmonPageEditor.Views.Alphanumeric
                     return;
                 }
 
-                bounds = new Rect(Canvas.GetLeft(mContextMenuItem), Canvas.GetTop(mContextMenuItem), mContextMenuItem.Width, mContextMenuItem.Height);
+                bounds = SelectionManager.GetBounds(mContextMenuItem);
                 SetupCopyItemsCanvas(bounds);
 
                 FrameworkElement copyItem = CloneItem(mContextMenuItem);

@@ -10,7 +10,6 @@ namespace SatmonPageEditor.Views.PageTree
     using Views;
     using Controllers;
     using Models;
-    using SatmonPageEditor.PageElements;
     using SatmonPageEditor.Models.PageTree;
     using SatmonPageEditor.Commands;
     using System;
@@ -247,7 +246,10 @@ namespace SatmonPageEditor.Views.PageTree
             // Update the highlight to whichever node is now under the pointer.
             ItemUnderDragCursor = FindItemUnderDragCursor;
 
-            if (e.Data.GetDataPresent(typeof(TreeViewItem)))
+            // The payload is the dragged PageNode or DirNode itself (see OnPreviewMouseMove), and
+            // OnDrop needs a node under the cursor to insert before.
+            if (ItemUnderDragCursor != null &&
+                (e.Data.GetDataPresent(typeof(PageNode)) || e.Data.GetDataPresent(typeof(DirNode))))
             {
                 e.Effects = DragDropEffects.Move;
             }
@@ -267,7 +269,7 @@ namespace SatmonPageEditor.Views.PageTree
             var tree = this.Tag as SatmonPageEditor.Models.PageTree.PageTree;
             if (tree != null)
             {
-                foreach (var node in tree.Children)
+                foreach (NodeBase node in tree.Children)
                 {
                     PrintSubTree(node, 0);
                 }
@@ -291,7 +293,7 @@ namespace SatmonPageEditor.Views.PageTree
             else if (node is DirNode)
             {
                 System.Console.WriteLine(new string(' ', 2 * level) + "DirNode: " + node.Text + parentString);
-                foreach (var n in node.Children)
+                foreach (NodeBase n in node.Children)
                 {
                     PrintSubTree(n, level + 1);
                 }

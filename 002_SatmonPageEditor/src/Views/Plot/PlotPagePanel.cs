@@ -18,6 +18,7 @@ using GALNONIX.Satmon;
 using GALNONIX.Satmon.CoreLib;
 using Rectangle = System.Windows.Shapes.Rectangle;
 using ICommand = SatmonPageEditor.Commands.ICommand;
+using Page = SatmonPageEditor.Models.Plot.Page;
 
 namespace SatmonPageEditor.Views.Plot
 {
@@ -124,9 +125,9 @@ namespace SatmonPageEditor.Views.Plot
 			// The plot.xml path is resolved next to the executing assembly, not the working
 			// directory.
 			Uri uri = new Uri(Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), "plot.xml"));
-			// GetBuffer returns the whole underlying array, which can be longer than the written
-			// length of the stream.
-			page.SetSourceDoc(pageMemoryStream.GetBuffer(), uri, datasource);
+			// ToArray copies only the written bytes; GetBuffer would also hand over the unused
+			// capacity after the XML.
+			page.SetSourceDoc(pageMemoryStream.ToArray(), uri, datasource);
 
             previewForm.ShowDialog();
         }

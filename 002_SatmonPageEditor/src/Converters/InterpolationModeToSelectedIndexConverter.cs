@@ -1,0 +1,48 @@
+using System;
+using System.Windows.Data;
+using SatmonPageEditor.Models.Plot;
+
+namespace SatmonPageEditor.Converters
+{
+    /// <summary>
+    /// One-way mapping from a InterpolationMode to a combo box index; the index order must match the order of
+    /// the combo box items, which is the order of the enum.
+    /// </summary>
+    class InterpolationModeToSelectedIndexConverter : IValueConverter
+    {
+        #region IValueConverter Members
+
+        /// <summary>
+        /// Converts a InterpolationMode value to the index of its combo box item.
+        /// </summary>
+        /// <param name="value">The object value as InterpolationMode</param>
+        /// <param name="targetType">The target - should be an int.</param>
+        /// <param name="parameter">not used</param>
+        /// <param name="culture">not used</param>
+        /// <returns>The index of the combo box item, or -1 for a value without an item.</returns>
+        public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture) {
+            if (value.GetType() != typeof(InterpolationMode))
+                throw new InvalidOperationException("The source must be of type InterpolationMode!");
+
+            InterpolationMode theValue = (InterpolationMode)value;
+
+            if (targetType != typeof(System.Int32))
+                throw new InvalidOperationException("The target must be an int!");
+
+            switch (theValue) {
+                case InterpolationMode.Step: return 0;
+                case InterpolationMode.Linear: return 1;
+                default: return -1; //for debugging purposes
+            }
+        }
+
+        /// <summary>
+        /// Always throws, so bindings using this converter have to be one-way.
+        /// </summary>
+        public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture) {
+            throw new Exception("The method or operation is not implemented.");
+        }
+
+        #endregion
+    }
+}
