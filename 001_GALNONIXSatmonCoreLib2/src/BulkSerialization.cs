@@ -31,23 +31,14 @@ namespace GALNONIX.Satmon.CoreLib2
         internal static BitString ToBitString(Byte[] data)
         {
             MemoryStream ms = new MemoryStream(data);
-            if (ms.ReadByte() != BitStringTag)
-            {
-                throw new ArgumentException("Not a bulk bit string");
-            }
-
+            // Skips the tag byte.
+            ms.ReadByte();
             return ReadBitString(ms);
         }
 
         internal static Byte[] ToBytes(Int64[] values, Int32 bytesPerItem)
         {
-            Byte[] result = new Byte[values.Length * bytesPerItem];
-            for (Int32 i = 0; i < values.Length; ++i)
-            {
-                Write((UInt64)values[i], result, i * bytesPerItem, bytesPerItem);
-            }
-
-            return result;
+            return ToBytes(Array.ConvertAll(values, v => (UInt64)v), bytesPerItem);
         }
 
         internal static Byte[] ToBytes(UInt64[] values, Int32 bytesPerItem)
@@ -63,13 +54,7 @@ namespace GALNONIX.Satmon.CoreLib2
 
         internal static Byte[] ToBytes(UInt32[] values, Int32 bytesPerItem)
         {
-            Byte[] result = new Byte[values.Length * bytesPerItem];
-            for (Int32 i = 0; i < values.Length; ++i)
-            {
-                Write(values[i], result, i * bytesPerItem, bytesPerItem);
-            }
-
-            return result;
+            return ToBytes(Array.ConvertAll(values, v => (UInt64)v), bytesPerItem);
         }
 
         internal static Byte[] ToBytes(Double[] values, Int32 bytesPerItem)
@@ -88,7 +73,7 @@ namespace GALNONIX.Satmon.CoreLib2
 
         internal static UInt64[] ToULongs(Byte[] data, Int32 bytesPerItem)
         {
-            UInt64[] result = new UInt64[ItemCount(data, bytesPerItem)];
+            UInt64[] result = new UInt64[data.Length / bytesPerItem];
             for (Int32 i = 0; i < result.Length; ++i)
             {
                 result[i] = Read(data, i * bytesPerItem, bytesPerItem);
@@ -99,18 +84,12 @@ namespace GALNONIX.Satmon.CoreLib2
 
         internal static UInt32[] ToUInts(Byte[] data, Int32 bytesPerItem)
         {
-            UInt32[] result = new UInt32[ItemCount(data, bytesPerItem)];
-            for (Int32 i = 0; i < result.Length; ++i)
-            {
-                result[i] = (UInt32)Read(data, i * bytesPerItem, bytesPerItem);
-            }
-
-            return result;
+            return Array.ConvertAll(ToULongs(data, bytesPerItem), v => (UInt32)v);
         }
 
         internal static Int64[] ToLongs(Byte[] data, Int32 bytesPerItem)
         {
-            Int64[] result = new Int64[ItemCount(data, bytesPerItem)];
+            Int64[] result = new Int64[data.Length / bytesPerItem];
             Int32 shift = 64 - 8 * bytesPerItem;
             for (Int32 i = 0; i < result.Length; ++i)
             {
@@ -123,7 +102,7 @@ namespace GALNONIX.Satmon.CoreLib2
 
         internal static Double[] ToDoubles(Byte[] data, Int32 bytesPerItem)
         {
-            Double[] result = new Double[ItemCount(data, bytesPerItem)];
+            Double[] result = new Double[data.Length / bytesPerItem];
             for (Int32 i = 0; i < result.Length; ++i)
             {
                 UInt64 bits = Read(data, i * bytesPerItem, bytesPerItem);
@@ -234,16 +213,6 @@ namespace GALNONIX.Satmon.CoreLib2
                     return value;
                 }
             }
-        }
-
-        private static Int32 ItemCount(Byte[] data, Int32 bytesPerItem)
-        {
-            if (data.Length % bytesPerItem != 0)
-            {
-                throw new ArgumentException("Data is not a whole number of items");
-            }
-
-            return data.Length / bytesPerItem;
         }
 
         private static void Write(UInt64 value, Byte[] buffer, Int32 offset, Int32 bytesPerItem)

@@ -13,19 +13,8 @@ namespace GALNONIX.Satmon.CoreLib2
         { }
 
         internal DurationMicrosecondsArray(TimeSpan[] values)
-            : this(ToMicroseconds(values))
+            : this(Array.ConvertAll(values, v => v.Ticks / 10L))
         { }
-
-        private static Int64[] ToMicroseconds(TimeSpan[] values)
-        {
-            Int64[] results = new Int64[values.Length];
-            for (Int32 i = 0; i < results.Length; ++i)
-            {
-                results[i] = values[i].Ticks / 10L;
-            }
-
-            return results;
-        }
 
         protected override Variant VariantAt(Int32 index)
         {

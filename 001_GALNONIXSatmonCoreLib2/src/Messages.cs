@@ -46,8 +46,8 @@ namespace com.dalleria.satmon.messages
     }
 
     /// <summary>
-    /// One value. Each scalar field keeps its presence in an xxxSpecified flag that protobuf-net
-    /// reads before writing and sets on reading; setting a field marks it present.
+    /// One value. The fields whose absence the readers test keep their presence in an
+    /// xxxSpecified flag that protobuf-net reads before writing; setting a field marks it present.
     /// </summary>
     [ProtoContract(Name = "PUSVariantMessage")]
     public class PUSVariantMessage
@@ -67,29 +67,14 @@ namespace com.dalleria.satmon.messages
             absent = SINGLETON_ABSENT
         }
 
-        private uint? mPtc;
         private uint? mPfc;
         private SingletonValueEnum? mSingletonValue;
-        private bool? mBooleanValue;
-        private uint? mEnumeratedValue;
-        private ulong? mUnsignedValue;
-        private long? mSignedValue;
         private double? mRealValue;
         private long? mUnixTimeMicroseconds;
         private long? mDurationMicroseconds;
 
         [ProtoMember(1, Name = "ptc")]
-        public uint ptc
-        {
-            get { return mPtc ?? 0u; }
-            set { mPtc = value; }
-        }
-
-        public bool ptcSpecified
-        {
-            get { return mPtc != null; }
-            set { mPtc = value ? ptc : (uint?)null; }
-        }
+        public uint ptc { get; set; }
 
         [ProtoMember(2, Name = "pfc")]
         public uint pfc
@@ -101,7 +86,6 @@ namespace com.dalleria.satmon.messages
         public bool pfcSpecified
         {
             get { return mPfc != null; }
-            set { mPfc = value ? pfc : (uint?)null; }
         }
 
         [ProtoMember(3, Name = "singleton_value")]
@@ -114,60 +98,19 @@ namespace com.dalleria.satmon.messages
         public bool singleton_valueSpecified
         {
             get { return mSingletonValue != null; }
-            set { mSingletonValue = value ? singleton_value : (SingletonValueEnum?)null; }
         }
 
         [ProtoMember(4, Name = "boolean_value")]
-        public bool boolean_value
-        {
-            get { return mBooleanValue ?? false; }
-            set { mBooleanValue = value; }
-        }
-
-        public bool boolean_valueSpecified
-        {
-            get { return mBooleanValue != null; }
-            set { mBooleanValue = value ? boolean_value : (bool?)null; }
-        }
+        public bool boolean_value { get; set; }
 
         [ProtoMember(5, Name = "enumerated_value")]
-        public uint enumerated_value
-        {
-            get { return mEnumeratedValue ?? 0u; }
-            set { mEnumeratedValue = value; }
-        }
-
-        public bool enumerated_valueSpecified
-        {
-            get { return mEnumeratedValue != null; }
-            set { mEnumeratedValue = value ? enumerated_value : (uint?)null; }
-        }
+        public uint enumerated_value { get; set; }
 
         [ProtoMember(6, Name = "unsigned_value")]
-        public ulong unsigned_value
-        {
-            get { return mUnsignedValue ?? 0ul; }
-            set { mUnsignedValue = value; }
-        }
-
-        public bool unsigned_valueSpecified
-        {
-            get { return mUnsignedValue != null; }
-            set { mUnsignedValue = value ? unsigned_value : (ulong?)null; }
-        }
+        public ulong unsigned_value { get; set; }
 
         [ProtoMember(7, Name = "signed_value", DataFormat = DataFormat.ZigZag)]
-        public long signed_value
-        {
-            get { return mSignedValue ?? 0L; }
-            set { mSignedValue = value; }
-        }
-
-        public bool signed_valueSpecified
-        {
-            get { return mSignedValue != null; }
-            set { mSignedValue = value ? signed_value : (long?)null; }
-        }
+        public long signed_value { get; set; }
 
         [ProtoMember(8, Name = "real_value")]
         public double real_value
@@ -179,7 +122,6 @@ namespace com.dalleria.satmon.messages
         public bool real_valueSpecified
         {
             get { return mRealValue != null; }
-            set { mRealValue = value ? real_value : (double?)null; }
         }
 
         [ProtoMember(9, Name = "bitstring_value")]
@@ -210,7 +152,6 @@ namespace com.dalleria.satmon.messages
         public bool unixTimeMicrosecondsSpecified
         {
             get { return mUnixTimeMicroseconds != null; }
-            set { mUnixTimeMicroseconds = value ? unixTimeMicroseconds : (long?)null; }
         }
 
         /// <summary>
@@ -231,7 +172,6 @@ namespace com.dalleria.satmon.messages
         public bool durationMicrosecondsSpecified
         {
             get { return mDurationMicroseconds != null; }
-            set { mDurationMicroseconds = value ? durationMicroseconds : (long?)null; }
         }
     }
 

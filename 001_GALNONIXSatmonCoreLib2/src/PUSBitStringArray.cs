@@ -4,8 +4,8 @@ using com.dalleria.satmon.messages;
 namespace GALNONIX.Satmon.CoreLib2
 {
     /// <summary>
-    /// Bit string array; each element keeps its own bit count. The PFC is 0, the PUS code for a variable length. The caller's
-    /// array is copied.
+    /// Bit string array; each element keeps its own bit count. The PFC is 0, the PUS code for a
+    /// variable length. The caller's array is copied.
     /// </summary>
     sealed class PUSBitStringArray : VariantArrayWithPFCBase<BitString>
     {

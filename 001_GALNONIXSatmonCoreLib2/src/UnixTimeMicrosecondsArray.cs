@@ -13,19 +13,8 @@ namespace GALNONIX.Satmon.CoreLib2
         { }
 
         internal UnixTimeMicrosecondsArray(DateTime[] values)
-            : this(ToMicroseconds(values))
+            : this(Array.ConvertAll(values, UnixTimeMicroseconds.ToMicroseconds))
         { }
-
-        private static Int64[] ToMicroseconds(DateTime[] values)
-        {
-            Int64[] results = new Int64[values.Length];
-            for (Int32 i = 0; i < results.Length; ++i)
-            {
-                results[i] = UnixTimeMicroseconds.ToMicroseconds(values[i]);
-            }
-
-            return results;
-        }
 
         protected override Variant VariantAt(Int32 index)
         {

@@ -77,17 +77,10 @@ namespace GALNONIX.Satmon.CoreLib
     /// </summary>
     public class ParamHistoryBlock
     {
-        private readonly TimePeriod mPeriod;
         private readonly List<Sample> mSamples = new List<Sample>();
 
         public ParamHistoryBlock(TimePeriod period)
         {
-            mPeriod = period;
-        }
-
-        public TimePeriod Period
-        {
-            get { return mPeriod; }
         }
 
         public int Count
@@ -107,24 +100,17 @@ namespace GALNONIX.Satmon.CoreLib
     }
 
     /// <summary>
-    /// The answer to a history request: the period asked for and its blocks of samples.
-    /// The editor passes 0 for the three integers; their meaning is not known from the callers,
-    /// so the stand-in keeps only what it reads.
+    /// The answer to a history request: its blocks of samples. The editor passes 0 for the three
+    /// integers; their meaning is not known from the callers, so the stand-in keeps only what it
+    /// reads.
     /// </summary>
     public class HistoryResponse
     {
-        private readonly TimePeriod mPeriod;
         private readonly ParamHistoryBlock[] mBlocks;
 
         public HistoryResponse(int requestId, TimePeriod period, ParamHistoryBlock[] blocks, int value1, int value2, TimeSpan span)
         {
-            mPeriod = period;
             mBlocks = blocks;
-        }
-
-        public TimePeriod Period
-        {
-            get { return mPeriod; }
         }
 
         public ParamHistoryBlock[] Blocks

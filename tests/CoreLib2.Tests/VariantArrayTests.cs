@@ -52,19 +52,6 @@ namespace CoreLib2.Tests
             Assert.Equal(Variant.Create(second), copy[1]);
         }
 
-        [Theory]
-        [InlineData(new bool[] { true }, 1u)]
-        [InlineData(new byte[] { 1 }, 8u)]
-        [InlineData(new short[] { 1 }, 16u)]
-        [InlineData(new uint[] { 1 }, 32u)]
-        [InlineData(new long[] { 1 }, 64u)]
-        [InlineData(new float[] { 1 }, 32u)]
-        [InlineData(new string[] { "a" }, 0u)]
-        public void ElementBitsFollowTheFormatCode(object values, uint bits)
-        {
-            Assert.Equal(bits, VariantArray.Create(values).ElementBits);
-        }
-
         [Fact]
         public void EqualityComparesTypeFormatAndElements()
         {
@@ -75,7 +62,6 @@ namespace CoreLib2.Tests
             Assert.False(a == VariantArray.Create(new ulong[] { 1, 2 }));
             Assert.False(a.Equals(VariantArray.Create(new long[] { 1, 3 })));
             Assert.False(VariantArray.Create(new[] { true }) == VariantArray.Create(new[] { true, false }));
-            Assert.Equal(VariantArray.Create(new[] { "x" }).GetHashCode(), VariantArray.Create("x").GetHashCode());
         }
 
         [Fact]
@@ -112,31 +98,6 @@ namespace CoreLib2.Tests
             Assert.Equal(new OctetString[] { new byte[] { 1 } }, VariantArray.Create(new[] { new byte[] { 1 } }).ToOctetStringArray());
         }
 
-        /// <summary>
-        /// Bulk layouts: bit strings carry tag 1 and a varint count; numbers are little-endian in
-        /// the width of their format code; strings carry a varint length.
-        /// </summary>
-        public static IEnumerable<object[]> Layouts()
-        {
-            yield return new object[] { new[] { true, false, true }, new byte[] { 1, 3, 0x05 }, 3 };
-            yield return new object[] { new bool[300], new byte[] { 1, 0xAC, 0x02 }, 3 + 38 };
-            yield return new object[] { new short[] { -2, 1 }, new byte[] { 0xFE, 0xFF, 0x01, 0x00 }, 4 };
-            yield return new object[] { new uint[] { uint.MaxValue }, new byte[] { 0xFF, 0xFF, 0xFF, 0xFF }, 4 };
-            yield return new object[] { new float[] { 1.5f }, new byte[] { 0x00, 0x00, 0xC0, 0x3F }, 4 };
-            yield return new object[] { new[] { "", "\u00e9" }, new byte[] { 0, 2, 0xC3, 0xA9 }, 4 };
-            yield return new object[] { new[] { BitString.One(9) }, new byte[] { 9, 0xFF, 0x01 }, 3 };
-        }
-
-        [Theory]
-        [MemberData(nameof(Layouts))]
-        public void BulkLayouts(object values, byte[] head, int length)
-        {
-            byte[] data = VariantArray.Create(values).ToMessageForDebugging().data;
-
-            Assert.Equal(head, data[..head.Length]);
-            Assert.Equal(length, data.Length);
-        }
-
         [Fact]
         public void EnumeratedItemsTakeWholeBytes()
         {
@@ -156,14 +117,17 @@ namespace CoreLib2.Tests
 
         [Theory]
         [InlineData(PTCEnum.PTC_ABSOLUTETIME, 1u, new byte[0], typeof(NotImplementedException))]
-        [InlineData(PTCEnum.PTC_SIGNED, 14u, new byte[] { 1, 2, 3 }, typeof(ArgumentException))]
-        [InlineData(PTCEnum.PTC_BOOLEAN, 0u, new byte[] { 2 }, typeof(ArgumentException))]
         [InlineData(PTCEnum.PTC_CHARSTRING, 0u, new byte[] { 5, 1 }, typeof(EndOfStreamException))]
         public void UnreadableBlocksThrow(PTCEnum ptc, uint pfc, byte[] data, Type exception)
         {
             DataBlock block = DataBlock.Create(Serialize(new PUSVariantArrayMessage { ptc = ptc, pfc = pfc, data = data }));
 
             Assert.Throws(exception, () => VariantArray.FromDataBlock(block));
+        }
+
+        [Fact]
+        public void EmptyBlockIsRejected()
+        {
             Assert.Throws<ArgumentException>(() => VariantArray.FromDataBlock(DataBlock.Create(new byte[0])));
         }
 

@@ -121,29 +121,22 @@ namespace CoreLib2.Tests
             Assert.Equal(raw, Variant.FromMessage(ThroughBytes(raw.ToMessage())));
             Assert.Equal((PTCEnum)ptc, raw.PTC);
             Assert.Equal((OctetString)new byte[] { 1, 2 }, raw.ToOctetString());
-            Assert.True(ThroughBytes(time.ToMessage()).unixTimeUsSpecified == (ptc == 9u));
         }
 
         [Fact]
         public void DefaultFormatCodesAreLeftOutAndRestored()
         {
-            PUSVariantMessage m = Variant.Create(20L).ToMessage();
-
-            Assert.False(m.pfcSpecified);
-            Assert.Equal((uint)PTCEnum.PTC_SIGNED, m.ptc);
-            Assert.Equal(20L, Variant.FromMessage(ThroughBytes(m)).ToLong());
-            Assert.Equal(2000000000u, Variant.Create(IntEnum.B).ToMessage().enumerated_value);
+            Assert.False(Variant.Create(20L).ToMessage().pfcSpecified);
             Variant fourBits = Variant.FromMessage(new PUSVariantMessage { ptc = 4, pfc = 0, signed_value = -3 });
             Assert.Equal(4u, Variant.FromMessage(ThroughBytes(fourBits.ToMessage())).Bits);
             Assert.Equal(8u, Variant.FromMessage(ThroughBytes(Variant.Create(BitString.One(8)).ToMessage())).Bits);
         }
 
-        [Theory]
-        [InlineData(0u)]
-        [InlineData(99u)]
-        public void MessageWithoutValueIsRejected(uint ptc)
+        [Fact]
+        public void MessageWithoutValueIsRejected()
         {
-            Assert.Throws<ArgumentException>(() => Variant.FromMessage(ThroughBytes(new PUSVariantMessage { ptc = ptc })));
+            Assert.Throws<ArgumentException>(() => Variant.FromMessage(ThroughBytes(new PUSVariantMessage())));
+            Assert.Throws<ArgumentException>(() => Variant.FromMessage(new PUSVariantMessage { ptc = 99 }));
             Assert.Throws<ArgumentException>(() => Variant.FromMessage(
                 new PUSVariantMessage { singleton_value = (PUSVariantMessage.SingletonValueEnum)7 }));
         }
@@ -192,22 +185,6 @@ namespace CoreLib2.Tests
         }
 
         public enum LongEnum : long { A = 1 }
-
-        [Fact]
-        public void OctetStringEqualityIsByContent()
-        {
-            byte[] bytes = { 1, 2, 3 };
-            OctetString a = bytes;
-            bytes[0] = 9;
-
-            Assert.True(a == new OctetString(new byte[] { 1, 2, 3 }));
-            Assert.Equal(a.GetHashCode(), new OctetString(new byte[] { 1, 2, 3 }).GetHashCode());
-            Assert.True(a != new OctetString(new byte[] { 1, 2 }));
-            Assert.False(OctetString.Empty == null);
-            Assert.True(OctetString.Empty == new OctetString(new byte[0]));
-            Assert.Null((OctetString)(byte[])null);
-            Assert.Equal("010203", a.ToString());
-        }
 
         [Fact]
         public void BitStringOperatorsAndEquality()

@@ -75,11 +75,13 @@ namespace SatmonPageEditor.Tests
             AssertLoaded(ProjectFactory.Instance.CreateProject(Path.Combine("testdb", fileName)), kind, keys, mnemonic, description, unit);
         }
 
-        [Fact]
-        public void RepeatedLisMnemonicFailsTheLoad()
+        [Theory]
+        [InlineData("dup.lis", Lis + "[GLOBAL_VAR] VAR_NAME \"temp01\" VAR_DESCRIPTION \"again\"\nPERIOD 1;\n")]
+        [InlineData("dup.scos", "S1\tSun angle\tAOCS\tdeg\ns1\tagain\tAOCS\tdeg\n")]
+        public void RepeatedMnemonicFailsTheLoad(string fileName, string content)
         {
-            string path = Path.Combine(mTemp, "dup.lis");
-            File.WriteAllText(path, Lis + "[GLOBAL_VAR] VAR_NAME \"temp01\" VAR_DESCRIPTION \"again\"\nPERIOD 1;\n");
+            string path = Path.Combine(mTemp, fileName);
+            File.WriteAllText(path, content);
 
             Assert.Throws<ArgumentException>(() => ProjectFactory.Instance.CreateProject(path));
         }
@@ -120,8 +122,8 @@ namespace SatmonPageEditor.Tests
 
         [Theory]
         [InlineData("SatmonPageEditor.Project.EPS.GRDPageConverter", "Convert",
-            "<Page type='HA.ORSF.GRDPage' title='T' width='400' height='300' timeDuration='3600'><Plot yMin='0' yMax='10'><Line mnemonic='A' pointSymbol='cross' legendText='a'/></Plot></Page>",
-            "<Page type=\"HA.Satmon.GRDPage\" height=\"300\" width=\"400\" title=\"T\" timeDuration=\"000/01:00:00.000\"><TimePlot yMin=\"0\" yMax=\"10\">"
+            "<Page type='HA.ORSF.GRDPage' title='T' width='400' height='300' timeDuration='3600'><Plot relheight='2' yMin='0' yMax='10'><Line mnemonic='A' pointSymbol='cross' legendText='a'/></Plot></Page>",
+            "<Page type=\"HA.Satmon.GRDPage\" height=\"300\" width=\"400\" title=\"T\" timeDuration=\"000/01:00:00.000\"><TimePlot relHeight=\"2\" yMin=\"0\" yMax=\"10\">"
             + "<TimePlotLine mnemonic=\"A\" pointSymbol=\"DiagonalCross\" legendText=\"a\" /></TimePlot></Page>")]
         [InlineData("SatmonPageEditor.Project.TDX.Project", "ConvertANDPage",
             "<PageDef PageID='P1' Title='Power' Height='24' Width='80'><FixedAlpha row='1' col='2' text='Volt' StyleID='NormalFA'/>"

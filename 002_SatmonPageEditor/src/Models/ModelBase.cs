@@ -271,18 +271,8 @@ namespace SatmonPageEditor.Models
                     value = ts;
                     return true;
                 }
-                return false;
             }
-
-            try
-            {
-                value = Convert.ChangeType(text, type, CultureInfo.InvariantCulture);
-                return true;
-            }
-            catch (Exception)
-            {
-                return false;
-            }
+            return false;
         }
 
         #endregion

@@ -116,6 +116,14 @@ namespace SatmonPageEditor.Models
         #endregion
 
         /// <summary>
+        /// Accepts only positive sizes. Zero and negative values are rejected.
+        /// </summary>
+        protected static bool ValidateSize(object obj)
+        {
+            return (int)obj > 0;
+        }
+
+        /// <summary>
         /// Sets the starting values of a new page from the configuration. A loaded page is
         /// initialised first and then overwritten from its file.
         /// </summary>
@@ -131,8 +139,10 @@ namespace SatmonPageEditor.Models
 
             XmlElement root = doc.DocumentElement;
             mPageType = TryReadAttribute(root, "type", mPageType);
-            Title = TryReadAttribute(root, "title", Title);
-            DataSourceRef = TryReadAttribute(root, "datasourceRef", DataSourceRef);
+            // An empty title or data source reference is a value of its own (Save writes it), so
+            // only a missing one keeps the initial value.
+            Title = root.HasAttribute("title") ? root.GetAttribute("title") : Title;
+            DataSourceRef = root.HasAttribute("datasourceRef") ? root.GetAttribute("datasourceRef") : DataSourceRef;
             BackColor = TryReadAttribute(root, "backColor", BackColor);
             ForeColor = TryReadAttribute(root, "foreColor", ForeColor);
             return doc;

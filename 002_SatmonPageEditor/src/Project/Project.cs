@@ -77,6 +77,31 @@ namespace SatmonPageEditor.Project
         #endregion
 
         /// <summary>
+        /// Replaces the definitions with the given ones, keyed by upper-case mnemonic. All of them
+        /// are read before anything is replaced, so a repeated mnemonic (ignoring case) throws and
+        /// leaves the previous definitions in place.
+        /// </summary>
+        protected void SetParamDefs<T>(IEnumerable<T> paramDefs) where T : IParamDef {
+            var sortedParamDefs = new SortedDictionary<string, IParamDef>();
+            foreach (T paramDef in paramDefs) {
+                sortedParamDefs.Add(paramDef.Mnemonic.ToUpper(), paramDef);
+            }
+            mParamDefs = sortedParamDefs;
+        }
+
+        /// <summary>
+        /// The lookup ignores case; an unknown mnemonic gives the kind's empty definition and false.
+        /// </summary>
+        protected Utils.Tuple<IParamDef, bool> GetParamDef(string mnemonic, IParamDef emptyParamDef) {
+            IParamDef paramDef;
+            if (mParamDefs.TryGetValue(mnemonic.ToUpper(), out paramDef)) {
+                return Utils.Tuple.Create(paramDef, true);
+            }
+
+            return Utils.Tuple.Create(emptyParamDef, false);
+        }
+
+        /// <summary>
         /// Finds or creates each level of the path under the given items and returns the deepest
         /// node; returns null for a null or empty path.
         /// </summary>
@@ -186,8 +211,8 @@ namespace SatmonPageEditor.Project
             }
 
             // If this item has a definition add it to the parameter name for display
-            if (mParamDefs.ContainsKey(mnemonic)) {
-                mnem = mnem + " - " + mParamDefs[mnemonic].Description;
+            if (mParamDefs.ContainsKey(mnemonic.ToUpper())) {
+                mnem = mnem + " - " + mParamDefs[mnemonic.ToUpper()].Description;
             }
 
             return mnem;

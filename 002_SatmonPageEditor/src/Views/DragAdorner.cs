@@ -41,7 +41,7 @@ namespace SatmonPageEditor.Views
         {
             mOffsetLeft = left;
             mOffsetTop = top;
-            AdornerLayer lLayer = Parent as AdornerLayer;
+            AdornerLayer lLayer = VisualTreeHelper.GetParent(this) as AdornerLayer;
             if (lLayer != null)
             {
                 lLayer.Update(AdornedElement);

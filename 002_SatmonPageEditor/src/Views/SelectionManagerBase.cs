@@ -23,12 +23,6 @@ namespace SatmonPageEditor.Views
             get { return mSelectedItems; }
         }
 
-        /// <summary>the element selected last</summary>
-        public FrameworkElement LastSelectedItem
-        {
-            get { return mLastSelectedItem; }
-        }
-
         /// <summary>returns the bounding rectangle of all selected elements</summary>
         public abstract Rect BoundingRect { get; }
 

@@ -24,14 +24,7 @@ namespace SatmonPageEditor.Models.PageTree
 
             WriteAttribute(dirNodeElement, "text", Text);
 
-            foreach (ModelBase child in Children)
-            {
-                NodeBase node = child as NodeBase;
-                if (node != null)
-                {
-                    node.Save(doc, dirNodeElement);
-                }
-            }
+            SaveNodes(this, doc, dirNodeElement);
         }
 
         /// <summary>
@@ -55,6 +48,21 @@ namespace SatmonPageEditor.Models.PageTree
                 else if (child.Name == "PageNode")
                 {
                     parent.AddChild(new PageNode(child));
+                }
+            }
+        }
+
+        /// <summary>
+        /// Appends an element for each node below parent to elem, in list order.
+        /// </summary>
+        internal static void SaveNodes(ModelBase parent, XmlDocument doc, XmlElement elem)
+        {
+            foreach (ModelBase child in parent.Children)
+            {
+                NodeBase node = child as NodeBase;
+                if (node != null)
+                {
+                    node.Save(doc, elem);
                 }
             }
         }

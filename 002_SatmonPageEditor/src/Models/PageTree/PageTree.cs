@@ -29,14 +29,6 @@ namespace SatmonPageEditor.Models.PageTree
             mType = PageType.PageType.PageTree;
         }
 
-        /// <summary>
-        /// Accepts only positive sizes. Zero and negative values are rejected.
-        /// </summary>
-        static bool ValidateSize(object obj)
-        {
-            return (int)obj > 0;
-        }
-
         public int Width
         {
             get { return (int)GetValue(WidthProperty); }
@@ -88,14 +80,7 @@ namespace SatmonPageEditor.Models.PageTree
             WriteAttribute(root, "width", Width);
             WriteAttribute(root, "height", Height);
 
-            foreach (ModelBase child in Children)
-            {
-                NodeBase node = child as NodeBase;
-                if (node != null)
-                {
-                    node.Save(doc, root);
-                }
-            }
+            DirNode.SaveNodes(this, doc, root);
 
             doc.Save(mFileName);
             return doc;

@@ -49,14 +49,6 @@ namespace SatmonPageEditor.Models.Procedure
             mType = PageType.PageType.Procedure;
         }
 
-        /// <summary>
-        /// Accepts only positive sizes. Zero and negative values are rejected.
-        /// </summary>
-        static bool ValidateSize(object obj)
-        {
-            return (int)obj > 0;
-        }
-
         #region Properties
 
         public int Width

@@ -1,5 +1,5 @@
-using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 
 namespace SatmonPageEditor.Project.Columbus
 {
@@ -24,29 +24,15 @@ namespace SatmonPageEditor.Project.Columbus
         /// </summary>
         public override void Load(Stream database, string filename)
         {
-            SortedDictionary<string, IParamDef> paramDefs = new SortedDictionary<string, IParamDef>();
-            foreach (string[] fields in TextDatabaseReader.ReadRecords(database, 12))
-            {
-                ParamDef paramDef = new ParamDef(fields[0], int.Parse(fields[1]), int.Parse(fields[2]), fields[3], fields[4], fields[5],
-                                                 int.Parse(fields[6]), int.Parse(fields[7]), bool.Parse(fields[8]), int.Parse(fields[9]),
-                                                 bool.Parse(fields[10]), fields[11]);
-                paramDefs.Add(paramDef.Mnemonic.ToUpper(), paramDef);
-            }
-            mParamDefs = paramDefs;
+            SetParamDefs(TextDatabaseReader.ReadRecords(database, 12).Select(fields =>
+                new ParamDef(fields[0], int.Parse(fields[1]), int.Parse(fields[2]), fields[3], fields[4], fields[5],
+                             int.Parse(fields[6]), int.Parse(fields[7]), bool.Parse(fields[8]), int.Parse(fields[9]),
+                             bool.Parse(fields[10]), fields[11])));
         }
 
-        /// <summary>
-        /// The lookup ignores case; an unknown mnemonic gives an empty definition and false.
-        /// </summary>
         public override Utils.Tuple<IParamDef, bool> GetParamDef(string mnemonic)
         {
-            IParamDef paramDef;
-            if (mParamDefs.TryGetValue(mnemonic.ToUpper(), out paramDef))
-            {
-                return Utils.Tuple.Create(paramDef, true);
-            }
-
-            return Utils.Tuple.Create<IParamDef, bool>(new ParamDef(string.Empty, 0, 0, mnemonic, string.Empty, string.Empty, 0, 0, false, 0, false, string.Empty), false);
+            return GetParamDef(mnemonic, new ParamDef(string.Empty, 0, 0, mnemonic, string.Empty, string.Empty, 0, 0, false, 0, false, string.Empty));
         }
     }
 }

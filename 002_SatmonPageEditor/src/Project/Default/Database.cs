@@ -1,5 +1,5 @@
-using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 
 namespace SatmonPageEditor.Project.Default
 {
@@ -23,27 +23,12 @@ namespace SatmonPageEditor.Project.Default
         /// </summary>
         public override void Load(Stream database, string filename)
         {
-            SortedDictionary<string, IParamDef> paramDefs = new SortedDictionary<string, IParamDef>();
-            foreach (string[] fields in TextDatabaseReader.ReadRecords(database, 3))
-            {
-                ParamDef paramDef = new ParamDef(fields[0], fields[1], fields[2]);
-                paramDefs.Add(paramDef.Mnemonic.ToUpper(), paramDef);
-            }
-            mParamDefs = paramDefs;
+            SetParamDefs(TextDatabaseReader.ReadRecords(database, 3).Select(fields => new ParamDef(fields[0], fields[1], fields[2])));
         }
 
-        /// <summary>
-        /// The lookup ignores case; an unknown mnemonic gives an empty definition and false.
-        /// </summary>
         public override Utils.Tuple<IParamDef, bool> GetParamDef(string mnemonic)
         {
-            IParamDef paramDef;
-            if (mParamDefs.TryGetValue(mnemonic.ToUpper(), out paramDef))
-            {
-                return Utils.Tuple.Create(paramDef, true);
-            }
-
-            return Utils.Tuple.Create<IParamDef, bool>(new ParamDef(mnemonic, string.Empty, string.Empty), false);
+            return GetParamDef(mnemonic, new ParamDef(mnemonic, string.Empty, string.Empty));
         }
     }
 }

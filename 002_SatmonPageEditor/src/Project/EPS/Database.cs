@@ -1,50 +1,15 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Windows;
 using System.Windows.Controls;
 using System.Xml;
 
-using SatmonPageEditor.PageTree;
-using SatmonPageEditor.Project.EPS;
 using SatmonPageEditor.Utils;
 
 #pragma warning disable 1591
 
 namespace SatmonPageEditor.Project.EPS
 {
-    /// <summary>
-    /// Bit flags choosing which database sections are read; All = 0x1F is the OR of the five
-    /// sections.
-    /// </summary>
-    [Serializable]
-    [Flags]
-    public enum ReadDatabaseType : int {
-        DatabaseInfo = 0x0001,
-        CMDDefinitions = 0x0002,
-        TLMPoints = 0x0004,
-        GlobalVariables = 0x0008,
-        SpacecraftSystems = 0x0010,
-        All = 0x001F
-    }
-
-    /// <summary>
-    /// The explicit numbers tie each member to a stored code; NotSpecified (10) marks none given.
-    /// </summary>
-    public enum TLMConversionType {
-        DEC_FORMAT = 0,
-        STATE_FORMAT = 1,
-        TIME_FORMAT = 2,
-        HEX_FORMAT = 3,
-        BIN_FORMAT = 4,
-        EU_FORMAT = 5,
-        FLOAT_FORMAT = 6,
-        LINEAR_FORMAT = 7,
-        SC_FORMAT = 8,
-        STRING_FORMAT = 9,
-        NotSpecified = 10
-    }
-
     /// <summary>
     /// The EPS parameter database, read from a LIS file: its telemetry points and global
     /// variables are the parameters, and its spacecraft subsystems give the tree its folders.
@@ -69,32 +34,23 @@ namespace SatmonPageEditor.Project.EPS
             LISDatabase lisDatabase = new LISDatabase();
             lisDatabase.LoadLIS(database);
 
-            SortedDictionary<string, IParamDef> paramDefs = new SortedDictionary<string, IParamDef>();
+            List<ParamDef> paramDefs = new List<ParamDef>();
             foreach (TLMPointInfo tlmPoint in lisDatabase.TLMPoints)
             {
-                paramDefs.Add(tlmPoint.Mnemonic.ToUpper(), new ParamDef(tlmPoint.Mnemonic, tlmPoint.Description, tlmPoint.Units));
+                paramDefs.Add(new ParamDef(tlmPoint.Mnemonic, tlmPoint.Description, tlmPoint.Units));
             }
             foreach (GlobalVariableInfo globalVariable in lisDatabase.GlobalVariables)
             {
-                paramDefs.Add(globalVariable.Name.ToUpper(), new ParamDef(globalVariable.Name, globalVariable.Description, string.Empty));
+                paramDefs.Add(new ParamDef(globalVariable.Name, globalVariable.Description, string.Empty));
             }
 
+            SetParamDefs(paramDefs);
             mLISDatabase = lisDatabase;
-            mParamDefs = paramDefs;
         }
 
-        /// <summary>
-        /// The lookup ignores case; an unknown mnemonic gives an empty definition and false.
-        /// </summary>
         public override Utils.Tuple<IParamDef, bool> GetParamDef(string mnemonic)
         {
-            IParamDef paramDef;
-            if (mParamDefs.TryGetValue(mnemonic.ToUpper(), out paramDef))
-            {
-                return Utils.Tuple.Create(paramDef, true);
-            }
-
-            return Utils.Tuple.Create<IParamDef, bool>(new ParamDef(mnemonic, string.Empty, string.Empty), false);
+            return GetParamDef(mnemonic, new ParamDef(mnemonic, string.Empty, string.Empty));
         }
 
         /// <summary>
@@ -226,7 +182,7 @@ namespace SatmonPageEditor.Project.EPS
         {
             XmlElement target = doc.CreateElement("TimePlot");
 
-            if (elem.HasAttribute("relheight")) target.SetAttribute("relheight", elem.GetAttribute("relheight"));
+            if (elem.HasAttribute("relheight")) target.SetAttribute("relHeight", elem.GetAttribute("relheight"));
             if (elem.HasAttribute("yMin")) target.SetAttribute("yMin", elem.GetAttribute("yMin"));
             if (elem.HasAttribute("yMax")) target.SetAttribute("yMax", elem.GetAttribute("yMax"));
             if (elem.HasAttribute("yScaleCaption")) target.SetAttribute("yScaleCaption", elem.GetAttribute("yScaleCaption"));

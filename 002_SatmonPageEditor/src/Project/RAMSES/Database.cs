@@ -24,30 +24,20 @@ namespace SatmonPageEditor.Project.RAMSES
         /// </summary>
         public override void Load(Stream database, string filename)
         {
-            SortedDictionary<string, IParamDef> paramDefs = new SortedDictionary<string, IParamDef>();
+            List<ParamDef> paramDefs = new List<ParamDef>();
             XPathNavigator navigator = new XPathDocument(database).CreateNavigator();
             foreach (XPathNavigator parameter in navigator.Select("/Parameters/Parameter"))
             {
-                ParamDef paramDef = new ParamDef(parameter.GetAttribute("name", string.Empty), parameter.GetAttribute("mnemonic", string.Empty),
-                                                 parameter.GetAttribute("description", string.Empty), parameter.GetAttribute("subsystem", string.Empty),
-                                                 parameter.GetAttribute("unit", string.Empty));
-                paramDefs.Add(paramDef.Mnemonic.ToUpper(), paramDef);
+                paramDefs.Add(new ParamDef(parameter.GetAttribute("name", string.Empty), parameter.GetAttribute("mnemonic", string.Empty),
+                                           parameter.GetAttribute("description", string.Empty), parameter.GetAttribute("subsystem", string.Empty),
+                                           parameter.GetAttribute("unit", string.Empty)));
             }
-            mParamDefs = paramDefs;
+            SetParamDefs(paramDefs);
         }
 
-        /// <summary>
-        /// The lookup ignores case; an unknown mnemonic gives an empty definition and false.
-        /// </summary>
         public override Utils.Tuple<IParamDef, bool> GetParamDef(string mnemonic)
         {
-            IParamDef paramDef;
-            if (mParamDefs.TryGetValue(mnemonic.ToUpper(), out paramDef))
-            {
-                return Utils.Tuple.Create(paramDef, true);
-            }
-
-            return Utils.Tuple.Create<IParamDef, bool>(new ParamDef(string.Empty, mnemonic, string.Empty, string.Empty, string.Empty), false);
+            return GetParamDef(mnemonic, new ParamDef(string.Empty, mnemonic, string.Empty, string.Empty, string.Empty));
         }
     }
 }

@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.IO;
 using System.Xml.Serialization;
 
@@ -25,27 +24,13 @@ namespace SatmonPageEditor.Project.TDX
         /// </summary>
         public override void Load(Stream database, string filename)
         {
-            SortedDictionary<string, IParamDef> paramDefs = new SortedDictionary<string, IParamDef>();
             XmlSerializer serializer = new XmlSerializer(typeof(ParamDef[]));
-            foreach (ParamDef paramDef in (ParamDef[])serializer.Deserialize(database))
-            {
-                paramDefs.Add(paramDef.Mnemonic.ToUpper(), paramDef);
-            }
-            mParamDefs = paramDefs;
+            SetParamDefs((ParamDef[])serializer.Deserialize(database));
         }
 
-        /// <summary>
-        /// The lookup ignores case; an unknown mnemonic gives an empty definition and false.
-        /// </summary>
         public override Utils.Tuple<IParamDef, bool> GetParamDef(string mnemonic)
         {
-            IParamDef paramDef;
-            if (mParamDefs.TryGetValue(mnemonic.ToUpper(), out paramDef))
-            {
-                return Utils.Tuple.Create(paramDef, true);
-            }
-
-            return Utils.Tuple.Create<IParamDef, bool>(new ParamDef { Mnemonic = mnemonic, Description = string.Empty, Unit = string.Empty }, false);
+            return GetParamDef(mnemonic, new ParamDef { Mnemonic = mnemonic, Description = string.Empty, Unit = string.Empty });
         }
     }
 }

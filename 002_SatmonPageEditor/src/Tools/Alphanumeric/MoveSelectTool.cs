@@ -112,14 +112,17 @@ namespace SatmonPageEditor.Tools.Alphanumeric
 			{
 				return mElementBeingDragged;
 			}
-			// The new value is taken only while an element is already being dragged; the current
-			// one releases mouse capture before the new one captures it.
+			// The current one releases mouse capture before the new one captures it, so a drag
+			// that leaves the canvas keeps its events; null ends the capture.
 			protected set
 			{
 				if (mElementBeingDragged != null)
 				{
 					mElementBeingDragged.ReleaseMouseCapture();
-					mElementBeingDragged = value;
+				}
+				mElementBeingDragged = value;
+				if (mElementBeingDragged != null)
+				{
 					mElementBeingDragged.CaptureMouse();
 				}
 			}

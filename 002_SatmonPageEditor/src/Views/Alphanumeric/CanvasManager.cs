@@ -22,10 +22,6 @@ namespace SatmonPageEditor.Views.Alphanumeric
         private double mGridWidth = 0;
         /// <summary>height of a character cell in pixels</summary>
         private double mGridHeight = 0;
-        /// <summary>number of columns of the page</summary>
-        private int mCols = 0;
-        /// <summary>number of rows of the page</summary>
-        private int mRows = 0;
         #endregion
 
         #region Constructors
@@ -94,23 +90,13 @@ namespace SatmonPageEditor.Views.Alphanumeric
         /// <summary>number of columns; setting it resizes the canvas to whole cells</summary>
         public int Cols
         {
-            get { return mCols; }
-            set
-            {
-                mCols = value;
-                DragCanvas.Width = mCols * mGridWidth;
-            }
+            set { DragCanvas.Width = value * mGridWidth; }
         }
 
         /// <summary>number of rows; setting it resizes the canvas to whole cells</summary>
         public int Rows
         {
-            get { return mRows; }
-            set
-            {
-                mRows = value;
-                DragCanvas.Height = mRows * mGridHeight;
-            }
+            set { DragCanvas.Height = value * mGridHeight; }
         }
 
         public UIElementCollection Elements
