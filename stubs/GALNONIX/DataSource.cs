@@ -1,7 +1,8 @@
 // Stand-in for the Satmon display runtime's data-source contracts (GALNONIX.Satmon.CoreLib:
 // IDataSource, IParameter, IProject, Project, ISatmonKernel). That runtime is outside code and on
-// no registry. The editor's PlotPreviewDatasource and GeneratedParameter implement the two
-// interfaces; their members here are the ones the GRDPage stand-in calls.
+// no registry. The editor's PlotPreviewDatasource and GeneratedParameter implement IDataSource and
+// IParameter, whose members here are the ones the GRDPage stand-in calls; ISatmonKernel, IProject
+// and Project are here because PlotPreviewDatasource names them.
 using System;
 
 namespace GALNONIX.Satmon.CoreLib

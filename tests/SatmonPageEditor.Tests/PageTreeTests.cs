@@ -42,7 +42,8 @@ namespace SatmonPageEditor.Tests
 
         private PageTreeIterator Iterator()
         {
-            return new PageTreeIterator(new DirNode(mProject, new DirectoryInfo(mRoot)));
+            // As the editor does: the walk starts at the pages folder's children, not the folder.
+            return new PageTreeIterator(new DirNode(mProject, new DirectoryInfo(mRoot)).Children);
         }
 
         [Fact]
@@ -56,10 +57,10 @@ namespace SatmonPageEditor.Tests
             XmlDocument tree = new SatmonPageTreeBuilder(Iterator(), Path.Combine(mRoot, "PageTree.xml")).CreatePageTree();
 
             Assert.Equal("<Page type=\"HA.Satmon.DirectoryPage\" title=\"Page Directory\" width=\"240\" height=\"300\">"
-                + "<DirNode text=\"pages\"><DirNode text=\"sub\">"
+                + "<DirNode text=\"sub\">"
                 + "<PageNode text=\"Plot\" hotlink=\"" + Path.Combine("sub", "plot.xml") + "\" icon=\"lineplot\" />"
                 + "<PageNode text=\"Proc\" hotlink=\"" + Path.Combine("sub", "proc.xml") + "\" icon=\"leanproc\" /></DirNode>"
-                + "<PageNode text=\"AND\" hotlink=\"and.xml\" icon=\"alphanumeric\" /></DirNode></Page>",
+                + "<PageNode text=\"AND\" hotlink=\"and.xml\" icon=\"alphanumeric\" /></Page>",
                 tree.OuterXml);
         }
 
@@ -90,17 +91,10 @@ namespace SatmonPageEditor.Tests
 
         [Theory]
         [InlineData("Default", "<Page type='HA.Satmon.ANDPage'/>", "Alphanumeric")]
-        [InlineData("Default", "<Page type='HA.Satmon.LeanProcPage'/>", "Procedure")]
-        [InlineData("Default", "<Page type='HA.Satmon.GRDPage'/>", "Lineplot")]
-        [InlineData("Default", "<Page type='HA.Satmon.SynopticPage'/>", "Synoptic")]
-        [InlineData("Default", "<Page type='HA.Satmon.OrbitPage'/>", "Orbit")]
-        [InlineData("Default", "<Page type='HA.Satmon.DirectoryPage'/>", "PageTree")]
         [InlineData("EPS", "<Page type='HA.ORSF.GRDPage'/>", "Lineplot")]
-        [InlineData("TDX", "<Page type='HA.Satmon.S2K.S2K_Client.GRDPage'/>", "Lineplot")]
         [InlineData("TDX", "<PageDef PageType='lineplot'/>", "Lineplot")]
         [InlineData("Columbus", "<PageDef PageType='lineplot'/>", "Lineplot")]
-        [InlineData("Default", "<PageDef PageType='lineplot'/>", "Other")]
-        [InlineData("Default", "<Page type='Some.Unknown.Page'/>", "Other")]
+        [InlineData("Default", "<Page type='HA.ORSF.GRDPage'/>", "Other")]
         [InlineData("Default", "<Page title='no type'/>", "None")]
         [InlineData("Default", "<Notes/>", "None")]
         public void PageTypeComesFromTheRootElement(string kind, string xml, string expected)

@@ -37,8 +37,6 @@ namespace SatmonPageEditor.PageType
             Add(new PageTypeDef(PageType.Alphanumeric, "HA.Satmon.ANDPage", "alphanumeric"));
             Add(new PageTypeDef(PageType.Procedure, "HA.Satmon.LeanProcPage", "leanproc"));
             Add(new PageTypeDef(PageType.Lineplot, "HA.Satmon.GRDPage", "lineplot"));
-            Add(new PageTypeDef(PageType.Lineplot, "HA.ORSF.GRDPage", "lineplot"));
-            Add(new PageTypeDef(PageType.Lineplot, "HA.Satmon.S2K.S2K_Client.GRDPage", "lineplot"));
             Add(new PageTypeDef(PageType.Synoptic, "HA.Satmon.SynopticPage", "synoptic"));
             Add(new PageTypeDef(PageType.Orbit, "HA.Satmon.OrbitPage", "orbit"));
             Add(new PageTypeDef(PageType.PageTree, "HA.Satmon.DirectoryPage", "page"));

@@ -77,10 +77,9 @@ namespace SatmonPageEditor.UserControls
 				List<ICommand> commands = new List<ICommand>();
 				foreach (FrameworkElement fe in SelectionManager.SelectedItems)
 				{
-					// Every selected element is cast to ContentControl; elements whose Tag is not
-					// a FixedAlpha are skipped, so a mixed selection only changes the fixed text
-					// items.
-					FixedAlpha selectedFixedAlpha = ((ContentControl)fe).Tag as FixedAlpha;
+					// Elements whose Tag is not a FixedAlpha (lines among them) are skipped, so a
+					// mixed selection only changes the fixed text items.
+					FixedAlpha selectedFixedAlpha = fe.Tag as FixedAlpha;
 					if (selectedFixedAlpha != null)
 					{
 						// The colour is stored on the model as a string, and the button shows it
@@ -108,7 +107,7 @@ namespace SatmonPageEditor.UserControls
 				List<ICommand> commands = new List<ICommand>();
 				foreach (FrameworkElement fe in SelectionManager.SelectedItems)
 				{
-					FixedAlpha selectedFixedAlpha = ((ContentControl)fe).Tag as FixedAlpha;
+					FixedAlpha selectedFixedAlpha = fe.Tag as FixedAlpha;
 					if (selectedFixedAlpha != null)
 					{
 						commands.Add(UpdatePropertyCommandFactory.CreateCommand<string>(selectedFixedAlpha, "BackColor", ColorUtils.ColorToString(color)));
@@ -127,7 +126,7 @@ namespace SatmonPageEditor.UserControls
 				List<ICommand> commands = new List<ICommand>();
 				foreach (FrameworkElement fe in SelectionManager.SelectedItems)
 				{
-					FixedAlpha selectedFixedAlpha = ((ContentControl)fe).Tag as FixedAlpha;
+					FixedAlpha selectedFixedAlpha = fe.Tag as FixedAlpha;
 					if (selectedFixedAlpha != null)
 					{
 						commands.Add(UpdatePropertyCommandFactory.CreateCommand<string>(selectedFixedAlpha, "Text", faText.Text));
@@ -145,7 +144,7 @@ namespace SatmonPageEditor.UserControls
 			List<ICommand> commands = new List<ICommand>();
 			foreach (FrameworkElement fe in SelectionManager.SelectedItems)
 			{
-				FixedAlpha selectedFixedAlpha = ((ContentControl)fe).Tag as FixedAlpha;
+				FixedAlpha selectedFixedAlpha = fe.Tag as FixedAlpha;
 				if (selectedFixedAlpha != null)
 				{
 					commands.Add(UpdatePropertyCommandFactory.CreateCommand<string>(selectedFixedAlpha, "Hotlink", faHotlink.Text));

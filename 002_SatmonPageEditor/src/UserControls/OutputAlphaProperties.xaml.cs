@@ -115,7 +115,7 @@ namespace SatmonPageEditor.UserControls
                 if (length > 0)
                 {
                     List<ICommand> commands = new List<ICommand>();
-                    foreach (ContentControl tb in this.SelectionManager.SelectedItems)
+                    foreach (FrameworkElement tb in this.SelectionManager.SelectedItems)
                     {
                         OutputAlpha oa = tb.Tag as OutputAlpha;
                         if (oa != null)
@@ -136,7 +136,7 @@ namespace SatmonPageEditor.UserControls
         private void oaParamName_LostFocus(object sender, RoutedEventArgs e)
         {
             List<ICommand> commands = new List<ICommand>();
-            foreach (ContentControl tb in this.SelectionManager.SelectedItems)
+            foreach (FrameworkElement tb in this.SelectionManager.SelectedItems)
             {
                 OutputAlpha oa = tb.Tag as OutputAlpha;
                 if (oa != null)
@@ -163,7 +163,7 @@ namespace SatmonPageEditor.UserControls
                 if (precision >= 0)
                 {
                     List<ICommand> commands = new List<ICommand>();
-                    foreach (ContentControl tb in this.SelectionManager.SelectedItems)
+                    foreach (FrameworkElement tb in this.SelectionManager.SelectedItems)
                     {
                         OutputAlpha oa = tb.Tag as OutputAlpha;
                         if (oa != null)
@@ -188,7 +188,7 @@ namespace SatmonPageEditor.UserControls
             if (!mInitialising && !ControllerBase.UndoOrRedoInProgress)
             {
                 List<ICommand> commands = new List<ICommand>();
-                foreach (ContentControl tb in this.SelectionManager.SelectedItems)
+                foreach (FrameworkElement tb in this.SelectionManager.SelectedItems)
                 {
                     OutputAlpha oa = tb.Tag as OutputAlpha;
                     if (oa != null)
@@ -214,7 +214,7 @@ namespace SatmonPageEditor.UserControls
             if (!mInitialising && !ControllerBase.UndoOrRedoInProgress)
             {
                 List<ICommand> commands = new List<ICommand>();
-                foreach (ContentControl tb in this.SelectionManager.SelectedItems)
+                foreach (FrameworkElement tb in this.SelectionManager.SelectedItems)
                 {
                     OutputAlpha oa = tb.Tag as OutputAlpha;
                     if (oa != null)
@@ -237,7 +237,7 @@ namespace SatmonPageEditor.UserControls
             if (!mInitialising && !ControllerBase.UndoOrRedoInProgress)
             {
                 List<ICommand> commands = new List<ICommand>();
-                foreach (ContentControl tb in this.SelectionManager.SelectedItems)
+                foreach (FrameworkElement tb in this.SelectionManager.SelectedItems)
                 {
                     OutputAlpha oa = tb.Tag as OutputAlpha;
                     if (oa != null)
@@ -261,7 +261,7 @@ namespace SatmonPageEditor.UserControls
             if (!mInitialising && !ControllerBase.UndoOrRedoInProgress)
             {
                 List<ICommand> commands = new List<ICommand>();
-                foreach (ContentControl tb in this.SelectionManager.SelectedItems)
+                foreach (FrameworkElement tb in this.SelectionManager.SelectedItems)
                 {
                     OutputAlpha oa = tb.Tag as OutputAlpha;
                     if (oa != null)
@@ -283,7 +283,7 @@ namespace SatmonPageEditor.UserControls
             if (!mInitialising && !ControllerBase.UndoOrRedoInProgress)
             {
                 List<ICommand> commands = new List<ICommand>();
-                foreach (ContentControl tb in this.SelectionManager.SelectedItems)
+                foreach (FrameworkElement tb in this.SelectionManager.SelectedItems)
                 {
                     OutputAlpha oa = tb.Tag as OutputAlpha;
                     if (oa != null)
@@ -305,7 +305,7 @@ namespace SatmonPageEditor.UserControls
             if (!mInitialising && !ControllerBase.UndoOrRedoInProgress)
             {
                 List<ICommand> commands = new List<ICommand>();
-                foreach (ContentControl tb in this.SelectionManager.SelectedItems)
+                foreach (FrameworkElement tb in this.SelectionManager.SelectedItems)
                 {
                     OutputAlpha oa = tb.Tag as OutputAlpha;
                     if (oa != null)

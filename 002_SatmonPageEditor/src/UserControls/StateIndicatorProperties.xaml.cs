@@ -338,8 +338,9 @@ namespace SatmonPageEditor.UserControls
         }
 
         /// <summary>
-        /// Removing the row issues a ChangeStatesCommand with the shortened list. Nothing happens
-        /// when no row is selected.
+        /// Removing the row issues a ChangeStatesCommand with the shortened list; the rebuild after
+        /// it then reloads the rows from the model, as in AddRowClick. Nothing happens when no row
+        /// is selected.
         /// </summary>
         public void DeleteRowClick(Object sender, RoutedEventArgs e)
         {
@@ -347,6 +348,7 @@ namespace SatmonPageEditor.UserControls
             if ( lState != null && mStates.Contains(lState) )
             {
                 mStates.Remove(lState);
+                UpdateSates();
             } // if ( lState != null && mStates.Contains(lState) )
         }
 

@@ -83,12 +83,11 @@ namespace SatmonPageEditor.UserControls
                 
                 // 将“更改统一图元属性”的命令推入队列
                 var commandQueue = new System.Collections.Generic.List<ICommand>();
-                // Each selected item must be a ContentControl, since the hard cast below throws
-                // otherwise. Items whose Tag is not a StaticAlpha are skipped, so a mixed
+                // Items whose Tag is not a StaticAlpha (lines among them) are skipped, so a mixed
                 // selection changes only its fixed text elements.
                 foreach (FrameworkElement item in SelectionManager.SelectedItems)
                 {
-                    var obj = ((ContentControl)item).Tag as StaticAlpha;
+                    var obj = item.Tag as StaticAlpha;
                     if (obj != null)
                     {
                         // The colour is stored as a string, the same form the ForeColor binding
@@ -135,7 +134,7 @@ namespace SatmonPageEditor.UserControls
                 {
                     // Same filtering as the foreground button: only StaticAlpha tags get a
                     // command.
-                    var obj = ((ContentControl)item).Tag as StaticAlpha;
+                    var obj = item.Tag as StaticAlpha;
                     if (obj != null)
                     {
                         commandQueue.Add(UpdatePropertyCommandFactory.CreateCommand(obj, "BackColor", SatmonPageEditor.Utils.ColorUtils.ColorToString(colorValue)));
@@ -164,7 +163,7 @@ namespace SatmonPageEditor.UserControls
                 var commandQueue = new System.Collections.Generic.List<ICommand>();
                 foreach (FrameworkElement item in SelectionManager.SelectedItems)
                 {
-                    var obj = ((ContentControl)item).Tag as StaticAlpha;
+                    var obj = item.Tag as StaticAlpha;
                     if (obj != null)
                     {
                         commandQueue.Add(UpdatePropertyCommandFactory.CreateCommand(obj, "ParamName", saParamName.Text));
@@ -186,7 +185,7 @@ namespace SatmonPageEditor.UserControls
             var commandQueue = new System.Collections.Generic.List<ICommand>();
             foreach (FrameworkElement item in SelectionManager.SelectedItems)
             {
-                var obj = ((ContentControl)item).Tag as StaticAlpha;
+                var obj = item.Tag as StaticAlpha;
                 if (obj != null)
                 {
                     commandQueue.Add(UpdatePropertyCommandFactory.CreateCommand(obj, "Hotlink", saHotlink.Text));

@@ -70,8 +70,12 @@ namespace SatmonPageEditor.Commands.Procedure
 
             if (procBase != null)
             {
-                // The item is reinserted at the index it had before the first delete.
-                mWrapPanelManager.InsertItem(mIndex, mItem);
+                // The item is reinserted at the index it had before the first delete; the last
+                // row's index is past the end, so it is appended.
+                if (!mWrapPanelManager.InsertItem(mIndex, mItem))
+                {
+                    mWrapPanelManager.AddItem(mItem);
+                }
                 mProcPage.InsertChild(mIndex, procBase);
             }
         }

@@ -234,8 +234,8 @@ namespace SatmonPageEditor.Tools.Alphanumeric
 			Canvas.SetLeft(mDragItemsCanvas, boundingRect.X);
 			Canvas.SetTop(mDragItemsCanvas, boundingRect.Y);
 			mDragItemsCanvas.Width = boundingRect.Width;
-			// Height is one pixel less than the bounding rect.
-			mDragItemsCanvas.Height = boundingRect.Height - 1;
+			// Height is one pixel less than the bounding rect, and not below zero (a lone horizontal line).
+			mDragItemsCanvas.Height = Math.Max(0, boundingRect.Height - 1);
 
 			DragCanvas.Children.Add(mDragItemsCanvas);
 		}

@@ -308,8 +308,8 @@ namespace SatmonPageEditor.Views.Alphanumeric
             Canvas.SetTop(mCopyItemsCanvas, rect.Y);
             mCopyItemsCanvas.Width = rect.Width;
             // One pixel is taken off the height, as in OnPasteClick, to leave room for the
-            // selection rectangle.
-            mCopyItemsCanvas.Height = rect.Height-1; 
+            // selection rectangle, and not below zero (a lone horizontal line).
+            mCopyItemsCanvas.Height = Math.Max(0, rect.Height-1); 
         }
 
         /// <summary>
@@ -514,8 +514,8 @@ namespace SatmonPageEditor.Views.Alphanumeric
 
         private void OnPasteClick(object sender, RoutedEventArgs e)
         {
-            // Zero-sized bounds mean nothing has been copied yet, so there is nothing to paste.
-            if (mCopiedItemsBoundingRect.Width == 0 || mCopiedItemsBoundingRect.Height == 0)
+            // With no copied items there is nothing to paste.
+            if (mCopiedItems.Count == 0)
             {
                 return;
             }
@@ -526,7 +526,7 @@ namespace SatmonPageEditor.Views.Alphanumeric
             Canvas.SetLeft(mPasteItemsCanvas, rect.X);
             Canvas.SetTop(mPasteItemsCanvas, rect.Y);
             mPasteItemsCanvas.Width = rect.Width;
-            mPasteItemsCanvas.Height = rect.Height-1.0; //Subtract one pixel to make room for selection rectangle
+            mPasteItemsCanvas.Height = Math.Max(0, rect.Height-1.0); //Subtract one pixel to make room for selection rectangle
 
             // The stored copies are cloned again on every paste, so the same clipboard can be
             // pasted repeatedly without sharing views or models between the pasted groups.

@@ -247,7 +247,8 @@ namespace SatmonPageEditor.Views.PageTree
             ItemUnderDragCursor = FindItemUnderDragCursor;
 
             // The payload is the dragged PageNode or DirNode itself (see OnPreviewMouseMove), and
-            // OnDrop needs a node under the cursor to insert before.
+            // OnDrop needs a node under the cursor: the dragged node takes that node's place,
+            // before it, or after it when moved down among the same siblings.
             if (ItemUnderDragCursor != null &&
                 (e.Data.GetDataPresent(typeof(PageNode)) || e.Data.GetDataPresent(typeof(DirNode))))
             {
