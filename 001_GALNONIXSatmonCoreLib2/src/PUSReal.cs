@@ -88,9 +88,8 @@ namespace GALNONIX.Satmon.CoreLib2 {
 			if (lossless) {
 				return invalidValue;
 			}
-			// Returns true for zero or NaN, the same zero-test convention used by ToBoolean in the
-			// integer types.
-			return mValue == 0 || Double.IsNaN(mValue);
+			// Returns true for a nonzero number, as the integer types do; zero and NaN give false.
+			return mValue != 0 && !Double.IsNaN(mValue);
 		}
 
 		public override bool Equals(object obj) {

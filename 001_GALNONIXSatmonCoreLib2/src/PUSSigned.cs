@@ -58,7 +58,7 @@ namespace GALNONIX.Satmon.CoreLib2 {
 				return invalidValue;
 			}
 
-			return mValue == 0L;
+			return mValue != 0L;
 		}
 
 		internal static Int64 Truncate(Int64 value, UInt32 bits) {

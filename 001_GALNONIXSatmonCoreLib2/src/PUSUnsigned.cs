@@ -49,7 +49,7 @@ namespace GALNONIX.Satmon.CoreLib2 {
 			if (lossless) {
 				return invalidValue;
 			}
-			return mValue == 0UL;
+			return mValue != 0UL;
 		}
 
 		internal static double ToDouble(UInt64 value,

@@ -129,6 +129,12 @@ namespace GALNONIX.Satmon.CoreLib2
             {
                 // A null first element throws NullReferenceException here.
                 Array arr = Array.CreateInstance(values[0].GetType(), values.Length);
+                // A plain object element gives an object[] again, which would come back here.
+                if (arr.GetType() == typeof(Object[]))
+                {
+                    throw new NotSupportedException();
+                }
+
                 for (Int32 i = 0; i < values.Length; ++i)
                 {
                     arr.SetValue(values[i], i);
@@ -263,8 +269,8 @@ namespace GALNONIX.Satmon.CoreLib2
                 case TypeCode.DateTime:
                     return Create((DateTime[])value);
 
-                // Specific element types are tested before object[], which would otherwise take
-                // arrays of any reference type.
+                // Specific element types are tested first; only a plain object[] is typed from its
+                // elements, as arrays of any other reference type would come back here.
                 case TypeCode.Object:
                     if (value is OctetString[])
                     {
@@ -291,7 +297,7 @@ namespace GALNONIX.Satmon.CoreLib2
                         return Create((TimeSpan[])value);
                     }
 
-                    if (value is Object[])
+                    if (value.GetType() == typeof(Object[]))
                     {
                         return Create((Object[])value);
                     }

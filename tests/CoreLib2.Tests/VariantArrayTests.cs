@@ -72,6 +72,8 @@ namespace CoreLib2.Tests
             Assert.Throws<ArgumentException>(() => VariantArray.Create((object)5));
             Assert.Throws<ArgumentException>(() => VariantArray.Create((object)new int[1, 1]));
             Assert.Throws<NotSupportedException>(() => VariantArray.Create((object)new decimal[1]));
+            Assert.Throws<NotSupportedException>(() => VariantArray.Create(new object[] { new Version() }));
+            Assert.Throws<NotSupportedException>(() => VariantArray.Create(new object[] { new object() }));
         }
 
         [Fact]

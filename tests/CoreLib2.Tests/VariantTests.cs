@@ -156,7 +156,9 @@ namespace CoreLib2.Tests
             yield return new object[] { (1L << 53) + 1, (Func<Variant, object>)(v => Try(v.TryConvertToDouble(out double r, true), r)), "invalid" };
             yield return new object[] { (1L << 53) + 1, (Func<Variant, object>)(v => Try(v.TryConvertToDouble(out double r), r)), 9007199254740992.0 };
             yield return new object[] { true, (Func<Variant, object>)(v => v.ToDouble()), 1.0 };
-            yield return new object[] { 0, (Func<Variant, object>)(v => Try(v.TryConvertToBoolean(out bool r), r)), true };
+            yield return new object[] { 0, (Func<Variant, object>)(v => Try(v.TryConvertToBoolean(out bool r), r)), false };
+            yield return new object[] { 7UL, (Func<Variant, object>)(v => v.ToBoolean()), true };
+            yield return new object[] { 1.0, (Func<Variant, object>)(v => v.ToBoolean()), true };
             yield return new object[] { 0, (Func<Variant, object>)(v => Try(v.TryConvertToBoolean(out bool r, true), r)), "invalid" };
             yield return new object[] { -42, (Func<Variant, object>)(v => Try(v.TryConvertToString(out string r, true), r)), "-42" };
             yield return new object[] { "x", (Func<Variant, object>)(v => Try(v.TryConvertToString(out string r), r)), "x" };
