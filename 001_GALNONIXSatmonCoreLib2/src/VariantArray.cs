@@ -129,8 +129,8 @@ namespace GALNONIX.Satmon.CoreLib2
             {
                 // A null first element throws NullReferenceException here.
                 Array arr = Array.CreateInstance(values[0].GetType(), values.Length);
-                // A plain object element gives an object[] again, which would come back here.
-                if (arr.GetType() == typeof(Object[]))
+                // An array of the same type as the one given would come back here.
+                if (arr.GetType() == values.GetType())
                 {
                     throw new NotSupportedException();
                 }
@@ -269,8 +269,8 @@ namespace GALNONIX.Satmon.CoreLib2
                 case TypeCode.DateTime:
                     return Create((DateTime[])value);
 
-                // Specific element types are tested first; only a plain object[] is typed from its
-                // elements, as arrays of any other reference type would come back here.
+                // Specific element types are tested before object[], which would otherwise take
+                // arrays of any reference type.
                 case TypeCode.Object:
                     if (value is OctetString[])
                     {
@@ -297,7 +297,7 @@ namespace GALNONIX.Satmon.CoreLib2
                         return Create((TimeSpan[])value);
                     }
 
-                    if (value.GetType() == typeof(Object[]))
+                    if (value is Object[])
                     {
                         return Create((Object[])value);
                     }
