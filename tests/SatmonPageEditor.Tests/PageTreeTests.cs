@@ -5,6 +5,7 @@ using System.Linq;
 using System.Xml;
 using SatmonPageEditor.PageTree;
 using SatmonPageEditor.Project;
+using SatmonPageEditor.Utils;
 using Xunit;
 using PT = SatmonPageEditor.PageType.PageType;
 
@@ -104,6 +105,9 @@ namespace SatmonPageEditor.Tests
             IProject project = ProjectPluginLoader.Instance.CreateProject("SatmonPageEditor.Project." + kind + ".Project");
 
             Assert.Equal(Enum.Parse<PT>(expected), project.GetPageType(path));
+            XmlDocument doc = new XmlDocument();
+            doc.Load(path);
+            Assert.Equal(doc.DocumentElement.Name, XmlUtils.GetXmlInfo(path, null));
         }
     }
 }

@@ -25,7 +25,7 @@ namespace SatmonPageEditor.Tests
             + "TLM_TYPE ANALOG DATA_SIZE 16;\nTLM_UNITS \"degC\"\n"
             + "[SC_SYSTEM] NAME \"POWER\" DESCRIPTION \"Power\"\n[SYSTEM_VALUE]\n[SUBSYSTEM] NAME \"TEMP01\" TYPE TELEMETRY\n"
             // The record right after the subsystem block.
-            + "[TLM_POINT] TLM_MNEMONIC \"VOLT01\" TLM_CONVERSION EU_FORMAT;\nALIAS_MNEMONIC \"V1\"\nfiller\n"
+            + "[TLM_POINT] TLM_MNEMONIC \"VOLT01\" TLM_CONVERSION EU_FORMAT;\nALIAS_MNEMONIC \"V1\"\n"
             + "TLM_DESCRIPTION \"Bus voltage\"\nTLM_TYPE ANALOG DATA_SIZE 16;\nTLM_UNITS \"V\"\n"
             + "[GLOBAL_VAR] VAR_NAME \"GV1\" VAR_DESCRIPTION \"Global one\"\nPERIOD 10;\n";
 
@@ -146,8 +146,10 @@ namespace SatmonPageEditor.Tests
         }
 
         [Theory]
-        [InlineData("TDX", "plot14.xsl")]
-        [InlineData("Columbus", "xsl/plot14.xsl")]
+        [InlineData("TDX", "'plot14.xsl'")]
+        [InlineData("Columbus", "'xsl/plot14.xsl'")]
+        [InlineData("TDX", "\"plot14.xsl\"")]
+        [InlineData("Columbus", "\"xsl/plot14.xsl\"")]
         public void Satmon14PlotPageGoesThroughTheStylesheetNextToTheExe(string kind, string href)
         {
             File.WriteAllText(Path.Combine(ExeDir, "plot14.xsl"),
@@ -155,7 +157,7 @@ namespace SatmonPageEditor.Tests
                 + "<Page type='HA.Satmon.GRDPage' title='{@Title}'><TimePlot><xsl:for-each select='Param'><TimePlotLine mnemonic='{@name}'/>"
                 + "</xsl:for-each></TimePlot></Page></xsl:template></xsl:stylesheet>");
             string path = Path.Combine(mTemp, "old.xml");
-            File.WriteAllText(path, "<?xml-stylesheet type=\"text/xsl\" href='" + href + "'?><PageDef PageType='lineplot' Title='Old'><Param name='A'/></PageDef>");
+            File.WriteAllText(path, "<?xml-stylesheet type=\"text/xsl\" href=" + href + "?><PageDef PageType='lineplot' Title='Old'><Param name='A'/></PageDef>");
             XmlDocument doc = new XmlDocument();
             doc.Load(path);
             Uri uri = new Uri(path);

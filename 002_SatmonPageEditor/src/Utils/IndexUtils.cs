@@ -60,7 +60,7 @@ namespace SatmonPageEditor.Utils {
 			if (File.Exists(svgPath)) {
 				// With namespaces off, prefixed names such as "v:lbl" stay literal keys; the null
 				// resolver fetches no external resources.
-				XmlTextReader tr = new XmlTextReader(svgPath) { WhitespaceHandling = WhitespaceHandling.None, XmlResolver = null, Namespaces = false };
+				using XmlTextReader tr = new XmlTextReader(svgPath) { WhitespaceHandling = WhitespaceHandling.None, XmlResolver = null, Namespaces = false };
 				FindSynopticsParameters(tr, dict);
             }
 

@@ -24,9 +24,8 @@ namespace SatmonPageEditor.Utils
                     {
                         string rootElement = reader.Name;
 
-                        // The method returns at the first element only when a dictionary is given.
-                        // With null it keeps reading and finally returns null, even if the file
-                        // has elements.
+                        // The method returns at the first element; its attributes are collected
+                        // only when a dictionary is given.
                         if (rootElementAttributes != null)
                         {
                             for (int i = 0; i < reader.AttributeCount; i++)
@@ -36,9 +35,9 @@ namespace SatmonPageEditor.Utils
                                 // name.
                                 rootElementAttributes.Add(reader.Name, reader.Value);
                             }
-
-                            return rootElement;
                         }
+
+                        return rootElement;
                     }
                 }
 

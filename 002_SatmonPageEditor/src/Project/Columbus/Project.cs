@@ -76,7 +76,7 @@ namespace SatmonPageEditor.Project.Columbus
         public XmlDocument ProcessStyleSheet(XmlDocument doc, Uri uri)
         {
             // Only the first processing instruction is used. It is assumed to be the stylesheet
-            // reference, with href in single quotes.
+            // reference, with href in single or double quotes.
             XmlNode styleNode = doc.SelectSingleNode("processing-instruction()");
             if (styleNode != null) 
             {
@@ -84,8 +84,8 @@ namespace SatmonPageEditor.Project.Columbus
 
                 string styledata=((XmlProcessingInstruction)styleNode).Data;
                 string xslurl = styledata.Substring(styledata.IndexOf("href") + 4);
-                xslurl = xslurl.Substring(xslurl.IndexOf('\'') + 1);
-                xslurl = xslurl.Substring(0, xslurl.IndexOf('\''));
+                xslurl = xslurl.Substring(xslurl.IndexOfAny("'\"".ToCharArray()) + 1);
+                xslurl = xslurl.Substring(0, xslurl.IndexOfAny("'\"".ToCharArray()));
 
 			
                 // assembly's directory and string after the last dir char is the xsl url

@@ -31,7 +31,7 @@ namespace SatmonPageEditor.Project.Columbus
          FontStyle fs;  //to store the font style: bold or not bold
          if (FontBold) fs = FontStyle.Bold; else fs = FontStyle.Regular;
          // This Font constructor takes the size in points.
-         Font fnt = new Font(FontName, (float)FontSize, fs);
+         using Font fnt = new Font(FontName, (float)FontSize, fs);
          // "W" stands in for one line of text; the returned height is the font's line height.
          textSize = g.MeasureString("W", fnt);
          g.Dispose();              //necessary measure to avoid mass ammounts of GDI+ exception when exiting the program.
@@ -55,7 +55,7 @@ namespace SatmonPageEditor.Project.Columbus
          Graphics g = Graphics.FromImage(b);
          FontStyle fs;  //to store the font style: bold or not bold
          if (FontBold) fs = FontStyle.Bold; else fs = FontStyle.Regular;
-         Font fnt = new Font(FontName, (float)FontSize, fs);
+         using Font fnt = new Font(FontName, (float)FontSize, fs);
          // The default StringFormat adds padding around the text, so this width is larger than
          // GetMonoSpaceStringWidth gives for the same string.
          textSize = g.MeasureString(testString, fnt);
@@ -92,7 +92,7 @@ namespace SatmonPageEditor.Project.Columbus
          Graphics g = Graphics.FromImage(b);
          FontStyle fs;  //to store the font style: bold or not bold
          if (FontBold) fs = FontStyle.Bold; else fs = FontStyle.Regular;
-         Font fnt = new Font(FontName, (float)FontSize, fs);
+         using Font fnt = new Font(FontName, (float)FontSize, fs);
          // int.MaxValue keeps the text on one line; GenericTypographic drops the padding.
          textSize = g.MeasureString(testString, fnt, int.MaxValue, StringFormat.GenericTypographic);
          g.Dispose();              //necessary measure to avoid mass ammounts of GDI+ exception when exiting the program.

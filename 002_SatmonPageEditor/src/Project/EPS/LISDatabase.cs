@@ -398,10 +398,6 @@ namespace SatmonPageEditor.Project.EPS
 						mLine = mLine.Substring(pos+1);
 						pos = mLine.IndexOf('"');
 						alias = mLine.Substring(0,pos);
-						// When an alias line is present, the reader moves past it here. The
-						// description is then read from the next line in both branches.
-						mLine = mLISReader.ReadLine();
-						mNLines++;
 					}
 					else
 					{

@@ -132,14 +132,13 @@ namespace SatmonPageEditor.Project.TDX
 
             XslCompiledTransform xslTransform = new();
 
-            // The href value is expected in single quotes; a double-quoted or missing href makes
-            // the Substring calls below throw.
+            // The href value may be in single or double quotes.
             string instruction = ((XmlProcessingInstruction)node).Data;
 
             // extract stylesheet filename
             string filename = instruction.Substring(instruction.IndexOf("href") + 4);
-            filename = filename.Substring(filename.IndexOf('\'') + 1);
-            filename = filename.Substring(0, filename.IndexOf('\''));
+            filename = filename.Substring(filename.IndexOfAny("'\"".ToCharArray()) + 1);
+            filename = filename.Substring(0, filename.IndexOfAny("'\"".ToCharArray()));
 
             // remove any directories from PI
             string stylesheet = string.Empty;

@@ -33,8 +33,7 @@ namespace SatmonPageEditor.Project.TDX
             TheGraphics = Graphics.FromImage(TheMemmap);
 
             FontStyle style = FontBold ? FontStyle.Bold : FontStyle.Regular;
-            // The Font object is not disposed here.
-            Font TheFont = new(FontName, (float)FontSize, style);
+            using Font TheFont = new(FontName, (float)FontSize, style);
 
             TheSize = TheGraphics.MeasureString("W", TheFont);
             TheGraphics.Dispose();
@@ -64,7 +63,7 @@ namespace SatmonPageEditor.Project.TDX
             TheGraphics = Graphics.FromImage(TheMemmap);
 
             FontStyle style = FontBold ? FontStyle.Bold : FontStyle.Regular;
-            Font TheFont = new(FontName, (float)FontSize, style);
+            using Font TheFont = new(FontName, (float)FontSize, style);
 
             TheSize = TheGraphics.MeasureString(testString, TheFont);
 
@@ -117,7 +116,7 @@ namespace SatmonPageEditor.Project.TDX
             TheGraphics = Graphics.FromImage(TheMemmap);
 
             FontStyle style = FontBold ? FontStyle.Bold : FontStyle.Regular;
-            Font TheFont = new(FontName, (float)FontSize, style);
+            using Font TheFont = new(FontName, (float)FontSize, style);
 
             // GenericTypographic with unlimited width drops the padding and line wrapping, giving
             // a tighter width than GetStringWidth.
