@@ -201,7 +201,7 @@ namespace SatmonPageEditor
       string databaseFilename = this.mConfig.DatabaseFilename;
       ProjectFactory instance = ProjectFactory.Instance;
       // If the configured database cannot be loaded at startup, the error is dropped and the
-      // window opens with no project, database or parameter definitions.
+      // window opens with a Default project and an empty database, as with no database configured.
       try
       {
         this.mProject = instance.CreateProject(databaseFilename);
@@ -216,6 +216,12 @@ namespace SatmonPageEditor
       }
       catch (Exception)
       {
+        if (this.mProject == null)
+        {
+          this.mProject = instance.CreateProject(string.Empty);
+          this.mDatabase = this.mProject.Database;
+          this.mParamDefs = this.mDatabase.ParamDefs;
+        }
       }
       this.mANDViewManager = SatmonPageEditor.Views.Alphanumeric.ViewManager.Instance;
       this.mProcViewManager = SatmonPageEditor.Views.Procedure.ViewManager.Instance;

@@ -225,9 +225,10 @@ namespace SatmonPageEditor.Controllers
 
             DataBindingUtils.CreateBinding(page, Models.PageBase.BackColorProperty, DragCanvas, Panel.BackgroundProperty, ConverterFactory.GetStringToBrushConverter());
 
-            // These handlers are added every time a page view is created. Building the same page
-            // more than once subscribes the handlers again.
+            // Removed first, so building the same page more than once keeps one subscription each.
+            page.OnCheckPageForInvalidItems -= CanvasManager.OnCheckPageForInvalidItems;
             page.OnCheckPageForInvalidItems += CanvasManager.OnCheckPageForInvalidItems;
+            page.OnCheckPageForOverlappingItems -= CanvasManager.OnCheckPageForOverlappingItems;
             page.OnCheckPageForOverlappingItems += CanvasManager.OnCheckPageForOverlappingItems;
         }
 

@@ -281,6 +281,7 @@ namespace SatmonPageEditor.Controllers
 
 
             // for invalidation check:
+            mPage.OnCheckPageForInvalidItems -= WrapPanelManager.OnCheckPageForInvalidItems;
             mPage.OnCheckPageForInvalidItems += WrapPanelManager.OnCheckPageForInvalidItems;
         }
     }

@@ -106,7 +106,7 @@ namespace SatmonPageEditor.Models.Alphanumeric {
 			this.Color = TryReadAttribute( elem, "color", Color );
 			// The file width is scaled by 10 for display; a lineWidth of 0.3 becomes a Thickness
 			// of 3.0.
-			this.Thickness = TryReadAttribute( elem, "lineWidth", Thickness ) * 10.0;
+			this.Thickness = TryReadAttribute( elem, "lineWidth", Thickness / 10.0 ) * 10.0;
 		}
 
 		public void Save( XmlDocument doc, XmlElement elem ) {

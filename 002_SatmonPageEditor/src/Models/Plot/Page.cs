@@ -116,8 +116,11 @@ namespace SatmonPageEditor.Models.Plot
 
             // read plot and plot line attributes
 
-            foreach( XmlElement elem in root.ChildNodes )
+            foreach( XmlNode node in root.ChildNodes )
             {
+                XmlElement elem = node as XmlElement;
+                if( elem == null )
+                    continue;
                 // Each top-level child is checked against all three plot names in lower case.
                 // Plots are added in document order, which is the order Save writes them back.
                 if( elem.Name.ToLower()=="timeplot" )

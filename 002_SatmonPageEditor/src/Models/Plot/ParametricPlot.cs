@@ -115,9 +115,10 @@ namespace SatmonPageEditor.Models.Plot
             // Child element names are compared in lower case, so "ParametricPlotLine" matches in
             // any letter case. Children of any other name are ignored, and lines keep their
             // document order.
-            foreach( XmlElement elem2 in elem.ChildNodes )
+            foreach( XmlNode node in elem.ChildNodes )
             {
-                if( elem2.Name.ToLower() == "parametricplotline" )
+                XmlElement elem2 = node as XmlElement;
+                if( elem2 != null && elem2.Name.ToLower() == "parametricplotline" )
                 {
                     ParametricPlotLine thePlot = new ParametricPlotLine(elem2);
                     AddChild(thePlot);

@@ -99,9 +99,10 @@ namespace SatmonPageEditor.Models.Plot
             PsiTransform = TryReadAttribute(elem, "psiTransform", PsiTransform);
             // Child element names are compared in lower case, so only "polarplotline" elements in
             // any letter case become lines, in document order.
-            foreach( XmlElement elem2 in elem.ChildNodes )
+            foreach( XmlNode node in elem.ChildNodes )
             {
-                if( elem2.Name.ToLower() == "polarplotline" )
+                XmlElement elem2 = node as XmlElement;
+                if( elem2 != null && elem2.Name.ToLower() == "polarplotline" )
                 {
                     PolarPlotLine thePlot = new PolarPlotLine(elem2);
                     AddChild(thePlot);

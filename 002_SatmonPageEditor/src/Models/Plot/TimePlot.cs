@@ -80,9 +80,10 @@ namespace SatmonPageEditor.Models.Plot
             YScaleCaption = TryReadAttribute(elem, "yScaleCaption", YScaleCaption);
             // Child names are compared in lower case, so "timeplotline" matches in any letter
             // case. Other children are ignored.
-            foreach( XmlElement elem2 in elem.ChildNodes )
+            foreach( XmlNode node in elem.ChildNodes )
             {
-                if( elem2.Name.ToLower() == "timeplotline" )
+                XmlElement elem2 = node as XmlElement;
+                if( elem2 != null && elem2.Name.ToLower() == "timeplotline" )
                 {
                     TimePlotLine thePlot = new TimePlotLine(elem2);
                     AddChild(thePlot);
