@@ -204,8 +204,8 @@ namespace SatmonPageEditor.Tools.Alphanumeric
       double error = 0;
       double derr = 0;
 
-      // When dx is 0 the sign product is 0, so derr is 0 and the loop below does not run, which
-      // means a single-cell drag adds nothing.
+      // When dx is 0 the sign product is 0, so derr is 0 and the loop below runs once, which
+      // means a single-cell drag adds one character.
       if (dx == 0)
       {
         derr = Math.Sign(dx) * Math.Sign(dy)  *  float.MaxValue;
@@ -226,9 +226,9 @@ namespace SatmonPageEditor.Tools.Alphanumeric
         ystep = -1;
       }
 
-      // The loop stops before x2, so the end cell is never drawn. For example, columns 2 to 5 give
-      // characters at columns 2, 3 and 4.
-      for (int x = x1; x < x2; x++)
+      // The loop includes x2, so the end cell is drawn. For example, columns 2 to 5 give
+      // characters at columns 2, 3, 4 and 5.
+      for (int x = x1; x <= x2; x++)
       {
         if (steep)
         {

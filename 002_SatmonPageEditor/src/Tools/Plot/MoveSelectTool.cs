@@ -211,6 +211,7 @@ namespace SatmonPageEditor.Tools.Plot
       if (this.mElementBeingDragged is PlotPanel)
       {
         this.mSelectedPlotElement = SelectedPlotElement.PLOT;
+        this.mOrigZIndex = System.Windows.Controls.Panel.GetZIndex(this.mElementBeingDragged);
       }
       else if (this.mElementBeingDragged is System.Windows.Shapes.Rectangle)
       {
@@ -404,7 +405,7 @@ namespace SatmonPageEditor.Tools.Plot
           if (currPlot != null && targetPlot != null)
           {
             // Line追加位置を判定
-            PlotLinePosition pos = this.GetPlotLinePosition(currPlotLine, targetPlot);
+            PlotLinePosition pos = this.GetPlotLinePosition(currPlotLine, targetPlot, p - mOrigMousePositon);
             if (currPlot == targetPlot)
             {
               // A null position (the plot has no other lines) or a drop back at the starting
@@ -521,10 +522,10 @@ namespace SatmonPageEditor.Tools.Plot
               }
             }
           }
-
-          // PlotPanelを元に戻す
-          Panel.SetZIndex(currPlot, this.mOrigZIndex);
         }
+
+        // PlotPanelを元に戻す
+        Panel.SetZIndex(currPlot, this.mOrigZIndex);
       }
 
       this.mElementBeingDragged = null;
@@ -563,8 +564,9 @@ namespace SatmonPageEditor.Tools.Plot
     /// </summary>
     /// <param name="rect"></param>
     /// <param name="plotPanel"></param>
+    /// <param name="offset">How far the rectangle was dragged from its layout slot; its transform is already cleared.</param>
     /// <returns>既存Plotへの挿入位置</returns>
-    private PlotLinePosition GetPlotLinePosition(System.Windows.Shapes.Rectangle rect, PlotPanel plotPanel)
+    private PlotLinePosition GetPlotLinePosition(System.Windows.Shapes.Rectangle rect, PlotPanel plotPanel, Vector offset)
     {
       // plotPanelの子要素を走査して、PlotLine.Rectangleインスタンスをリストに追加。
       // Plotに対するPlotLineの挿入位置を相対的に比較し、Rectangleインスタンスのindexを返す。
@@ -584,14 +586,14 @@ namespace SatmonPageEditor.Tools.Plot
       }
 
       // Above the first other line gives TOP; below the last gives BOTTOM; otherwise the result is
-      // the last line whose top lies above the rectangle.
-      Double upper = rect.TranslatePoint(new Point(0.0, 0.0), plotPanel).Y;
+      // the last line whose top lies at or above the rectangle's dragged top.
+      Double upper = rect.TranslatePoint(new Point(offset.X, offset.Y), plotPanel).Y;
       if (upper < plotLine[0].TranslatePoint(new Point(0.0, 0.0), plotPanel).Y)
       {
         return new PlotLinePosition(PlotLinePosition.Position.TOP, 0);
       }
 
-      Double lower = rect.TranslatePoint(new Point(0.0, 0.0), plotPanel).Y;
+      Double lower = rect.TranslatePoint(new Point(offset.X, offset.Y), plotPanel).Y;
       if (lower > plotLine[plotLine.Count - 1].TranslatePoint(new Point(0.0, 0.0), plotPanel).Y)
       {
         return new PlotLinePosition(PlotLinePosition.Position.BOTTOM, 0);
@@ -600,16 +602,16 @@ namespace SatmonPageEditor.Tools.Plot
       System.Windows.Shapes.Rectangle tmpPlotLine = null;
       foreach (System.Windows.Shapes.Rectangle pltLn in plotLine)
       {
-        Double tmp = rect.TranslatePoint(new Point(0.0, 0.0), plotPanel).Y;
+        Double tmp = rect.TranslatePoint(new Point(offset.X, offset.Y), plotPanel).Y;
         // 要素がorigPlotLineより大きい場合
-        if (tmp > pltLn.TranslatePoint(new Point(0.0, 0.0), plotPanel).Y)
+        if (tmp >= pltLn.TranslatePoint(new Point(0.0, 0.0), plotPanel).Y)
         {
           tmpPlotLine = pltLn;
         }
       }
 
       // This is not null here: the TOP check failed, so the first line's top is at or above the
-      // rectangle. If the two are exactly equal, though, no line is picked.
+      // rectangle, and an exactly equal top picks that line too.
       PlotLineBase plotLineBase = tmpPlotLine.Tag as PlotLineBase;
 
       PlotBase plotBase = plotPanel.Tag as PlotBase;

@@ -130,6 +130,7 @@ namespace SatmonPageEditor.Views.Plot
 			page.SetSourceDoc(pageMemoryStream.ToArray(), uri, datasource);
 
             previewForm.ShowDialog();
+            previewForm.Dispose();
         }
 		/// <summary>
 		/// Rebuilds the grid from scratch on every update. The row and column definitions and the
@@ -224,9 +225,8 @@ namespace SatmonPageEditor.Views.Plot
 
 			Ruler fRuler = new Ruler();
 			Grid.SetColumn(fRuler, 1);
-			// The index 2N-1 is the last row only when N is at least 1. For N=0 it is -1, and Grid
-			// treats out-of-range rows as the nearest valid one.
-			Grid.SetRow(fRuler, 2 * plotPanels.Count - 1);
+			// The bottom ruler goes in the last row: row 2N-1, or row 0 when there are no plots.
+			Grid.SetRow(fRuler, this.RowDefinitions.Count - 1);
 			this.Children.Add(fRuler);
 		}
 		/// <summary>
@@ -331,8 +331,7 @@ namespace SatmonPageEditor.Views.Plot
 		}
 		protected override void OnPreviewMouseRightButtonUp(MouseButtonEventArgs e)
 		{
-			// The base call passes a right-button-up event to the left-button-down handler.
-			base.OnPreviewMouseLeftButtonDown(e);
+			base.OnPreviewMouseRightButtonUp(e);
 
 			Focus();
 
@@ -632,7 +631,7 @@ namespace SatmonPageEditor.Views.Plot
 
 					foreach (FrameworkElement elem in plotPanel.Children)
 					{
-						if ((elem.Tag as ModelBase) == line)
+						if (line != null && (elem.Tag as ModelBase) == line)
 						{
 							SelectionManager.AddItem(elem);
 						}
@@ -728,7 +727,7 @@ namespace SatmonPageEditor.Views.Plot
 			foreach (Rectangle rect in rectangles)
 			{
 				Point pt = rect.TranslatePoint(new Point(0, 0), plotPanel);
-				if (mousePosition.Y > pt.Y)
+				if (mousePosition.Y >= pt.Y)
 				{
 					prevRect = rect;
 				}
