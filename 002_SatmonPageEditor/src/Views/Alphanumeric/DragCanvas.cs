@@ -381,7 +381,7 @@ namespace SatmonPageEditor.Views.Alphanumeric
             {
                 // Menu cut and copy record the right-click point instead. Pasting at another
                 // right-click point then moves the group by the distance between the two clicks.
-                mCopyMousePosition = Mouse.GetPosition(this);
+                mCopyMousePosition = mContextMenuMousePosition;
                 mCopiedItems.Clear();
                 mCopyItemsCanvas.Children.Clear();
                 Rect bounds; 
@@ -473,7 +473,7 @@ namespace SatmonPageEditor.Views.Alphanumeric
             if (mContextMenuItem != null)
             {
 
-                mCopyMousePosition = Mouse.GetPosition(this);
+                mCopyMousePosition = mContextMenuMousePosition;
                 mCopiedItems.Clear();
                 mCopyItemsCanvas.Children.Clear();
 

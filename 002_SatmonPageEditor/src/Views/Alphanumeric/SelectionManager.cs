@@ -597,8 +597,7 @@ namespace SatmonPageEditor.Views.Alphanumeric
                     ((ContentControl)fe).Background = Brushes.DarkBlue;
                 }
             }
-            // Bindings are made once for the last item. No line case is present here, so the line
-            // panel stays unbound in a group selection.
+            // Bindings are made once for the last item.
             if (items[items.Count - 1].Tag.GetType() == typeof(OutputAlpha))
             {
                 OutputAlphaProperties.CreateBindings();
@@ -614,6 +613,10 @@ namespace SatmonPageEditor.Views.Alphanumeric
             else if (items[items.Count - 1].Tag.GetType() == typeof(StateIndicator))
             {
                 StateIndicatorProperties.CreateBindings();
+            }
+            else if (items[items.Count - 1].Tag.GetType() == typeof(Line))
+            {
+                GraphicalLineProperties.CreateBindings();
             }
         }
 

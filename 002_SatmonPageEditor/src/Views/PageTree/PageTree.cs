@@ -189,10 +189,10 @@ namespace SatmonPageEditor.Views.PageTree
             Vector delta = e.GetPosition(this) - mOrigMousePosition;
             if (!mElementBeingDraggedMoved)
             {
-                // A drag starts only after the pointer has moved at least 3 pixels on both axes.
-                // For example, a delta of (5, 1) does not start one. Once movement has begun, the
+                // A drag starts only after the pointer has moved at least 3 pixels on either axis.
+                // For example, a delta of (1, 5) starts one. Once movement has begun, the
                 // check is skipped until the button is released or a drop happens.
-                if (Math.Abs(delta.X) < 3 || Math.Abs(delta.Y) < 3)
+                if (Math.Abs(delta.X) < 3 && Math.Abs(delta.Y) < 3)
                 {
                     return;
                 }
@@ -323,7 +323,13 @@ namespace SatmonPageEditor.Views.PageTree
                 Point currentPosition = e.GetPosition(this);
                 HitTestResult result = VisualTreeHelper.HitTest(this, currentPosition);
 
-                var hitItem = ((NodeBase)FindHitItem((DependencyObject)result.VisualHit).Header);
+                TreeViewItem hitTreeViewItem = FindHitItem((DependencyObject)result.VisualHit);
+                // A drop below the last item hits no node, so nothing is moved.
+                if (hitTreeViewItem == null)
+                {
+                    return;
+                }
+                var hitItem = (NodeBase)hitTreeViewItem.Header;
 
                 // Dropping a node on itself changes nothing, so no command is issued.
                 if (hitItem != sourceItem)
@@ -346,7 +352,23 @@ namespace SatmonPageEditor.Views.PageTree
                 Point currentPosition = e.GetPosition(this);
                 HitTestResult result = VisualTreeHelper.HitTest(this, currentPosition);
 
-                var hitItem = ((NodeBase)FindHitItem((DependencyObject)result.VisualHit).Header);
+                TreeViewItem hitTreeViewItem = FindHitItem((DependencyObject)result.VisualHit);
+                // A drop below the last item hits no node, so nothing is moved.
+                if (hitTreeViewItem == null)
+                {
+                    return;
+                }
+                var hitItem = (NodeBase)hitTreeViewItem.Header;
+
+                // A folder dropped inside its own subtree would be cut off from the tree, so that
+                // drop is refused.
+                for (ModelBase parent = hitItem.Parent; parent != null; parent = parent.Parent)
+                {
+                    if (parent == sourceItem)
+                    {
+                        return;
+                    }
+                }
 
                 if (hitItem != sourceItem)
                 {
@@ -387,7 +409,7 @@ namespace SatmonPageEditor.Views.PageTree
 
         protected override void OnPreviewMouseRightButtonUp(MouseButtonEventArgs e)
         {
-            base.OnPreviewMouseLeftButtonDown(e);
+            base.OnPreviewMouseRightButtonUp(e);
             Focus();
 
             Point mousePos = Mouse.GetPosition(this);

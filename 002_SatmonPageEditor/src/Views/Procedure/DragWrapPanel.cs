@@ -162,7 +162,7 @@ namespace SatmonPageEditor.Views.Procedure
         /// </summary>
         protected override void OnPreviewMouseRightButtonUp(MouseButtonEventArgs e)
         {
-            base.OnPreviewMouseLeftButtonDown(e);
+            base.OnPreviewMouseRightButtonUp(e);
 
             if (!mLeftMouseButtonDown)
             {
