@@ -160,7 +160,7 @@ public partial class ParametricPlotLineProperties : UserControl
     /// </summary>
     private void parametricPlotLineColor_Click(object sender, RoutedEventArgs e)
     {
-        var colorDialog = new System.Windows.Forms.ColorDialog();
+        using var colorDialog = new System.Windows.Forms.ColorDialog();
         var colors = CustomColors.Instance;
 
         colorDialog.CustomColors = colors.Colors;

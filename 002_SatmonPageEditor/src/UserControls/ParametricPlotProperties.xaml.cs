@@ -20,7 +20,7 @@ namespace SatmonPageEditor.UserControls
   {
     /// <summary>
     /// The plot the bindings are built against. It must be set through Plot before CreateBindings
-    /// runs, and the transform validators read its limits.
+    /// runs.
     /// </summary>
     private ParametricPlot mParametricPlot;
     /// <summary>
@@ -171,7 +171,7 @@ namespace SatmonPageEditor.UserControls
 
     /// <summary>
     /// Runs only after Validating has not cancelled, so a value reaching here is already allowed by
-    /// the current X transform.
+    /// the X transform of every selected plot.
     /// </summary>
     private void parametricPlotXMin_Validated(object sender,
       EventArgs args)
@@ -204,7 +204,10 @@ namespace SatmonPageEditor.UserControls
       // Index 2 is the "Log" item, going by the item order in the XAML. Reordering the
       // ComboBoxItems changes which transform this check applies to. The same holds for every
       // "SelectedIndex == 2" test below.
-      if (this.parametricPlotXTransform.SelectedIndex == 2)
+      if (this.parametricPlotXTransform.SelectedIndex == 2 ||
+        SelectionManager.SelectedItems.Exists(lElement =>
+          lElement.Tag is ParametricPlot lParametricPlot &&
+          lParametricPlot.XTransform == ScaleMode.Log))
       {
         double lXMin;
         // Only a parsed value at or below zero is rejected, so 0 or -1 is refused and 0.001
@@ -248,7 +251,10 @@ namespace SatmonPageEditor.UserControls
     private void parametricPlotXMax_Validating(
       object sender, CancelEventArgs args)
     {
-      if (this.parametricPlotXTransform.SelectedIndex == 2)
+      if (this.parametricPlotXTransform.SelectedIndex == 2 ||
+        SelectionManager.SelectedItems.Exists(lElement =>
+          lElement.Tag is ParametricPlot lParametricPlot &&
+          lParametricPlot.XTransform == ScaleMode.Log))
       {
         double lXMax;
         if (Double.TryParse(this.parametricPlotXMax.Text,
@@ -305,13 +311,15 @@ namespace SatmonPageEditor.UserControls
     private void parametricPlotXTransform_Validating(object sender,
       CancelEventArgs args)
     {
-      // This checks the limits already stored on the plot, not the text boxes. Switching to Log is
-      // refused while either stored limit is at or below zero; for example XMin 0 with XMax 10 is
-      // refused.
+      // This checks the limits already stored on the selected plots, not the text boxes. Switching
+      // to Log is refused while either stored limit of any of them is at or below zero; for example
+      // XMin 0 with XMax 10 is refused.
       if (this.parametricPlotXTransform.SelectedIndex == 2)
       {
-        if (mParametricPlot.XMin <= 0.0 ||
-          mParametricPlot.XMax <= 0.0)
+        if (SelectionManager.SelectedItems.Exists(lElement =>
+          lElement.Tag is ParametricPlot lParametricPlot &&
+          (lParametricPlot.XMin <= 0.0 ||
+          lParametricPlot.XMax <= 0.0)))
         {
           args.Cancel = true;
           args.Reason = "XMin or XMax cannot be equal or less " +
@@ -435,7 +443,10 @@ namespace SatmonPageEditor.UserControls
     {
       // This is the Y counterpart of the log check. It depends on the Y transform combo box's own
       // item order.
-      if (this.parametricPlotYTransform.SelectedIndex == 2)
+      if (this.parametricPlotYTransform.SelectedIndex == 2 ||
+        SelectionManager.SelectedItems.Exists(lElement =>
+          lElement.Tag is ParametricPlot lParametricPlot &&
+          lParametricPlot.YTransform == ScaleMode.Log))
       {
         double lYMin;
         if (Double.TryParse(this.parametricPlotYMin.Text,
@@ -476,7 +487,10 @@ namespace SatmonPageEditor.UserControls
     private void parametricPlotYMax_Validating(
       object sender, CancelEventArgs args)
     {
-      if (this.parametricPlotYTransform.SelectedIndex == 2)
+      if (this.parametricPlotYTransform.SelectedIndex == 2 ||
+        SelectionManager.SelectedItems.Exists(lElement =>
+          lElement.Tag is ParametricPlot lParametricPlot &&
+          lParametricPlot.YTransform == ScaleMode.Log))
       {
         double lYMax;
         if (Double.TryParse(this.parametricPlotYMax.Text,
@@ -530,11 +544,13 @@ namespace SatmonPageEditor.UserControls
     private void parametricPlotYTransform_Validating(object sender,
       CancelEventArgs args)
     {
-      // This refuses Log on Y while the stored YMin or YMax is at or below zero.
+      // This refuses Log on Y while a selected plot's stored YMin or YMax is at or below zero.
       if (this.parametricPlotYTransform.SelectedIndex == 2)
       {
-        if (mParametricPlot.YMin <= 0.0 ||
-          mParametricPlot.YMax <= 0.0)
+        if (SelectionManager.SelectedItems.Exists(lElement =>
+          lElement.Tag is ParametricPlot lParametricPlot &&
+          (lParametricPlot.YMin <= 0.0 ||
+          lParametricPlot.YMax <= 0.0)))
         {
           args.Cancel = true;
           args.Reason = "YMin or YMax cannot be equal or less " +
@@ -638,7 +654,7 @@ namespace SatmonPageEditor.UserControls
         mParametricPlot, PlotBase.RelHeightProperty,
         this.parametricPlotRelHeight,
         TextBox.TextProperty,
-        ValidationRuleFactory.GetIntegerGreaterZeroValidationRule());
+        ValidationRuleFactory.GetDoubleGreaterZeroValidationRule());
 
       DataBindingUtils.CreateBinding(
         mParametricPlot, ParametricPlot.XMinProperty,

@@ -152,12 +152,13 @@ namespace SatmonPageEditor.UserControls
         }
 
         /// <summary>
-        /// Only enforced while R Transform is Logarithmic (index 2). Text that does not parse is
-        /// left to the binding's double validation rule rather than being cancelled here.
+        /// Only enforced while R Transform, or that of any selected plot, is Logarithmic (index 2).
+        /// Text that does not parse is left to the binding's double validation rule rather than
+        /// being cancelled here.
         /// </summary>
         private void polarPlotRMin_Validating(object sender, CancelEventArgs args)
         {
-            if (polarPlotRTransform.SelectedIndex == 2)
+            if (polarPlotRTransform.SelectedIndex == 2 || SelectionManager.SelectedItems.Exists(FE => FE.Tag is PolarPlot PolarPlot && PolarPlot.RTransform == ScaleMode.Log))
             {
                 double RMin = 0;
                 if (double.TryParse(polarPlotRMin.Text, out RMin))
@@ -191,12 +192,12 @@ namespace SatmonPageEditor.UserControls
         }
 
         /// <summary>
-        /// Same rule as RMin: under a logarithmic R Transform (index 2), RMax must be strictly
-        /// positive.
+        /// Same rule as RMin: under a logarithmic R Transform (index 2) of the panel or any selected
+        /// plot, RMax must be strictly positive.
         /// </summary>
         private void polarPlotRMax_Validating(object sender, CancelEventArgs args)
         {
-            if (polarPlotRTransform.SelectedIndex == 2)
+            if (polarPlotRTransform.SelectedIndex == 2 || SelectionManager.SelectedItems.Exists(FE => FE.Tag is PolarPlot PolarPlot && PolarPlot.RTransform == ScaleMode.Log))
             {
                 double RMax = 0;
                 if (double.TryParse(polarPlotRMax.Text, out RMax))
@@ -245,15 +246,14 @@ namespace SatmonPageEditor.UserControls
 
         /// <summary>
         /// Switching R Transform to Logarithmic (index 2, the third item in the combo box) is
-        /// refused while the shown plot's current RMin or RMax is zero or negative, because those
-        /// limits cannot be placed on a log scale. The check reads only mPolarPlotModel, not every
-        /// selected plot.
+        /// refused while the current RMin or RMax of any selected plot is zero or negative, because
+        /// those limits cannot be placed on a log scale.
         /// </summary>
         private void polarPlotRTransform_Validating(object sender, CancelEventArgs args)
         {
             if (polarPlotRTransform.SelectedIndex == 2)
             {
-                if (mPolarPlotModel.RMin <= 0 || mPolarPlotModel.RMax <= 0)
+                if (SelectionManager.SelectedItems.Exists(FE => FE.Tag is PolarPlot PolarPlot && (PolarPlot.RMin <= 0 || PolarPlot.RMax <= 0)))
                 {
                     args.Cancel = true;
                     args.Reason = "RMin or RMax cannot be equal or less than 0 for logarithmic plots";
@@ -391,7 +391,7 @@ namespace SatmonPageEditor.UserControls
             DataBindingUtils.CreateBinding(mPolarPlotModel, PlotBase.TitleProperty, polarPlotTitle, Views.MyTextBox.TextProperty);
             // The rule allows only integers greater than zero, which is stricter than the handler,
             // since the handler accepts any positive double.
-            DataBindingUtils.CreateBinding(mPolarPlotModel, PlotBase.RelHeightProperty, polarPlotRelHeight, Views.MyTextBox.TextProperty, ValidationRules.ValidationRuleFactory.GetIntegerGreaterZeroValidationRule());
+            DataBindingUtils.CreateBinding(mPolarPlotModel, PlotBase.RelHeightProperty, polarPlotRelHeight, Views.MyTextBox.TextProperty, ValidationRules.ValidationRuleFactory.GetDoubleGreaterZeroValidationRule());
             DataBindingUtils.CreateBinding(mPolarPlotModel, PolarPlot.RMinProperty, polarPlotRMin, Views.MyTextBox.TextProperty, ValidationRules.ValidationRuleFactory.GetDoubleValidationRule());
             DataBindingUtils.CreateBinding(mPolarPlotModel, PolarPlot.RMaxProperty, polarPlotRMax, Views.MyTextBox.TextProperty, ValidationRules.ValidationRuleFactory.GetDoubleValidationRule());
             // The trailing true argument is used on the selection-index bindings. The converters

@@ -225,7 +225,8 @@ namespace SatmonPageEditor.UserControls
                             mExpectedValueTextBoxList[0].Foreground = Brushes.Red;
                             mExpectedValueTextBoxList[0].Text = exp;
                         }
-                        if (!exp.EndsWith("\""))
+                        // A lone quote (as from empty text) is only the opening one.
+                        if (!exp.EndsWith("\"") || exp.Length == 1)
                         {
                             exp += "\"";
                             mExpectedValueTextBoxList[0].Foreground = Brushes.Red;

@@ -204,12 +204,15 @@ namespace SatmonPageEditor.UserControls
                     };
                     mStates.Add(lTmpState);
                 } // foreach (State lState in mStateIndicator.States)
-                mSuppressCollectionChanged = false;
             }
             catch (InvalidOperationException)
             {
                 // if the enumeration has been changed after we started it, we may
                 // get an exception. since this is just updating the text box, ignore
+            }
+            finally
+            {
+                mSuppressCollectionChanged = false;
             }
         }
 

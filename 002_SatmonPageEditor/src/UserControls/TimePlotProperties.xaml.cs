@@ -21,8 +21,8 @@ namespace SatmonPageEditor.UserControls
         #region Private Fields
 
         /// <summary>
-        /// Plot whose values the Y-transform check reads; it is not used to pick which plots a
-        /// change applies to, since every handler walks the current selection instead.
+        /// Plot the fields are bound to; it is not used to pick which plots a change applies to,
+        /// since every handler walks the current selection instead.
         /// </summary>
         private TimePlot mTimePlot;
 
@@ -185,8 +185,10 @@ namespace SatmonPageEditor.UserControls
 
         private void timePlotYMin_Validating(object sender, CancelEventArgs args)
         {
-            // if mesh is logarithmic, YMin cannot be <= 0
-            if (this.timePlotYTransform.SelectedIndex == (int)ScaleMode.Log)
+            // if any selected plot is logarithmic, YMin cannot be <= 0
+            if (this.timePlotYTransform.SelectedIndex == (int)ScaleMode.Log ||
+                SelectionManager.SelectedItems.Exists(item =>
+                    item.Tag is TimePlot tp && tp.YTransform == ScaleMode.Log))
             {
                 double yMin = 0.0;
                 if (Double.TryParse(timePlotYMin.Text, out yMin) && yMin <= 0)
@@ -220,8 +222,10 @@ namespace SatmonPageEditor.UserControls
 
         private void timePlotYMax_Validating(object sender, CancelEventArgs args)
         {
-            // if mesh is logarithmic, YMax cannot be <= 0
-            if (this.timePlotYTransform.SelectedIndex == (int)ScaleMode.Log)
+            // if any selected plot is logarithmic, YMax cannot be <= 0
+            if (this.timePlotYTransform.SelectedIndex == (int)ScaleMode.Log ||
+                SelectionManager.SelectedItems.Exists(item =>
+                    item.Tag is TimePlot tp && tp.YTransform == ScaleMode.Log))
             {
                 double yMax = 0.0;
                 if (Double.TryParse(timePlotYMax.Text, out yMax) && yMax <= 0)
@@ -264,10 +268,11 @@ namespace SatmonPageEditor.UserControls
 
         private void timePlotYTransform_Validating(object sender, CancelEventArgs args)
         {
-            // if Y-axis is logarithmic, YMin or YMax cannot be <= 0
+            // if Y-axis is logarithmic, no selected plot may have YMin or YMax <= 0
             if (this.timePlotYTransform.SelectedIndex == (int)ScaleMode.Log)
             {
-                if (mTimePlot.YMin <= 0 || mTimePlot.YMax <= 0)
+                if (SelectionManager.SelectedItems.Exists(item =>
+                    item.Tag is TimePlot tp && (tp.YMin <= 0 || tp.YMax <= 0)))
                 {
                     args.Cancel = true;
                     args.Reason = "YMin or YMax cannot be equal or less than 0 for logarithmic plots";
