@@ -389,8 +389,7 @@ namespace SatmonPageEditor.UserControls
         {
             mInitialising = true;
             DataBindingUtils.CreateBinding(mPolarPlotModel, PlotBase.TitleProperty, polarPlotTitle, Views.MyTextBox.TextProperty);
-            // The rule allows only integers greater than zero, which is stricter than the handler,
-            // since the handler accepts any positive double.
+            // The rule allows any number greater than zero, the same bound the handler uses.
             DataBindingUtils.CreateBinding(mPolarPlotModel, PlotBase.RelHeightProperty, polarPlotRelHeight, Views.MyTextBox.TextProperty, ValidationRules.ValidationRuleFactory.GetDoubleGreaterZeroValidationRule());
             DataBindingUtils.CreateBinding(mPolarPlotModel, PolarPlot.RMinProperty, polarPlotRMin, Views.MyTextBox.TextProperty, ValidationRules.ValidationRuleFactory.GetDoubleValidationRule());
             DataBindingUtils.CreateBinding(mPolarPlotModel, PolarPlot.RMaxProperty, polarPlotRMax, Views.MyTextBox.TextProperty, ValidationRules.ValidationRuleFactory.GetDoubleValidationRule());
