@@ -8,7 +8,7 @@ namespace GALNONIX.Satmon.CoreLib2 {
         {
             // Adds half a millisecond (5000 ticks) before truncating, so 12345 ticks becomes 10000
             // and 15000 becomes 20000.
-            return new DateTime(((date.Ticks + 5000L) / 10000L) * 10000L, date.Kind);
+            return new DateTime(((date.Ticks + 5000L) / TimeSpan.TicksPerMillisecond) * TimeSpan.TicksPerMillisecond, date.Kind);
         }
     }
 }

@@ -18,7 +18,7 @@ namespace GALNONIX.Satmon.CoreLib2
         /// Ticks below a microsecond are dropped.
         /// </summary>
         internal DurationMicroseconds(TimeSpan value)
-            : this(value.Ticks / 10L)
+            : this(value.Ticks / TimeSpan.TicksPerMicrosecond)
         { }
 
         public override PUSVariantMessage ToMessage()
@@ -32,12 +32,12 @@ namespace GALNONIX.Satmon.CoreLib2
 
         public override object ToObject()
         {
-            return TimeSpan.FromTicks(mValue * 10L);
+            return TimeSpan.FromTicks(mValue * TimeSpan.TicksPerMicrosecond);
         }
 
         public override TimeSpan ToDuration(TimeSpan invalidValue = default(TimeSpan), bool lossless = false)
         {
-            return TimeSpan.FromTicks(mValue * 10L);
+            return TimeSpan.FromTicks(mValue * TimeSpan.TicksPerMicrosecond);
         }
 
         /// <summary>
@@ -45,7 +45,7 @@ namespace GALNONIX.Satmon.CoreLib2
         /// </summary>
         public override string ToString(string invalidValue = "", bool lossless = false)
         {
-            return TimeSpan.FromTicks(mValue * 10L).ToString("c", CultureInfo.InvariantCulture);
+            return TimeSpan.FromTicks(mValue * TimeSpan.TicksPerMicrosecond).ToString("c", CultureInfo.InvariantCulture);
         }
 
         internal static bool IsConversionPossible(uint pfc, TargetType type, bool lossless)

@@ -13,7 +13,7 @@ namespace GALNONIX.Satmon.CoreLib2
         { }
 
         internal DurationMicrosecondsArray(TimeSpan[] values)
-            : this(Array.ConvertAll(values, v => v.Ticks / 10L))
+            : this(Array.ConvertAll(values, v => v.Ticks / TimeSpan.TicksPerMicrosecond))
         { }
 
         protected override Variant VariantAt(Int32 index)

@@ -33,12 +33,12 @@ namespace GALNONIX.Satmon.CoreLib2
                 value = value.ToUniversalTime();
             }
 
-            return (value.Ticks - Epoch.Ticks) / 10L;
+            return (value.Ticks - Epoch.Ticks) / TimeSpan.TicksPerMicrosecond;
         }
 
         internal static DateTime ToDateTime(Int64 microseconds)
         {
-            return new DateTime(Epoch.Ticks + microseconds * 10L, DateTimeKind.Utc);
+            return new DateTime(Epoch.Ticks + microseconds * TimeSpan.TicksPerMicrosecond, DateTimeKind.Utc);
         }
 
         public override PUSVariantMessage ToMessage()
