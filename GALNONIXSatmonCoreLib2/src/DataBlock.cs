@@ -106,7 +106,7 @@ namespace GALNONIX.Satmon.CoreLib2 {
 				}
 			}
 			// Block layout: a leading byte 1, the element count as a varint, then the packed bits.
-			ms.WriteByte((byte)1);
+			ms.WriteByte(1);
 			ms.WriteRawVarint32((uint)data.Length);
 			ms.Write(buffer, 0, buffer.Length);
 			return Create(ms.ToArray());

@@ -18,7 +18,7 @@ namespace GALNONIX.Satmon.CoreLib2 {
 		public override PUSVariantMessage ToMessage() {
 			PUSVariantMessage vm = new PUSVariantMessage {
 				ptc = (uint)PTC,
-				real_value = (double)mValue
+				real_value = mValue
 			};
 			// IEEE double is the default PFC and is left out of the message. TryReadMessage
 			// restores it when the pfc field is absent.
@@ -30,7 +30,7 @@ namespace GALNONIX.Satmon.CoreLib2 {
 
 		internal static Variant TryReadMessage(PUSVariantMessage message) {
 			if (message.real_valueSpecified) {
-				var v = (double)message.real_value;
+				var v = message.real_value;
 				uint pfc = (message.pfcSpecified ? message.pfc : PFC_IEEEDouble);
 				return new PUSReal(v, pfc);
 			}
@@ -53,7 +53,7 @@ namespace GALNONIX.Satmon.CoreLib2 {
 			if (PFC == PFC_IEEEFloat) {
 				return (Single)mValue;
 			} else {
-				return (Double)mValue;
+				return mValue;
 			}
 		}
 		public override string ToString() {
