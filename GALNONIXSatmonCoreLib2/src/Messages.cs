@@ -154,14 +154,6 @@ namespace com.dalleria.satmon.messages
             get { return mUnixTimeMicroseconds != null; }
         }
 
-        /// <summary>
-        /// The presence of unixTimeMicroseconds under the shorter name Variant.FromMessage reads.
-        /// </summary>
-        public bool unixTimeUsSpecified
-        {
-            get { return unixTimeMicrosecondsSpecified; }
-        }
-
         [ProtoMember(15, Name = "durationMicroseconds", DataFormat = DataFormat.ZigZag)]
         public long durationMicroseconds
         {

@@ -49,7 +49,7 @@ namespace GALNONIX.Satmon.CoreLib2 {
 			} else if (Bits <= 16) {
 				return (UInt16)mValue;
 			} else {
-				return (UInt32)mValue;
+				return mValue;
 			}
 		}
 
@@ -58,10 +58,10 @@ namespace GALNONIX.Satmon.CoreLib2 {
 		}
 
 		public override Int64 ToLong(long invalidValue = Int64.MinValue, bool lossless = false) {
-			return (Int64)mValue;
+			return mValue;
 		}
 		public override Double ToDouble(double invalidValue = Double.NaN, bool lossless = false) {
-			return (Double)mValue;
+			return mValue;
 		}
 
 		/// <summary>
@@ -100,7 +100,7 @@ namespace GALNONIX.Satmon.CoreLib2 {
 		/// Returns a bit width chosen from the enum's underlying integer type; 64-bit enums are
 		/// rejected.
 		/// </summary>
-		internal static UInt32 InferPTC(Enum value) {
+		internal static UInt32 InferPFC(Enum value) {
 			switch (Type.GetTypeCode(value.GetType())) {
 				case TypeCode.Byte:
 				case TypeCode.SByte: {

@@ -63,14 +63,14 @@ namespace GALNONIX.Satmon.CoreLib2 {
 
 		internal static Int64 Truncate(Int64 value, UInt32 bits) {
 			// The mask keeps bits-1 low bits. For example, bits 8 gives a mask of 0x7F.
-			UInt32 sb = bits - 1;
-			Int64 m = ~(Int64.MaxValue << (int)sb);
+			UInt32 signBit = bits - 1;
+			Int64 mask = ~(Int64.MaxValue << (int)signBit);
 			if (value >= 0) {
 				// zero out sign bit and bits greater than bits
-				return value & m;
+				return value & mask;
 			} else {
 				//set sign bit
-				return value | ~m;
+				return value | ~mask;
 			}
 		}
 

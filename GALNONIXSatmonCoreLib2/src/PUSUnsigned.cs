@@ -54,7 +54,7 @@ namespace GALNONIX.Satmon.CoreLib2 {
 
 		internal static double ToDouble(UInt64 value,
 			double invalidValue = Double.NaN, bool lossless = false) {
-			double d = (double)value;
+			double d = value;
 			// When lossless is set, fails if converting back does not give the original value, for
 			// example above 2^53.
 			if (lossless && (UInt64)d != value) {
@@ -77,8 +77,8 @@ namespace GALNONIX.Satmon.CoreLib2 {
 				return value;
 			}
 			// Mask with the low "bits" bits set. For example, bits 8 gives a mask of 0xFF.
-			UInt64 m = ~((UInt64)Int64.MaxValue << (int)bits);
-			return value & m;
+			UInt64 mask = ~((UInt64)Int64.MaxValue << (int)bits);
+			return value & mask;
 		}
 
 		internal static bool IsConversionPossible(uint pfc, TargetType type, bool lossless) {

@@ -44,9 +44,9 @@ namespace GALNONIX.Satmon.CoreLib2
 
             // Type code 0 marks microsecond times and durations rather than a packet type; a
             // message with neither field set is rejected.
-            if (message.ptc == (byte)0)
+            if (message.ptc == 0)
             {
-                if (message.unixTimeUsSpecified)
+                if (message.unixTimeMicrosecondsSpecified)
                 {
                     return new UnixTimeMicroseconds(message.unixTimeMicroseconds);
                 }
@@ -176,12 +176,12 @@ namespace GALNONIX.Satmon.CoreLib2
         /// </summary>
         public static Variant Create(float value)
         {
-            return new PUSReal(value, 1u);
+            return new PUSReal(value, PUSReal.PFC_IEEEFloat);
         }
 
         public static Variant Create(double value)
         {
-            return new PUSReal(value, 2u);
+            return new PUSReal(value, PUSReal.PFC_IEEEDouble);
         }
 
         public static Variant Create(DateTime value)
@@ -199,7 +199,7 @@ namespace GALNONIX.Satmon.CoreLib2
         /// </summary>
         public static Variant Create(Enum value)
         {
-            uint pfc = PUSEnumerated.InferPTC(value);
+            uint pfc = PUSEnumerated.InferPFC(value);
             return new PUSEnumerated(Convert.ToUInt32(value), pfc);
         }
 

@@ -110,7 +110,7 @@ namespace GALNONIX.Satmon.CoreLib2
                 deepCopy[i] = values[i];
             }
 
-            return new PUSRealArray(deepCopy, 1u);
+            return new PUSRealArray(deepCopy, PUSReal.PFC_IEEEFloat);
         }
 
         /// <summary>
@@ -430,13 +430,13 @@ namespace GALNONIX.Satmon.CoreLib2
             // the validity mask.
             Int64[] values = new Int64[Count];
             // The mask starts all false and has one bit per element.
-            BitString b = BitString.Zero(this.Count);
+            BitString validity = BitString.Zero(this.Count);
             for (Int32 i = 0; i < Count; ++i)
             {
-                b[i] = this[i].TryConvertToLong(out values[i], lossless: lossless);
+                validity[i] = this[i].TryConvertToLong(out values[i], lossless: lossless);
             }
 
-            return ValuesAndValidity.Create(values, b);
+            return ValuesAndValidity.Create(values, validity);
         }
 
         public ValuesAndValidity<Double> TryConvertToDoubleArray(
@@ -451,13 +451,13 @@ namespace GALNONIX.Satmon.CoreLib2
             }
 
             Double[] values = new Double[Count];
-            BitString b = BitString.Zero(this.Count);
+            BitString validity = BitString.Zero(this.Count);
             for (Int32 i = 0; i < Count; ++i)
             {
-                b[i] = this[i].TryConvertToDouble(out values[i], lossless: lossless);
+                validity[i] = this[i].TryConvertToDouble(out values[i], lossless: lossless);
             }
 
-            return new ValuesAndValidity<Double>(values, b);
+            return new ValuesAndValidity<Double>(values, validity);
         }
 
         public ValuesAndValidity<TimeSpan> TryConvertToDurationArray(
@@ -472,13 +472,13 @@ namespace GALNONIX.Satmon.CoreLib2
             }
 
             TimeSpan[] values = new TimeSpan[Count];
-            BitString b = BitString.Zero(this.Count);
+            BitString validity = BitString.Zero(this.Count);
             for (Int32 i = 0; i < Count; ++i)
             {
-                b[i] = this[i].TryConvertToDuration(out values[i], lossless: lossless);
+                validity[i] = this[i].TryConvertToDuration(out values[i], lossless: lossless);
             }
 
-            return new ValuesAndValidity<TimeSpan>(values, b);
+            return new ValuesAndValidity<TimeSpan>(values, validity);
         }
 
         public ValuesAndValidity<DateTime> TryConvertToTimeArray(
@@ -493,13 +493,13 @@ namespace GALNONIX.Satmon.CoreLib2
             }
 
             DateTime[] times = new DateTime[Count];
-            BitString b = BitString.Zero(this.Count);
+            BitString validity = BitString.Zero(this.Count);
             for (Int32 i = 0; i < Count; ++i)
             {
-                b[i] = this[i].TryConvertToTime(out times[i], lossless: lossless);
+                validity[i] = this[i].TryConvertToTime(out times[i], lossless: lossless);
             }
 
-            return new ValuesAndValidity<DateTime>(times, b);
+            return new ValuesAndValidity<DateTime>(times, validity);
         }
 
         public ValuesAndValidity<String> TryConvertToStringArray(
@@ -515,14 +515,14 @@ namespace GALNONIX.Satmon.CoreLib2
 
             String[] results = new String[Count];
 
-            BitString b = BitString.Zero(this.Count);
+            BitString validity = BitString.Zero(this.Count);
 
             for (Int32 i = 0; i < Count; ++i)
             {
-                b[i] = this[i].TryConvertToString(out results[i], lossless: lossless);
+                validity[i] = this[i].TryConvertToString(out results[i], lossless: lossless);
             }
 
-            return new ValuesAndValidity<String>(results, b);
+            return new ValuesAndValidity<String>(results, validity);
         }
 
         /// <summary>
@@ -554,7 +554,7 @@ namespace GALNONIX.Satmon.CoreLib2
             {
                 PUSVariantArrayMessage msg = Serializer.Deserialize<PUSVariantArrayMessage>(stream);
 
-                switch ((PTCEnum)msg.ptc)
+                switch (msg.ptc)
                 {
                     case PTCEnum.PTC_BOOLEAN:
                         return new PUSBooleanArray(
@@ -603,7 +603,7 @@ namespace GALNONIX.Satmon.CoreLib2
                     // Only format code 0x7F is read back for times and durations, as 8 byte longs
                     // of microseconds; other codes fall through to NotImplementedException.
                     case PTCEnum.PTC_ABSOLUTETIME:
-                        if (msg.pfc == 0x7Fu)
+                        if (msg.pfc == UnixTimeMicroseconds.PFCMicroseconds)
                         {
                             return new UnixTimeMicrosecondsArray(
                                 BulkSerialization.ToLongs(
@@ -614,7 +614,7 @@ namespace GALNONIX.Satmon.CoreLib2
                         break;
 
                     case PTCEnum.PTC_RELATIVETIME:
-                        if (msg.pfc == 0x7Fu)
+                        if (msg.pfc == UnixTimeMicroseconds.PFCMicroseconds)
                         {
                             return new DurationMicrosecondsArray(
                                 BulkSerialization.ToLongs(
