@@ -53,14 +53,14 @@ namespace SatmonPageEditor.Views.PageTree
                 Grid grid = VisualTreeHelper.GetChild(itemToDrag, i) as Grid;
                 if(grid != null)
                 {
-                    foreach(var g in grid.Children)
+                    foreach(var child in grid.Children)
                     {
-                        Border b = g as Border;
-                        if(b != null)
+                        Border border = child as Border;
+                        if(border != null)
                         {
                             // The adorner takes its size from the last Border found in the item's
                             // Grid children.
-                            mDragAdorner = new DragAdorner(this, b.RenderSize, vb);
+                            mDragAdorner = new DragAdorner(this, border.RenderSize, vb);
                         }
                     }
                 }
@@ -78,7 +78,7 @@ namespace SatmonPageEditor.Views.PageTree
                 return null;
             }
             List<ModelBase> models = new List<ModelBase>();
-            ModelBase m = (ModelBase)model;
+            ModelBase m = model;
             models.Add(m);
             // Collect the chain of NodeBase ancestors, since each level of TreeViewItem only knows
             // its own direct children; ancestors that are not NodeBase are left out of the chain.
@@ -115,10 +115,10 @@ namespace SatmonPageEditor.Views.PageTree
                 // the dragged item's top. For example, with the item top at 40, the press at 45
                 // and the pointer at 60, y is 40 + 60 - 45 = 55.
                 double x = currentPosition.X - mOrigMousePosition.X;
-                var t = GetTreeViewItem(SelectionManager.SelectedItem);
-                var t2 = t.TranslatePoint(new Point(0, 0), this);
+                var draggedItem = GetTreeViewItem(SelectionManager.SelectedItem);
+                var draggedItemOrigin = draggedItem.TranslatePoint(new Point(0, 0), this);
 
-                double y = t2.Y + currentPosition.Y - mOrigMousePosition.Y;
+                double y = draggedItemOrigin.Y + currentPosition.Y - mOrigMousePosition.Y;
 
                 mDragAdorner.SetOffsets(x, y);
             }
@@ -167,7 +167,7 @@ namespace SatmonPageEditor.Views.PageTree
             {
                 Point currentPosition = MouseUtilities.GetMousePosition(this);
                 HitTestResult result = VisualTreeHelper.HitTest(this, currentPosition);
-                var treeViewItem = FindHitItem((DependencyObject)result.VisualHit);
+                var treeViewItem = FindHitItem(result.VisualHit);
                 if (treeViewItem != null)
                     return (NodeBase)treeViewItem.Header;
                 else
@@ -323,7 +323,7 @@ namespace SatmonPageEditor.Views.PageTree
                 Point currentPosition = e.GetPosition(this);
                 HitTestResult result = VisualTreeHelper.HitTest(this, currentPosition);
 
-                TreeViewItem hitTreeViewItem = FindHitItem((DependencyObject)result.VisualHit);
+                TreeViewItem hitTreeViewItem = FindHitItem(result.VisualHit);
                 // A drop below the last item hits no node, so nothing is moved.
                 if (hitTreeViewItem == null)
                 {
@@ -352,7 +352,7 @@ namespace SatmonPageEditor.Views.PageTree
                 Point currentPosition = e.GetPosition(this);
                 HitTestResult result = VisualTreeHelper.HitTest(this, currentPosition);
 
-                TreeViewItem hitTreeViewItem = FindHitItem((DependencyObject)result.VisualHit);
+                TreeViewItem hitTreeViewItem = FindHitItem(result.VisualHit);
                 // A drop below the last item hits no node, so nothing is moved.
                 if (hitTreeViewItem == null)
                 {
@@ -414,7 +414,7 @@ namespace SatmonPageEditor.Views.PageTree
 
             Point mousePos = Mouse.GetPosition(this);
             HitTestResult result = VisualTreeHelper.HitTest(this, mousePos);
-            TreeViewItem destinationItem = FindHitItem((DependencyObject)result.VisualHit);
+            TreeViewItem destinationItem = FindHitItem(result.VisualHit);
             if (destinationItem != null)
             {
                 // The menu is rebuilt on every right-click, so its single item names the node
@@ -422,7 +422,7 @@ namespace SatmonPageEditor.Views.PageTree
                 mContextMenu = new ContextMenu();
                 MenuItem item = new MenuItem();
                 item.Header = "Delete node: " + ((NodeBase)destinationItem.Header).Text;
-                item.Click += (object a, RoutedEventArgs b) =>
+                item.Click += (object sender, RoutedEventArgs args) =>
                 {
                     // The delete runs as a command, so it can be undone like a move.
                     Controller.Command = new DeleteNodeCommand(((NodeBase)destinationItem.Header));
