@@ -141,27 +141,27 @@ namespace SatmonPageEditor.Views.Alphanumeric
 
 		private void InitContextMenu()
 		{
-			var mi1 = new MenuItem();
-			mi1.Header = "Cut";
-			mi1.AddHandler(MenuItem.ClickEvent, new RoutedEventHandler(OnCutClick));
-			mContextMenu.Items.Add(mi1);
+			var cutMenuItem = new MenuItem();
+			cutMenuItem.Header = "Cut";
+			cutMenuItem.AddHandler(MenuItem.ClickEvent, new RoutedEventHandler(OnCutClick));
+			mContextMenu.Items.Add(cutMenuItem);
 
-			var mi2 = new MenuItem();
-			mi2.Header = "Copy";
-			mi2.AddHandler(MenuItem.ClickEvent, new RoutedEventHandler(OnCopyClick));
-			mContextMenu.Items.Add(mi2);
+			var copyMenuItem = new MenuItem();
+			copyMenuItem.Header = "Copy";
+			copyMenuItem.AddHandler(MenuItem.ClickEvent, new RoutedEventHandler(OnCopyClick));
+			mContextMenu.Items.Add(copyMenuItem);
 
-			var mi3 = new MenuItem();
-			mi3.Header = "Paste";
-			mi3.AddHandler(MenuItem.ClickEvent, new RoutedEventHandler(OnPasteClick));
-			mContextMenu.Items.Add(mi3);
+			var pasteMenuItem = new MenuItem();
+			pasteMenuItem.Header = "Paste";
+			pasteMenuItem.AddHandler(MenuItem.ClickEvent, new RoutedEventHandler(OnPasteClick));
+			mContextMenu.Items.Add(pasteMenuItem);
 
             mContextMenu.Items.Add(new Separator());
 
-            var mi4 = new MenuItem();
-			mi4.Header = "Delete";
-			mi4.AddHandler(MenuItem.ClickEvent, new RoutedEventHandler(OnDeleteClick));
-			mContextMenu.Items.Add(mi4);
+            var deleteMenuItem = new MenuItem();
+			deleteMenuItem.Header = "Delete";
+			deleteMenuItem.AddHandler(MenuItem.ClickEvent, new RoutedEventHandler(OnDeleteClick));
+			mContextMenu.Items.Add(deleteMenuItem);
 		}
 
 		
@@ -971,13 +971,13 @@ namespace SatmonPageEditor.Views.Alphanumeric
 
             foreach (FrameworkElement item in Children)
             {
-                var alphaBase = item.Tag as OutputAlpha;
-                if (alphaBase != null)
+                var outputAlpha = item.Tag as OutputAlpha;
+                if (outputAlpha != null)
                 {
                     foreach (ModelBase modelBase in args.InvalidItems)
                     {
                         // Only OutputAlpha models are matched, and they are matched by reference.
-                        if (modelBase is OutputAlpha && alphaBase == modelBase)
+                        if (modelBase is OutputAlpha && outputAlpha == modelBase)
                         {
                             (item as ContentControl).Background = Brushes.Red;
                             mInvalidItems.Add(item as ContentControl);
@@ -1046,7 +1046,7 @@ namespace SatmonPageEditor.Views.Alphanumeric
 
             var gridWidthConverter = new ScaleConverter(CanvasManager.GridWidth);
             var gridHeightConverter = new ScaleConverter(CanvasManager.GridHeight);
-            var converterFactory = ConverterFactory.GetStringToBrushConverter();
+            var stringToBrushConverter = ConverterFactory.GetStringToBrushConverter();
             // These bindings scale grid units back to pixels, so the model now drives the view's
             // coordinates.
             DataBindingUtils.CreateBinding(lineModel, SatmonPageEditor.Models.Alphanumeric.Line.X1Property, line, Line.X1Property, gridWidthConverter);
@@ -1054,7 +1054,7 @@ namespace SatmonPageEditor.Views.Alphanumeric
             DataBindingUtils.CreateBinding(lineModel, SatmonPageEditor.Models.Alphanumeric.Line.X2Property, line, Line.X2Property, gridWidthConverter);
             DataBindingUtils.CreateBinding(lineModel, SatmonPageEditor.Models.Alphanumeric.Line.Y2Property, line, Line.Y2Property, gridHeightConverter);
             DataBindingUtils.CreateBinding(lineModel, SatmonPageEditor.Models.Alphanumeric.Line.ThicknessProperty, line, Shape.StrokeThicknessProperty);
-            DataBindingUtils.CreateBinding(lineModel, SatmonPageEditor.Models.Alphanumeric.Line.ColorProperty, line, Shape.StrokeProperty, converterFactory);
+            DataBindingUtils.CreateBinding(lineModel, SatmonPageEditor.Models.Alphanumeric.Line.ColorProperty, line, Shape.StrokeProperty, stringToBrushConverter);
 
             SelectionManager.AddItem(line);
 
