@@ -286,8 +286,7 @@ namespace SatmonPageEditor.Views.Alphanumeric
                     }
                     else
                     {
-                        Rect tmp = GetBounds(fe);
-                        r = Rect.Union(r, tmp);
+                        r = Rect.Union(r, GetBounds(fe));
                     }
                 }
                 return r;
@@ -512,7 +511,7 @@ namespace SatmonPageEditor.Views.Alphanumeric
             }
             // The background binding is cleared before the highlight is set, or the bound model
             // colour would override it; Clear rebuilds the binding for labels.
-            BindingOperations.ClearBinding((DependencyObject)item, Control.BackgroundProperty);
+            BindingOperations.ClearBinding(item, Control.BackgroundProperty);
             if (item is ContentControl)
             {
                 ((ContentControl)item).Background = Brushes.DarkBlue;
@@ -591,7 +590,7 @@ namespace SatmonPageEditor.Views.Alphanumeric
                 {
                     mSelectedItems.Add(fe);
                 }
-                BindingOperations.ClearBinding((DependencyObject)fe, Control.BackgroundProperty);
+                BindingOperations.ClearBinding(fe, Control.BackgroundProperty);
                 if (fe is ContentControl)
                 {
                     ((ContentControl)fe).Background = Brushes.DarkBlue;
