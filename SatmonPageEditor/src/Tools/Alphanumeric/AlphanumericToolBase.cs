@@ -20,10 +20,10 @@ namespace SatmonPageEditor.Tools.Alphanumeric
 
     public override void Begin()
     {
-      DragCanvas mCanvas = this.mViewManager.DragCanvas;
-      mCanvas.PreviewMouseLeftButtonDown += new MouseButtonEventHandler(this.mCanvas_PreviewMouseLeftButtonDown);
-      mCanvas.PreviewMouseMove += new MouseEventHandler(this.mCanvas_PreviewMouseMove);
-      mCanvas.PreviewMouseLeftButtonUp += new MouseButtonEventHandler(this.mCanvas_PreviewMouseLeftButtonUp);
+      DragCanvas dragCanvas = this.mViewManager.DragCanvas;
+      dragCanvas.PreviewMouseLeftButtonDown += new MouseButtonEventHandler(this.mCanvas_PreviewMouseLeftButtonDown);
+      dragCanvas.PreviewMouseMove += new MouseEventHandler(this.mCanvas_PreviewMouseMove);
+      dragCanvas.PreviewMouseLeftButtonUp += new MouseButtonEventHandler(this.mCanvas_PreviewMouseLeftButtonUp);
     }
 
     /// <summary>
@@ -32,10 +32,10 @@ namespace SatmonPageEditor.Tools.Alphanumeric
     /// </summary>
     public override void End()
     {
-      DragCanvas mCanvas = this.mViewManager.DragCanvas;
-      mCanvas.PreviewMouseLeftButtonDown -= new MouseButtonEventHandler(this.mCanvas_PreviewMouseLeftButtonDown);
-      mCanvas.PreviewMouseMove -= new MouseEventHandler(this.mCanvas_PreviewMouseMove);
-      mCanvas.PreviewMouseLeftButtonUp -= new MouseButtonEventHandler(this.mCanvas_PreviewMouseLeftButtonUp);
+      DragCanvas dragCanvas = this.mViewManager.DragCanvas;
+      dragCanvas.PreviewMouseLeftButtonDown -= new MouseButtonEventHandler(this.mCanvas_PreviewMouseLeftButtonDown);
+      dragCanvas.PreviewMouseMove -= new MouseEventHandler(this.mCanvas_PreviewMouseMove);
+      dragCanvas.PreviewMouseLeftButtonUp -= new MouseButtonEventHandler(this.mCanvas_PreviewMouseLeftButtonUp);
     }
 
     /// <summary>
