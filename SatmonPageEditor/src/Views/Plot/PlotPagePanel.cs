@@ -299,14 +299,14 @@ namespace SatmonPageEditor.Views.Plot
 		{
 			while (depObj != null)
 			{
-				UIElement _parent = depObj as UIElement;
-				if (_parent != null && this.Children.Contains(_parent))
+				UIElement element = depObj as UIElement;
+				if (element != null && this.Children.Contains(element))
 					break;
 
 				foreach (var child in this.Children)
 				{
-					var parent = child as Panel;
-					if (parent != null && _parent != null && parent.Children.Contains(_parent))
+					var childPanel = child as Panel;
+					if (childPanel != null && element != null && childPanel.Children.Contains(element))
 						return depObj as UIElement;
 				}
 
@@ -572,9 +572,9 @@ namespace SatmonPageEditor.Views.Plot
 
 					// Each item is hit-tested at the same position, so all dropped items land on
 					// the same plot.
-					var t = VisualTreeHelper.HitTest(this, mousePosition);
+					var hit = VisualTreeHelper.HitTest(this, mousePosition);
 
-					PlotPanel plotPanel = FindPlotPanel(t.VisualHit);
+					PlotPanel plotPanel = FindPlotPanel(hit.VisualHit);
 					if (plotPanel != null)
 					{
 						TimePlot timePlot = plotPanel.Tag as TimePlot;

@@ -55,7 +55,7 @@ namespace SatmonPageEditor.Views.Plot
                         // Each placeholder is a 4-pixel bar in the line's own color, with 128
                         // passed to GetTransparentColor.
                         rectangle.Height = 4;
-                        rectangle.Tag = (SatmonPageEditor.Models.Plot.PolarPlotLine)line;
+                        rectangle.Tag = line;
 
                         // Color rectangle in a transparent version of the Plot Lines color.
                         rectangle.Fill = new SolidColorBrush(SatmonPageEditor.Utils.ColorUtils.GetTransparentColor(
