@@ -413,24 +413,24 @@ namespace SatmonPageEditor.Tools.Plot
               if (pos != null && this.mOrigPlotLinePosition != pos)
               {
                 // 同一PlotPanel中での移動
-                PlotLineBase currPlotLin = currPlotLine.Tag as PlotLineBase;
-                PlotBase targetPlott = currPlot.Tag as PlotBase;
+                PlotLineBase currPlotLineModel = currPlotLine.Tag as PlotLineBase;
+                PlotBase targetPlotModel = currPlot.Tag as PlotBase;
 
-                if (currPlotLin != null && currPlotLin != null)
+                if (currPlotLineModel != null && currPlotLineModel != null)
                 {
                   if (pos.Pos == PlotLinePosition.Position.TOP)
                   {
                     List<ICommand> cmds = new List<ICommand>();
-                    cmds.Add(new DeletePlotLineCommand(currPlotLin));
-                    cmds.Add(new InsertPlotLineCommand(currPlotLin, targetPlott, 0));
+                    cmds.Add(new DeletePlotLineCommand(currPlotLineModel));
+                    cmds.Add(new InsertPlotLineCommand(currPlotLineModel, targetPlotModel, 0));
                     this.Controller.Command = new MacroCommand(cmds);
                     this.Controller.ExecuteCommand();
                   }
                   else if (pos.Pos == PlotLinePosition.Position.BOTTOM)
                   {
                     List<ICommand> cmds = new List<ICommand>();
-                    cmds.Add(new DeletePlotLineCommand(currPlotLin));
-                    cmds.Add(new AddPlotLineCommand(currPlotLin, targetPlott));
+                    cmds.Add(new DeletePlotLineCommand(currPlotLineModel));
+                    cmds.Add(new AddPlotLineCommand(currPlotLineModel, targetPlotModel));
                     this.Controller.Command = new MacroCommand(cmds);
                     this.Controller.ExecuteCommand();
                   }
@@ -444,8 +444,8 @@ namespace SatmonPageEditor.Tools.Plot
                     {
                       // 下に移動
                       List<ICommand> cmds = new List<ICommand>();
-                      cmds.Add(new DeletePlotLineCommand(currPlotLin));
-                      cmds.Add(new InsertPlotLineCommand(currPlotLin, targetPlott, pos.PrevIndex));
+                      cmds.Add(new DeletePlotLineCommand(currPlotLineModel));
+                      cmds.Add(new InsertPlotLineCommand(currPlotLineModel, targetPlotModel, pos.PrevIndex));
                       this.Controller.Command = new MacroCommand(cmds);
                       this.Controller.ExecuteCommand();
                     }
@@ -453,8 +453,8 @@ namespace SatmonPageEditor.Tools.Plot
                     {
                       // 上に移動
                       List<ICommand> cmds = new List<ICommand>();
-                      cmds.Add(new DeletePlotLineCommand(currPlotLin));
-                      cmds.Add(new InsertPlotLineCommand(currPlotLin, targetPlott, pos.PrevIndex + 1));
+                      cmds.Add(new DeletePlotLineCommand(currPlotLineModel));
+                      cmds.Add(new InsertPlotLineCommand(currPlotLineModel, targetPlotModel, pos.PrevIndex + 1));
                       this.Controller.Command = new MacroCommand(cmds);
                       this.Controller.ExecuteCommand();
                     }
@@ -464,11 +464,11 @@ namespace SatmonPageEditor.Tools.Plot
             }
             else
             {
-              PlotLineBase currPlotLin = currPlotLine.Tag as PlotLineBase;
-              PlotBase targetPlott = targetPlot.Tag as PlotBase;
+              PlotLineBase currPlotLineModel = currPlotLine.Tag as PlotLineBase;
+              PlotBase targetPlotModel = targetPlot.Tag as PlotBase;
 
               // 異なるPlotPanel中への移動
-              if (currPlot != null && targetPlot != null && currPlot.GetType() == targetPlot.GetType() && currPlotLin != null && currPlotLin != null)
+              if (currPlot != null && targetPlot != null && currPlot.GetType() == targetPlot.GetType() && currPlotLineModel != null && currPlotLineModel != null)
               {
                 // Line追加位置FromTarget
                 if (pos != null)
@@ -476,16 +476,16 @@ namespace SatmonPageEditor.Tools.Plot
                   if (pos.Pos == PlotLinePosition.Position.TOP)
                   {
                     List<ICommand> cmds = new List<ICommand>();
-                    cmds.Add(new DeletePlotLineCommand(currPlotLin));
-                    cmds.Add(new InsertPlotLineCommand(currPlotLin, targetPlott, 0));
+                    cmds.Add(new DeletePlotLineCommand(currPlotLineModel));
+                    cmds.Add(new InsertPlotLineCommand(currPlotLineModel, targetPlotModel, 0));
                     this.Controller.Command = new MacroCommand(cmds);
                     this.Controller.ExecuteCommand();
                   }
                   else if (pos.Pos == PlotLinePosition.Position.BOTTOM)
                   {
                     List<ICommand> cmds = new List<ICommand>();
-                    cmds.Add(new DeletePlotLineCommand(currPlotLin));
-                    cmds.Add(new AddPlotLineCommand(currPlotLin, targetPlott));
+                    cmds.Add(new DeletePlotLineCommand(currPlotLineModel));
+                    cmds.Add(new AddPlotLineCommand(currPlotLineModel, targetPlotModel));
                     this.Controller.Command = new MacroCommand(cmds);
                     this.Controller.ExecuteCommand();
                   }
@@ -495,8 +495,8 @@ namespace SatmonPageEditor.Tools.Plot
                     {
                       // 下に移動
                       List<ICommand> cmds = new List<ICommand>();
-                      cmds.Add(new DeletePlotLineCommand(currPlotLin));
-                      cmds.Add(new InsertPlotLineCommand(currPlotLin, targetPlott, pos.PrevIndex + 1));
+                      cmds.Add(new DeletePlotLineCommand(currPlotLineModel));
+                      cmds.Add(new InsertPlotLineCommand(currPlotLineModel, targetPlotModel, pos.PrevIndex + 1));
                       this.Controller.Command = new MacroCommand(cmds);
                       this.Controller.ExecuteCommand();
                     }
@@ -504,8 +504,8 @@ namespace SatmonPageEditor.Tools.Plot
                     {
                       // 上に移動
                       List<ICommand> cmds = new List<ICommand>();
-                      cmds.Add(new DeletePlotLineCommand(currPlotLin));
-                      cmds.Add(new InsertPlotLineCommand(currPlotLin, targetPlott, pos.PrevIndex + 1));
+                      cmds.Add(new DeletePlotLineCommand(currPlotLineModel));
+                      cmds.Add(new InsertPlotLineCommand(currPlotLineModel, targetPlotModel, pos.PrevIndex + 1));
                       this.Controller.Command = new MacroCommand(cmds);
                       this.Controller.ExecuteCommand();
                     }
@@ -514,8 +514,8 @@ namespace SatmonPageEditor.Tools.Plot
                 else
                 {
                   List<ICommand> cmds = new List<ICommand>();
-                  cmds.Add(new DeletePlotLineCommand(currPlotLin));
-                  cmds.Add(new AddPlotLineCommand(currPlotLin, targetPlott));
+                  cmds.Add(new DeletePlotLineCommand(currPlotLineModel));
+                  cmds.Add(new AddPlotLineCommand(currPlotLineModel, targetPlotModel));
                   this.Controller.Command = new MacroCommand(cmds);
                   this.Controller.ExecuteCommand();
                 }
@@ -599,20 +599,20 @@ namespace SatmonPageEditor.Tools.Plot
         return new PlotLinePosition(PlotLinePosition.Position.BOTTOM, 0);
       }
 
-      System.Windows.Shapes.Rectangle tmpPlotLine = null;
+      System.Windows.Shapes.Rectangle prevPlotLine = null;
       foreach (System.Windows.Shapes.Rectangle pltLn in plotLine)
       {
-        Double tmp = rect.TranslatePoint(new Point(offset.X, offset.Y), plotPanel).Y;
+        Double rectTop = rect.TranslatePoint(new Point(offset.X, offset.Y), plotPanel).Y;
         // 要素がorigPlotLineより大きい場合
-        if (tmp >= pltLn.TranslatePoint(new Point(0.0, 0.0), plotPanel).Y)
+        if (rectTop >= pltLn.TranslatePoint(new Point(0.0, 0.0), plotPanel).Y)
         {
-          tmpPlotLine = pltLn;
+          prevPlotLine = pltLn;
         }
       }
 
       // This is not null here: the TOP check failed, so the first line's top is at or above the
       // rectangle, and an exactly equal top picks that line too.
-      PlotLineBase plotLineBase = tmpPlotLine.Tag as PlotLineBase;
+      PlotLineBase plotLineBase = prevPlotLine.Tag as PlotLineBase;
 
       PlotBase plotBase = plotPanel.Tag as PlotBase;
       if (plotLineBase != null && plotBase != null)
