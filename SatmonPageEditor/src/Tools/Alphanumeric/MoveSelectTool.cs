@@ -607,10 +607,10 @@ namespace SatmonPageEditor.Tools.Alphanumeric
                     line.Y2 -= yOffset;
                     UpdateLineModel(line);
 
-					Commands.ICommand mic = new MoveLineCommand(
+					Commands.ICommand moveCommand = new MoveLineCommand(
 						mViewManager.CanvasManager, child, xOffset, yOffset);
 
-					commands.Add(mic);
+					commands.Add(moveCommand);
 				}
 				else
 				{
@@ -620,12 +620,12 @@ namespace SatmonPageEditor.Tools.Alphanumeric
                     Canvas.SetTop(child,
 						Canvas.GetTop(child) + Canvas.GetTop(mDragItemsCanvas));
 
-					Commands.ICommand mic = new MoveItemCommand(
+					Commands.ICommand moveCommand = new MoveItemCommand(
 						mViewManager.CanvasManager, child,
 						mViewManager.CanvasManager.GridWidth,
 						mViewManager.CanvasManager.GridHeight);
 
-					commands.Add(mic);
+					commands.Add(moveCommand);
 				}
 			}
 
