@@ -113,11 +113,11 @@ namespace SatmonPageEditor.UserControls
         
         private void andPageCols_LostFocus(object sender, System.Windows.RoutedEventArgs e)
         {
-            int l;
-            bool success = int.TryParse(andPageCols.Text, out l);
+            int cols;
+            bool success = int.TryParse(andPageCols.Text, out cols);
             // Only a text that parses as an integer above zero makes a command, so "0", "-3" or
             // "abc" leave the page's column count as it is.
-            if (success && (l > 0))
+            if (success && (cols > 0))
             {
                 // The command is assigned first because ExecuteCommand runs whichever command the
                 // controller currently holds.
@@ -128,10 +128,10 @@ namespace SatmonPageEditor.UserControls
 
         private void andPageRows_LostFocus(object sender, System.Windows.RoutedEventArgs e)
         {
-            int l;
-            bool success = int.TryParse(andPageRows.Text, out l);
+            int rows;
+            bool success = int.TryParse(andPageRows.Text, out rows);
             // Same rule as for columns: non-positive or non-numeric row text issues no command.
-            if (success && (l > 0))
+            if (success && (rows > 0))
             {
                 Controller.Command = new ChangePageRowsCommand(CanvasManager, mANDPage, int.Parse(andPageRows.Text));
                 Controller.ExecuteCommand();
@@ -146,8 +146,7 @@ namespace SatmonPageEditor.UserControls
             // The dialog starts from the shared custom colour set, so custom colours carry over
             // between openings.
             colorDialog.CustomColors = customColors.Colors;
-            DialogResult dialogResult = colorDialog.ShowDialog();
-            if (dialogResult == System.Windows.Forms.DialogResult.OK)
+            if (colorDialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
             {
                 // Custom colours are written back only on OK, so edits to the custom palette are
                 // dropped when the dialog is cancelled.

@@ -89,11 +89,11 @@ namespace SatmonPageEditor.UserControls
 
         private void pageTreeHeight_LostFocus(object sender, RoutedEventArgs e)
         {
-            int width = 0;
+            int height = 0;
 
             // Same rule as width: only a positive integer produces a Height command.
-            if (int.TryParse(pageTreeHeight.Text, out width) 
-                && width > 0)
+            if (int.TryParse(pageTreeHeight.Text, out height) 
+                && height > 0)
             {
                 Controller.Command = UpdatePropertyCommandFactory.CreateCommand<int>(mPageTree, nameof(PageTree.Height), int.Parse(pageTreeHeight.Text));
                 Controller.ExecuteCommand();

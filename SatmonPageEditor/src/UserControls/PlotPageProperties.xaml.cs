@@ -118,7 +118,7 @@ namespace SatmonPageEditor.UserControls
             Controller.ExecuteCommand();
         }
 
-        private void plotPageDatasourceRef_LostFocus(object snder, RoutedEventArgs e)
+        private void plotPageDatasourceRef_LostFocus(object sender, RoutedEventArgs e)
         {
             // Any text, including an empty string, is written straight through.
             Controller.Command = UpdatePropertyCommandFactory.CreateCommand(mPlotPage, "DataSourceRef", plotPageDatasourceRef.Text);
