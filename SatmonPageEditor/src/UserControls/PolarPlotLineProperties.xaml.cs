@@ -173,19 +173,19 @@ namespace SatmonPageEditor.UserControls
 
         private void polarPlotLineColor_Click(object sender, System.Windows.RoutedEventArgs e)
         {
-            System.Windows.Forms.ColorDialog ColorDialog = new System.Windows.Forms.ColorDialog();
+            System.Windows.Forms.ColorDialog colorDialog = new System.Windows.Forms.ColorDialog();
             // CustomColors is a shared instance, so custom colours persist across dialog uses
             // within the session.
-            CustomColors SelectedColors = CustomColors.Instance;
+            CustomColors customColors = CustomColors.Instance;
 
-            ColorDialog.CustomColors = SelectedColors.Colors;
-            if (ColorDialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
+            colorDialog.CustomColors = customColors.Colors;
+            if (colorDialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
             {
                 // The custom colours are saved back to the shared store, so the next dialog opens
                 // with the user's palette.
-                SelectedColors.Colors = ColorDialog.CustomColors;
+                customColors.Colors = colorDialog.CustomColors;
 
-                System.Drawing.Color newColor = ColorDialog.Color;
+                System.Drawing.Color newColor = colorDialog.Color;
 
                 List<ICommand> commands = new List<ICommand>();
 
@@ -337,11 +337,11 @@ namespace SatmonPageEditor.UserControls
 
             // Only a List<string> payload is accepted. Only the first entry is used, and an empty
             // or missing list leaves the field unchanged.
-            List<string> conversionSources = args.Data.GetData(typeof(List<string>)) as List<string>;
+            List<string> mnemonics = args.Data.GetData(typeof(List<string>)) as List<string>;
 
-            if (conversionSources != null && conversionSources.Count > 0)
+            if (mnemonics != null && mnemonics.Count > 0)
             {
-                polarPlotLineRMnemonic.Text = conversionSources[0];
+                polarPlotLineRMnemonic.Text = mnemonics[0];
                 // The drop reuses the focus-loss path, so a dropped name is resolved and applied
                 // exactly as if it had been typed. The null event arguments are never read by that
                 // handler.
@@ -363,11 +363,11 @@ namespace SatmonPageEditor.UserControls
         {
             args.Handled = true;
 
-            List<string> conversionSources = args.Data.GetData(typeof(List<string>)) as List<string>;
+            List<string> mnemonics = args.Data.GetData(typeof(List<string>)) as List<string>;
 
-            if (conversionSources != null && conversionSources.Count > 0)
+            if (mnemonics != null && mnemonics.Count > 0)
             {
-                polarPlotLinePsiMnemonic.Text = conversionSources[0];
+                polarPlotLinePsiMnemonic.Text = mnemonics[0];
                 polarPlotLinePsiMnemonic_LostFocus(this, null);
             }
         }

@@ -91,16 +91,16 @@ namespace SatmonPageEditor.UserControls
         /// </summary>
         private void polarPlotTitle_LostFocus(object sender, RoutedEventArgs e)
         {
-            List<ICommand> Commands3 = new List<ICommand>();
+            List<ICommand> commands = new List<ICommand>();
             foreach (FrameworkElement FE in SelectionManager.SelectedItems)
             {
-                PolarPlot PolarPlot = FE.Tag as PolarPlot;
-                if (PolarPlot != null)
+                PolarPlot polarPlot = FE.Tag as PolarPlot;
+                if (polarPlot != null)
                 {
-                    Commands3.Add(UpdatePropertyCommandFactory.CreateCommand(PolarPlot, "Title", polarPlotTitle.Text));
+                    commands.Add(UpdatePropertyCommandFactory.CreateCommand(polarPlot, "Title", polarPlotTitle.Text));
                 }
             }
-            Controller.Command = new MacroCommand(Commands3);
+            Controller.Command = new MacroCommand(commands);
             Controller.ExecuteCommand();
         }
 
@@ -113,16 +113,16 @@ namespace SatmonPageEditor.UserControls
             {
                 if (RelHeight > 0)
                 {
-                    List<ICommand> Commands = new List<ICommand>();
+                    List<ICommand> commands = new List<ICommand>();
                     foreach (FrameworkElement FE in SelectionManager.SelectedItems)
                     {
-                        PolarPlot PolarPlot = FE.Tag as PolarPlot;
-                        if (PolarPlot != null)
+                        PolarPlot polarPlot = FE.Tag as PolarPlot;
+                        if (polarPlot != null)
                         {
-                            Commands.Add(UpdatePropertyCommandFactory.CreateCommand(PolarPlot, "RelHeight", RelHeight));
+                            commands.Add(UpdatePropertyCommandFactory.CreateCommand(polarPlot, "RelHeight", RelHeight));
                         }
                     }
-                    Controller.Command = new MacroCommand(Commands);
+                    Controller.Command = new MacroCommand(commands);
                     Controller.ExecuteCommand();
                 }
             }
@@ -137,16 +137,16 @@ namespace SatmonPageEditor.UserControls
             double RMin = 0;
             if (double.TryParse(polarPlotRMin.Text, out RMin))
             {
-                List<ICommand> Commands2 = new List<ICommand>();
+                List<ICommand> commands = new List<ICommand>();
                 foreach (FrameworkElement FE in SelectionManager.SelectedItems)
                 {
-                    PolarPlot PolarPlot = FE.Tag as PolarPlot;
-                    if (PolarPlot != null)
+                    PolarPlot polarPlot = FE.Tag as PolarPlot;
+                    if (polarPlot != null)
                     {
-                        Commands2.Add(UpdatePropertyCommandFactory.CreateCommand(PolarPlot, "RMin", RMin));
+                        commands.Add(UpdatePropertyCommandFactory.CreateCommand(polarPlot, "RMin", RMin));
                     }
                 }
-                Controller.Command = new MacroCommand(Commands2);
+                Controller.Command = new MacroCommand(commands);
                 Controller.ExecuteCommand();
             }
         }
@@ -158,7 +158,7 @@ namespace SatmonPageEditor.UserControls
         /// </summary>
         private void polarPlotRMin_Validating(object sender, CancelEventArgs args)
         {
-            if (polarPlotRTransform.SelectedIndex == 2 || SelectionManager.SelectedItems.Exists(FE => FE.Tag is PolarPlot PolarPlot && PolarPlot.RTransform == ScaleMode.Log))
+            if (polarPlotRTransform.SelectedIndex == 2 || SelectionManager.SelectedItems.Exists(FE => FE.Tag is PolarPlot polarPlot && polarPlot.RTransform == ScaleMode.Log))
             {
                 double RMin = 0;
                 if (double.TryParse(polarPlotRMin.Text, out RMin))
@@ -177,16 +177,16 @@ namespace SatmonPageEditor.UserControls
             double RMax = 0;
             if (double.TryParse(polarPlotRMax.Text, out RMax))
             {
-                List<ICommand> Commands1 = new List<ICommand>();
+                List<ICommand> commands = new List<ICommand>();
                 foreach (FrameworkElement FE in SelectionManager.SelectedItems)
                 {
-                    PolarPlot PolarPlot = FE.Tag as PolarPlot;
-                    if (PolarPlot != null)
+                    PolarPlot polarPlot = FE.Tag as PolarPlot;
+                    if (polarPlot != null)
                     {
-                        Commands1.Add(UpdatePropertyCommandFactory.CreateCommand(PolarPlot, "RMax", RMax));
+                        commands.Add(UpdatePropertyCommandFactory.CreateCommand(polarPlot, "RMax", RMax));
                     }
                 }
-                Controller.Command = new MacroCommand(Commands1);
+                Controller.Command = new MacroCommand(commands);
                 Controller.ExecuteCommand();
             }
         }
@@ -197,7 +197,7 @@ namespace SatmonPageEditor.UserControls
         /// </summary>
         private void polarPlotRMax_Validating(object sender, CancelEventArgs args)
         {
-            if (polarPlotRTransform.SelectedIndex == 2 || SelectionManager.SelectedItems.Exists(FE => FE.Tag is PolarPlot PolarPlot && PolarPlot.RTransform == ScaleMode.Log))
+            if (polarPlotRTransform.SelectedIndex == 2 || SelectionManager.SelectedItems.Exists(FE => FE.Tag is PolarPlot polarPlot && polarPlot.RTransform == ScaleMode.Log))
             {
                 double RMax = 0;
                 if (double.TryParse(polarPlotRMax.Text, out RMax))
@@ -223,19 +223,19 @@ namespace SatmonPageEditor.UserControls
             {
                 if (!ControllerBase.UndoOrRedoInProgress)
                 {
-                    List<ICommand> Commands = new List<ICommand>();
+                    List<ICommand> commands = new List<ICommand>();
                     foreach (FrameworkElement FE in SelectionManager.SelectedItems)
                     {
-                        PolarPlot PolarPlot = FE.Tag as PolarPlot;
-                        if (PolarPlot != null)
+                        PolarPlot polarPlot = FE.Tag as PolarPlot;
+                        if (polarPlot != null)
                         {
                             // The ScaleMode value is parsed from the item's display text, so each
                             // ComboBoxItem Content in the XAML must exactly match a ScaleMode
                             // member name. Renaming an item breaks this with an exception.
-                            Commands.Add(UpdatePropertyCommandFactory.CreateCommand(PolarPlot, "RTransform", (ScaleMode)Enum.Parse(typeof(ScaleMode), ((System.Windows.Controls.ComboBoxItem)polarPlotRTransform.SelectedItem).Content.ToString())));
+                            commands.Add(UpdatePropertyCommandFactory.CreateCommand(polarPlot, "RTransform", (ScaleMode)Enum.Parse(typeof(ScaleMode), ((System.Windows.Controls.ComboBoxItem)polarPlotRTransform.SelectedItem).Content.ToString())));
                         }
                     }
-                    Controller.Command = new MacroCommand(Commands);
+                    Controller.Command = new MacroCommand(commands);
                     Controller.ExecuteCommand();
                     // Rebinding afterwards refreshes the controls from the model, for example if a
                     // selected plot rejected or adjusted the value.
@@ -253,7 +253,7 @@ namespace SatmonPageEditor.UserControls
         {
             if (polarPlotRTransform.SelectedIndex == 2)
             {
-                if (SelectionManager.SelectedItems.Exists(FE => FE.Tag is PolarPlot PolarPlot && (PolarPlot.RMin <= 0 || PolarPlot.RMax <= 0)))
+                if (SelectionManager.SelectedItems.Exists(FE => FE.Tag is PolarPlot polarPlot && (polarPlot.RMin <= 0 || polarPlot.RMax <= 0)))
                 {
                     args.Cancel = true;
                     args.Reason = "RMin or RMax cannot be equal or less than 0 for logarithmic plots";
@@ -276,17 +276,17 @@ namespace SatmonPageEditor.UserControls
             {
                 if (!ControllerBase.UndoOrRedoInProgress)
                 {
-                    List<ICommand> Commands = new List<ICommand>();
+                    List<ICommand> commands = new List<ICommand>();
                     foreach (FrameworkElement FE in SelectionManager.SelectedItems)
                     {
-                        PolarPlot PolarPlot = FE.Tag as PolarPlot;
-                        if (PolarPlot != null)
+                        PolarPlot polarPlot = FE.Tag as PolarPlot;
+                        if (polarPlot != null)
                         {
                             // Boolean.Parse relies on the item text being "True" or "False".
-                            Commands.Add(UpdatePropertyCommandFactory.CreateCommand(PolarPlot, "RAutoScaleEnabled", Boolean.Parse(((System.Windows.Controls.ComboBoxItem)polarPlotRAutoScaleEnabled.SelectedItem).Content.ToString())));
+                            commands.Add(UpdatePropertyCommandFactory.CreateCommand(polarPlot, "RAutoScaleEnabled", Boolean.Parse(((System.Windows.Controls.ComboBoxItem)polarPlotRAutoScaleEnabled.SelectedItem).Content.ToString())));
                         }
                     }
-                    Controller.Command = new MacroCommand(Commands);
+                    Controller.Command = new MacroCommand(commands);
                     Controller.ExecuteCommand();
                     UpdateBindings();
                 }
@@ -299,17 +299,17 @@ namespace SatmonPageEditor.UserControls
             {
                 if (!ControllerBase.UndoOrRedoInProgress)
                 {
-                    List<ICommand> Commands = new List<ICommand>();
+                    List<ICommand> commands = new List<ICommand>();
                     foreach (FrameworkElement FE in SelectionManager.SelectedItems)
                     {
-                        PolarPlot PolarPlot = FE.Tag as PolarPlot;
-                        if (PolarPlot != null)
+                        PolarPlot polarPlot = FE.Tag as PolarPlot;
+                        if (polarPlot != null)
                         {
                             // The item text must match an AutoScalerMode member name.
-                            Commands.Add(UpdatePropertyCommandFactory.CreateCommand(PolarPlot, "RAutoScaleMode", (AutoScalerMode)Enum.Parse(typeof(AutoScalerMode), ((System.Windows.Controls.ComboBoxItem)polarPlotRAutoScaleMode.SelectedItem).Content.ToString())));
+                            commands.Add(UpdatePropertyCommandFactory.CreateCommand(polarPlot, "RAutoScaleMode", (AutoScalerMode)Enum.Parse(typeof(AutoScalerMode), ((System.Windows.Controls.ComboBoxItem)polarPlotRAutoScaleMode.SelectedItem).Content.ToString())));
                         }
                     }
-                    Controller.Command = new MacroCommand(Commands);
+                    Controller.Command = new MacroCommand(commands);
                     Controller.ExecuteCommand();
                     UpdateBindings();
                 }
@@ -322,16 +322,16 @@ namespace SatmonPageEditor.UserControls
             // Unparseable text issues no command and the model value is left unchanged.
             if (double.TryParse(polarPlotPsiMin.Text, out PsiMin))
             {
-                List<ICommand> Commands9 = new List<ICommand>();
+                List<ICommand> commands = new List<ICommand>();
                 foreach (FrameworkElement FE in SelectionManager.SelectedItems)
                 {
-                    PolarPlot PolarPlot = FE.Tag as PolarPlot;
-                    if (PolarPlot != null)
+                    PolarPlot polarPlot = FE.Tag as PolarPlot;
+                    if (polarPlot != null)
                     {
-                        Commands9.Add(UpdatePropertyCommandFactory.CreateCommand(PolarPlot, "PsiMin", PsiMin));
+                        commands.Add(UpdatePropertyCommandFactory.CreateCommand(polarPlot, "PsiMin", PsiMin));
                     }
                 }
-                Controller.Command = new MacroCommand(Commands9);
+                Controller.Command = new MacroCommand(commands);
                 Controller.ExecuteCommand();
             }
         }
@@ -341,16 +341,16 @@ namespace SatmonPageEditor.UserControls
             double PsiMax = 0;
             if (double.TryParse(polarPlotPsiMax.Text, out PsiMax))
             {
-                List<ICommand> Commands10 = new List<ICommand>();
+                List<ICommand> commands = new List<ICommand>();
                 foreach (FrameworkElement FE in SelectionManager.SelectedItems)
                 {
-                    PolarPlot PolarPlot = FE.Tag as PolarPlot;
-                    if (PolarPlot != null)
+                    PolarPlot polarPlot = FE.Tag as PolarPlot;
+                    if (polarPlot != null)
                     {
-                        Commands10.Add(UpdatePropertyCommandFactory.CreateCommand(PolarPlot, "PsiMax", PsiMax));
+                        commands.Add(UpdatePropertyCommandFactory.CreateCommand(polarPlot, "PsiMax", PsiMax));
                     }
                 }
-                Controller.Command = new MacroCommand(Commands10);
+                Controller.Command = new MacroCommand(commands);
                 Controller.ExecuteCommand();
             }
         }
@@ -361,18 +361,18 @@ namespace SatmonPageEditor.UserControls
             {
                 if (!ControllerBase.UndoOrRedoInProgress)
                 {
-                    List<ICommand> Commands = new List<ICommand>();
+                    List<ICommand> commands = new List<ICommand>();
                     foreach (FrameworkElement FE in SelectionManager.SelectedItems)
                     {
-                        PolarPlot PolarPlot = FE.Tag as PolarPlot;
-                        if (PolarPlot != null)
+                        PolarPlot polarPlot = FE.Tag as PolarPlot;
+                        if (polarPlot != null)
                         {
                             // The Psi transform combo box only offers Linear and Negative, and
                             // there is no positivity check for it.
-                            Commands.Add(UpdatePropertyCommandFactory.CreateCommand(PolarPlot, "PsiTransform", (ScaleMode)Enum.Parse(typeof(ScaleMode), ((System.Windows.Controls.ComboBoxItem)polarPlotPsiTransform.SelectedItem).Content.ToString())));
+                            commands.Add(UpdatePropertyCommandFactory.CreateCommand(polarPlot, "PsiTransform", (ScaleMode)Enum.Parse(typeof(ScaleMode), ((System.Windows.Controls.ComboBoxItem)polarPlotPsiTransform.SelectedItem).Content.ToString())));
                         }
                     }
-                    Controller.Command = new MacroCommand(Commands);
+                    Controller.Command = new MacroCommand(commands);
                     Controller.ExecuteCommand();
                     UpdateBindings();
                 }
