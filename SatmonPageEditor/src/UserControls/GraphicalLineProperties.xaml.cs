@@ -257,9 +257,9 @@ namespace SatmonPageEditor.UserControls
                             var cmds = new System.Collections.Generic.List<ICommand>();
                             // Only selected items whose Tag is a Line get a command. Other
                             // selections are skipped.
-                            foreach (FrameworkElement obj in SelectionManager.SelectedItems)
+                            foreach (FrameworkElement element in SelectionManager.SelectedItems)
                             {
-                                var line = obj.Tag as Line;
+                                var line = element.Tag as Line;
                                 if (line != null)
                                 {
                                   cmds.Add(UpdatePropertyCommandFactory.CreateCommand(
@@ -292,9 +292,9 @@ namespace SatmonPageEditor.UserControls
                         if (this.mApplyToSelection)
                         {
                             var cmds = new System.Collections.Generic.List<ICommand>();
-                            foreach (FrameworkElement obj in SelectionManager.SelectedItems)
+                            foreach (FrameworkElement element in SelectionManager.SelectedItems)
                             {
-                                var line = obj.Tag as Line;
+                                var line = element.Tag as Line;
                                 if (line != null)
                                 {
                                     cmds.Add(UpdatePropertyCommandFactory.CreateCommand(

@@ -91,9 +91,9 @@ public partial class ParametricPlotLineProperties : UserControl
     {
         var commandList = new List<ICommand>();
 
-        foreach (FrameworkElement obj in SelectionManager.SelectedItems)
+        foreach (FrameworkElement element in SelectionManager.SelectedItems)
         {
-            if (!(obj.Tag is ParametricPlotLine plotLine)) continue;
+            if (!(element.Tag is ParametricPlotLine plotLine)) continue;
             // The text is resolved through the database's GetMnemonic and is not stored raw. Each
             // line gets its own lookup of the same text.
             commandList.Add(UpdatePropertyCommandFactory.CreateCommand<string>(plotLine, "XMnemonic",
@@ -110,9 +110,9 @@ public partial class ParametricPlotLineProperties : UserControl
     {
         var commandList = new List<ICommand>();
 
-        foreach (FrameworkElement obj in SelectionManager.SelectedItems)
+        foreach (FrameworkElement element in SelectionManager.SelectedItems)
         {
-            if (!(obj.Tag is ParametricPlotLine plotLine)) continue;
+            if (!(element.Tag is ParametricPlotLine plotLine)) continue;
             commandList.Add(UpdatePropertyCommandFactory.CreateCommand<string>(plotLine, "YMnemonic",
                 MainWindow.Database.GetMnemonic(parametricPlotLineYMnemonic.Text)));
         }
@@ -126,9 +126,9 @@ public partial class ParametricPlotLineProperties : UserControl
     {
         var commandList = new List<ICommand>();
 
-        foreach (FrameworkElement obj in SelectionManager.SelectedItems)
+        foreach (FrameworkElement element in SelectionManager.SelectedItems)
         {
-            if (!(obj.Tag is ParametricPlotLine plotLine)) continue;
+            if (!(element.Tag is ParametricPlotLine plotLine)) continue;
             commandList.Add(UpdatePropertyCommandFactory.CreateCommand<string>(plotLine, "XLegendText",
                 parametricPlotLineXLegendText.Text));
         }
@@ -142,9 +142,9 @@ public partial class ParametricPlotLineProperties : UserControl
     {
         var commandList = new List<ICommand>();
 
-        foreach (FrameworkElement obj in SelectionManager.SelectedItems)
+        foreach (FrameworkElement element in SelectionManager.SelectedItems)
         {
-            if (!(obj.Tag is ParametricPlotLine plotLine)) continue;
+            if (!(element.Tag is ParametricPlotLine plotLine)) continue;
             commandList.Add(UpdatePropertyCommandFactory.CreateCommand<string>(plotLine, "YLegendText",
                 parametricPlotLineYLegendText.Text));
         }
@@ -172,9 +172,9 @@ public partial class ParametricPlotLineProperties : UserControl
             var color = colorDialog.Color;
             var commandList = new List<ICommand>();
 
-            foreach (FrameworkElement obj in SelectionManager.SelectedItems)
+            foreach (FrameworkElement element in SelectionManager.SelectedItems)
             {
-                if (!(obj.Tag is ParametricPlotLine plotLine)) continue;
+                if (!(element.Tag is ParametricPlotLine plotLine)) continue;
                 // Colours are stored on the model as strings.
                 commandList.Add(UpdatePropertyCommandFactory.CreateCommand<string>(plotLine, "LineColor", ColorUtils.ColorToString(color)));
             }
@@ -194,9 +194,9 @@ public partial class ParametricPlotLineProperties : UserControl
 
         var commandList = new List<ICommand>();
 
-        foreach (FrameworkElement obj in SelectionManager.SelectedItems)
+        foreach (FrameworkElement element in SelectionManager.SelectedItems)
         {
-            if (!(obj.Tag is ParametricPlotLine plotLine)) continue;
+            if (!(element.Tag is ParametricPlotLine plotLine)) continue;
             // Relies on each item's Content text matching a PointSymbols member name exactly.
             // Renaming an item's Content makes Enum.Parse throw.
             commandList.Add(UpdatePropertyCommandFactory.CreateCommand<PointSymbols>(plotLine, "PointSymbol",
@@ -215,9 +215,9 @@ public partial class ParametricPlotLineProperties : UserControl
 
         var commandList = new List<ICommand>();
 
-        foreach (FrameworkElement obj in SelectionManager.SelectedItems)
+        foreach (FrameworkElement element in SelectionManager.SelectedItems)
         {
-            if (!(obj.Tag is ParametricPlotLine plotLine)) continue;
+            if (!(element.Tag is ParametricPlotLine plotLine)) continue;
             // Relies on the item texts "True" and "False", which bool.Parse accepts.
             commandList.Add(UpdatePropertyCommandFactory.CreateCommand<bool>(plotLine, "ShowPointsOnly",
                 bool.Parse(((System.Windows.Controls.ComboBoxItem) parametricPlotLineShowPointsOnly.SelectedItem).Content.ToString())));
@@ -236,9 +236,9 @@ public partial class ParametricPlotLineProperties : UserControl
     {
         var commandList = new List<ICommand>();
 
-        foreach (FrameworkElement obj in SelectionManager.SelectedItems)
+        foreach (FrameworkElement element in SelectionManager.SelectedItems)
         {
-            if (!(obj.Tag is ParametricPlotLine plotLine)) continue;
+            if (!(element.Tag is ParametricPlotLine plotLine)) continue;
             commandList.Add(UpdatePropertyCommandFactory.CreateCommand<string>(plotLine, "Hotlink",
                 parametricPlotLineHotlink.Text));
         }
