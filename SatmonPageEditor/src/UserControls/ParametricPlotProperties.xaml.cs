@@ -146,10 +146,10 @@ namespace SatmonPageEditor.UserControls
     private void parametricPlotRelHeight_LostFocus(
       object sender, RoutedEventArgs e)
     {
-      double lDouble;
+      double lRelHeight;
       // Zero, negative or unparsable heights are dropped silently and no command is issued.
       if (Double.TryParse(this.parametricPlotRelHeight.Text,
-        out lDouble) && lDouble > 0)
+        out lRelHeight) && lRelHeight > 0)
       {
         List<ICommand> lPropertyChanges = new List<ICommand>();
         foreach (FrameworkElement lElement
@@ -160,7 +160,7 @@ namespace SatmonPageEditor.UserControls
             lPropertyChanges.Add(
               UpdatePropertyCommandFactory.CreateCommand(
                 lParametricPlot,
-                "RelHeight", lDouble));
+                "RelHeight", lRelHeight));
           }
         }
         this.Controller.Command =

@@ -211,7 +211,7 @@ namespace SatmonPageEditor.UserControls
                 {
                     // If the text is not a number, it is wrapped in double quotes: abc becomes
                     // "abc", and "abc becomes "abc". Because the box text is rewritten and turned
-                    // red, the value stored at line 257 is the quoted one. Numbers such as 3.5 are
+                    // red, the value stored below is the quoted one. Numbers such as 3.5 are
                     // stored unchanged.
                     string exp = mExpectedValueTextBoxList[0].Text.Trim();
                     double d;
@@ -251,8 +251,8 @@ namespace SatmonPageEditor.UserControls
                 {
                     // Min and max are joined as "min,max", for example 10 and 20 give "10,20". The
                     // min/max converters split this again when rebinding.
-                    string s = mExpectedValueTextBoxList[0].Text + "," + mExpectedValueTextBoxList[1].Text;
-                    updatePropertyCommandList.Add(UpdatePropertyCommandFactory.CreateCommand(param, "Expected", s));
+                    string minMax = mExpectedValueTextBoxList[0].Text + "," + mExpectedValueTextBoxList[1].Text;
+                    updatePropertyCommandList.Add(UpdatePropertyCommandFactory.CreateCommand(param, "Expected", minMax));
                 }
             }
             Controller.Command = new MacroCommand(updatePropertyCommandList);

@@ -62,12 +62,12 @@ namespace SatmonPageEditor.UserControls
 			{
 				// Selected items must be ContentControls or the cast throws; those whose Tag is
 				// not a ProcTextOnly are skipped.
-				ProcTextOnly indicator = ((ContentControl)(item)).Tag as ProcTextOnly;
-				if (indicator != null)
+				ProcTextOnly textOnly = ((ContentControl)(item)).Tag as ProcTextOnly;
+				if (textOnly != null)
 				{
 					// Every matching element receives the same text from the box, whatever its
 					// previous value was.
-					commandList.Add(UpdatePropertyCommandFactory.CreateCommand<string>(indicator, "Text", procTextOnlyText.Text));
+					commandList.Add(UpdatePropertyCommandFactory.CreateCommand<string>(textOnly, "Text", procTextOnlyText.Text));
 				}
 			}
 			// Wrapping the per-element updates in one MacroCommand makes the whole change a single
@@ -81,10 +81,10 @@ namespace SatmonPageEditor.UserControls
 			List<ICommand> commandList = new List<ICommand>();
 			foreach (FrameworkElement item in SelectionManager.SelectedItems)
 			{
-				ProcTextOnly text = ((ContentControl)(item)).Tag as ProcTextOnly;
-				if (text != null)
+				ProcTextOnly textOnly = ((ContentControl)(item)).Tag as ProcTextOnly;
+				if (textOnly != null)
 				{
-					commandList.Add(UpdatePropertyCommandFactory.CreateCommand<string>(text, "Hotlink", procTextOnlyHotlink.Text));
+					commandList.Add(UpdatePropertyCommandFactory.CreateCommand<string>(textOnly, "Hotlink", procTextOnlyHotlink.Text));
 				}
 			}
 			Controller.Command = new MacroCommand(commandList);

@@ -168,7 +168,7 @@ namespace SatmonPageEditor.UserControls
                     mStateIndicator.PropertyChanged += mStateIndicator_PropertyChanged;
 
                     // Fill mStates
-                    UpdateSates();
+                    UpdateStates();
                 } // if (mStateIndicator != null )
             }
         }
@@ -180,7 +180,7 @@ namespace SatmonPageEditor.UserControls
         /// </summary>
         void mStateIndicator_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
-            UpdateSates();
+            UpdateStates();
         }
 
         /// <summary>
@@ -188,7 +188,7 @@ namespace SatmonPageEditor.UserControls
         /// touch the model's State objects directly and reach it only through commands. The
         /// suppress flag stops the clear and the re-adds from producing commands of their own.
         /// </summary>
-        private void UpdateSates()
+        private void UpdateStates()
         {
             try
             {
@@ -222,8 +222,8 @@ namespace SatmonPageEditor.UserControls
         /// </summary>
         private void siLength_LostFocus(object sender, RoutedEventArgs e)
         {
-            int lIndex;
-            if (int.TryParse(siLength.Text, out lIndex) && lIndex > 0)
+            int lLength;
+            if (int.TryParse(siLength.Text, out lLength) && lLength > 0)
             {
                 List<ICommand> lCommands = new List<ICommand>();
                 foreach (FrameworkElement lControl in SelectionManager.SelectedItems)
@@ -238,7 +238,7 @@ namespace SatmonPageEditor.UserControls
 
                 Controller.Command = new MacroCommand(lCommands);
                 Controller.ExecuteCommand();
-            } // if (int.TryParse(siLength.Text, out lIndex) && lIndex > 0)
+            } // if (int.TryParse(siLength.Text, out lLength) && lLength > 0)
         }
 
         /// <summary>
@@ -337,7 +337,7 @@ namespace SatmonPageEditor.UserControls
         public void AddRowClick(Object sender, RoutedEventArgs e)
         {
             mStates.Add(new State());
-            UpdateSates();
+            UpdateStates();
         }
 
         /// <summary>
@@ -351,7 +351,7 @@ namespace SatmonPageEditor.UserControls
             if ( lState != null && mStates.Contains(lState) )
             {
                 mStates.Remove(lState);
-                UpdateSates();
+                UpdateStates();
             } // if ( lState != null && mStates.Contains(lState) )
         }
 

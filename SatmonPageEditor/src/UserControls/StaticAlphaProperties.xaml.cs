@@ -87,13 +87,13 @@ namespace SatmonPageEditor.UserControls
                 // selection changes only its fixed text elements.
                 foreach (FrameworkElement item in SelectionManager.SelectedItems)
                 {
-                    var obj = item.Tag as StaticAlpha;
-                    if (obj != null)
+                    var staticAlpha = item.Tag as StaticAlpha;
+                    if (staticAlpha != null)
                     {
                         // The colour is stored as a string, the same form the ForeColor binding
                         // converts back into button content.
                         commandQueue.Add(
-                            UpdatePropertyCommandFactory.CreateCommand(obj, "ForeColor", SatmonPageEditor.Utils.ColorUtils.ColorToString(colorValue)));
+                            UpdatePropertyCommandFactory.CreateCommand(staticAlpha, "ForeColor", SatmonPageEditor.Utils.ColorUtils.ColorToString(colorValue)));
                     }
                 }
                 
@@ -134,10 +134,10 @@ namespace SatmonPageEditor.UserControls
                 {
                     // Same filtering as the foreground button: only StaticAlpha tags get a
                     // command.
-                    var obj = item.Tag as StaticAlpha;
-                    if (obj != null)
+                    var staticAlpha = item.Tag as StaticAlpha;
+                    if (staticAlpha != null)
                     {
-                        commandQueue.Add(UpdatePropertyCommandFactory.CreateCommand(obj, "BackColor", SatmonPageEditor.Utils.ColorUtils.ColorToString(colorValue)));
+                        commandQueue.Add(UpdatePropertyCommandFactory.CreateCommand(staticAlpha, "BackColor", SatmonPageEditor.Utils.ColorUtils.ColorToString(colorValue)));
                     }
                 }
                 // 执行
@@ -163,10 +163,10 @@ namespace SatmonPageEditor.UserControls
                 var commandQueue = new System.Collections.Generic.List<ICommand>();
                 foreach (FrameworkElement item in SelectionManager.SelectedItems)
                 {
-                    var obj = item.Tag as StaticAlpha;
-                    if (obj != null)
+                    var staticAlpha = item.Tag as StaticAlpha;
+                    if (staticAlpha != null)
                     {
-                        commandQueue.Add(UpdatePropertyCommandFactory.CreateCommand(obj, "ParamName", saParamName.Text));
+                        commandQueue.Add(UpdatePropertyCommandFactory.CreateCommand(staticAlpha, "ParamName", saParamName.Text));
                     }
                 }
                 Controller.Command = new MacroCommand(commandQueue);
@@ -185,10 +185,10 @@ namespace SatmonPageEditor.UserControls
             var commandQueue = new System.Collections.Generic.List<ICommand>();
             foreach (FrameworkElement item in SelectionManager.SelectedItems)
             {
-                var obj = item.Tag as StaticAlpha;
-                if (obj != null)
+                var staticAlpha = item.Tag as StaticAlpha;
+                if (staticAlpha != null)
                 {
-                    commandQueue.Add(UpdatePropertyCommandFactory.CreateCommand(obj, "Hotlink", saHotlink.Text));
+                    commandQueue.Add(UpdatePropertyCommandFactory.CreateCommand(staticAlpha, "Hotlink", saHotlink.Text));
                 }
             }
             // The macro runs on every focus loss, even when the text did not change.
