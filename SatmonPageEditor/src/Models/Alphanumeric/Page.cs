@@ -84,15 +84,15 @@ namespace SatmonPageEditor.Models.Alphanumeric {
 			mKeepAspectRatio = TryReadAttribute(root, "keepAspectRatio", mKeepAspectRatio);
 
 			// fixed alphanumerics
-			foreach(var X in root.GetElementsByTagName("FixedAlpha")) {
-				FixedAlpha fixedAlpha = new FixedAlpha((XmlElement)X);
+			foreach(var node in root.GetElementsByTagName("FixedAlpha")) {
+				FixedAlpha fixedAlpha = new FixedAlpha((XmlElement)node);
 				// Fixed fields are kept only when they have text; their position is not checked.
 				if( fixedAlpha.Text != string.Empty ) {
 					this.AddChild(fixedAlpha);
 				}
 			}
-			foreach( var X in root.GetElementsByTagName( "StaticAlpha" ) ) {
-				var staticAlpha = new StaticAlpha( (XmlElement)X );
+			foreach( var node in root.GetElementsByTagName( "StaticAlpha" ) ) {
+				var staticAlpha = new StaticAlpha( (XmlElement)node );
 				// Static fields are not checked for length, since their text depends on the
 				// database.
 				if( staticAlpha.Row > 0 && staticAlpha.Col > 0 ) {
@@ -101,8 +101,8 @@ namespace SatmonPageEditor.Models.Alphanumeric {
 			}
 
 			// output alphas
-			foreach(var X in root.GetElementsByTagName("OutputAlpha")) {
-				OutputAlpha outputAlpha = new OutputAlpha((XmlElement)X);
+			foreach(var node in root.GetElementsByTagName("OutputAlpha")) {
+				OutputAlpha outputAlpha = new OutputAlpha((XmlElement)node);
 				// Output and state fields need a position of at least 1,1 and a non-zero width, or
 				// they are dropped.
 				if(outputAlpha.Row > 0 && outputAlpha.Col > 0 && outputAlpha.Length > 0) {
@@ -111,16 +111,16 @@ namespace SatmonPageEditor.Models.Alphanumeric {
 			}
 			
 			// state alphas
-			foreach( var X in root.GetElementsByTagName( "StateIndicator" ) ) {
-				var stateIndicator = new StateIndicator( (XmlElement)X );
+			foreach( var node in root.GetElementsByTagName( "StateIndicator" ) ) {
+				var stateIndicator = new StateIndicator( (XmlElement)node );
 				if( stateIndicator.Row > 0 && stateIndicator.Col > 0 && stateIndicator.Length > 0 ) {
 					this.AddChild( stateIndicator );
 				}
 			}
 
 			// lines
-			foreach( var X in root.GetElementsByTagName( "Line" ) ) {
-				var line = new Line( (XmlElement)X );
+			foreach( var node in root.GetElementsByTagName( "Line" ) ) {
+				var line = new Line( (XmlElement)node );
 				AddChild( line );
 			}
 			return doc;
@@ -156,7 +156,7 @@ namespace SatmonPageEditor.Models.Alphanumeric {
 					// Names are matched in upper case, so the dictionary keys must be upper case.
 					// A null ParamName would throw here.
 					if( !paramDefs.ContainsKey( outputAlpha.ParamName.ToUpper() ) ) {
-						invalid.Add( (ModelBase)outputAlpha );
+						invalid.Add( outputAlpha );
 					}
 				}
 			}
@@ -184,8 +184,7 @@ namespace SatmonPageEditor.Models.Alphanumeric {
 					List<Utils.Tuple<Rect, ModelBase>> rowAlphas = null;
 					if( rows.TryGetValue( alpha.Row, out rowAlphas ) ) {
 						foreach( var content in rowAlphas ) {
-							var rc = content._1;
-							if( rc.IntersectsWith( rect ) ) {
+							if( content._1.IntersectsWith( rect ) ) {
 								if( !overlapping.Contains( alpha ) ) {
 									overlapping.Add( alpha );
 								}

@@ -64,11 +64,11 @@ namespace SatmonPageEditor.Models.Alphanumeric
         /// Saves the field and its states to XML.
         /// </summary>
         /// <param name="doc">the base XML Document</param>
-        /// <param name="row">the element the field is appended to</param>
-        public override void Save(XmlDocument doc, XmlElement row)
+        /// <param name="parent">the element the field is appended to</param>
+        public override void Save(XmlDocument doc, XmlElement parent)
         {
             XmlElement elem = doc.CreateElement("StateIndicator");
-            row.AppendChild(elem);
+            parent.AppendChild(elem);
             WriteAttribute(elem, "row", this.Row);
             WriteAttribute(elem, "col", this.Col);
             WriteAttribute(elem, "len", this.Length);

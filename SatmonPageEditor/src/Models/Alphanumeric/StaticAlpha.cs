@@ -18,8 +18,8 @@ namespace SatmonPageEditor.Models.Alphanumeric {
 		/// Labels created here start lime, while loaded labels keep the colour from the file or the
 		/// white default.
 		/// </summary>
-		public StaticAlpha( string pname ){
-			ParamName = pname;
+		public StaticAlpha( string paramName ){
+			ParamName = paramName;
 			ForeColor = "lime";
 		}
 
@@ -53,13 +53,13 @@ namespace SatmonPageEditor.Models.Alphanumeric {
 						case "units":
 							// The lookup is not guarded, so it relies on GetParamDef returning a
 							// definition for the name.
-							var unit = ((IDatabase)db).GetParamDef( tokens[0] )._1.Unit;
+							var unit = db.GetParamDef( tokens[0] )._1.Unit;
 							if( string.IsNullOrEmpty(unit) ){
 								return "no unit defined";
 							}
 							return db.GetDisplayUnit(unit);
 						case "description":
-							var description = ((IDatabase)db).GetParamDef( tokens[0] )._1.Description;
+							var description = db.GetParamDef( tokens[0] )._1.Description;
 							if( string.IsNullOrEmpty( description ) ){
 								return "no description defined";
 							}
@@ -100,7 +100,7 @@ namespace SatmonPageEditor.Models.Alphanumeric {
 		}
 
 		public override object Clone() {
-			var fixedAlpha = new StaticAlpha(ParamName) {
+			var staticAlpha = new StaticAlpha(ParamName) {
 				Col = this.Col,
 				Row = this.Row,
 				BackColor = this.BackColor,
@@ -108,7 +108,7 @@ namespace SatmonPageEditor.Models.Alphanumeric {
 				Hotlink = this.Hotlink
 			};
 
-			return fixedAlpha;
+			return staticAlpha;
 		}
 	}
 }
