@@ -159,11 +159,11 @@ namespace SatmonPageEditor.Models.Plot
             WriteAttribute(root, "allowDrop", AllowDrop);
             // Children that are not PlotBase are skipped. Each plot appends its own element under
             // the root.
-            foreach (ModelBase thePlot in Children)
+            foreach (ModelBase child in Children)
             {
-                PlotBase tmp = thePlot as PlotBase;
-                if (tmp != null)
-                    tmp.Save(doc, root);
+                PlotBase plot = child as PlotBase;
+                if (plot != null)
+                    plot.Save(doc, root);
             }
 
             doc.Save(mFileName);
@@ -184,17 +184,17 @@ namespace SatmonPageEditor.Models.Plot
             WriteAttribute(root, "height", Height);
             WriteAttribute(root, "timeDuration", TimeDuration);
             WriteAttribute( root, "allowDrop",AllowDrop );
-            foreach (ModelBase thePlot in Children)
+            foreach (ModelBase child in Children)
             {
-                PlotBase tmp = thePlot as PlotBase;
-                if (tmp != null)
-                    tmp.Save(doc, root);
+                PlotBase plot = child as PlotBase;
+                if (plot != null)
+                    plot.Save(doc, root);
             }
-            var mstrm = new MemoryStream();
-            doc.Save(mstrm);
+            var stream = new MemoryStream();
+            doc.Save(stream);
             // Rewinds the stream so the caller reads the document from its first byte.
-            mstrm.Seek(0, SeekOrigin.Begin);
-            return mstrm;
+            stream.Seek(0, SeekOrigin.Begin);
+            return stream;
         }
 
         public override void CheckPageForInvalidItems(IDictionary<string, IParamDef> paramDefs)

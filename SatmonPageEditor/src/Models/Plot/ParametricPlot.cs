@@ -117,11 +117,11 @@ namespace SatmonPageEditor.Models.Plot
             // document order.
             foreach( XmlNode node in elem.ChildNodes )
             {
-                XmlElement elem2 = node as XmlElement;
-                if( elem2 != null && elem2.Name.ToLower() == "parametricplotline" )
+                XmlElement lineElem = node as XmlElement;
+                if( lineElem != null && lineElem.Name.ToLower() == "parametricplotline" )
                 {
-                    ParametricPlotLine thePlot = new ParametricPlotLine(elem2);
-                    AddChild(thePlot);
+                    ParametricPlotLine plotLine = new ParametricPlotLine(lineElem);
+                    AddChild(plotLine);
                 }
             }
         }

@@ -101,11 +101,11 @@ namespace SatmonPageEditor.Models.Plot
             // any letter case become lines, in document order.
             foreach( XmlNode node in elem.ChildNodes )
             {
-                XmlElement elem2 = node as XmlElement;
-                if( elem2 != null && elem2.Name.ToLower() == "polarplotline" )
+                XmlElement lineElem = node as XmlElement;
+                if( lineElem != null && lineElem.Name.ToLower() == "polarplotline" )
                 {
-                    PolarPlotLine thePlot = new PolarPlotLine(elem2);
-                    AddChild(thePlot);
+                    PolarPlotLine plotLine = new PolarPlotLine(lineElem);
+                    AddChild(plotLine);
                 }
             }
         }

@@ -82,11 +82,11 @@ namespace SatmonPageEditor.Models.Plot
             // case. Other children are ignored.
             foreach( XmlNode node in elem.ChildNodes )
             {
-                XmlElement elem2 = node as XmlElement;
-                if( elem2 != null && elem2.Name.ToLower() == "timeplotline" )
+                XmlElement lineElem = node as XmlElement;
+                if( lineElem != null && lineElem.Name.ToLower() == "timeplotline" )
                 {
-                    TimePlotLine thePlot = new TimePlotLine(elem2);
-                    AddChild(thePlot);
+                    TimePlotLine plotLine = new TimePlotLine(lineElem);
+                    AddChild(plotLine);
                 }
             }
         }

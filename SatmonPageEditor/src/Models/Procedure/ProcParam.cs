@@ -79,19 +79,19 @@ namespace SatmonPageEditor.Models.Procedure
 
         public override void Save(XmlDocument doc, XmlElement elem)
         {
-            XmlElement mnEntry = doc.CreateElement("LeanProcEntry");
-            elem.AppendChild(mnEntry);
+            XmlElement entry = doc.CreateElement("LeanProcEntry");
+            elem.AppendChild(entry);
 
-            WriteAttribute(mnEntry, "row", Row);
-            WriteAttribute(mnEntry, "param", ParamName);
-            WriteAttribute(mnEntry, "operator", Operator);
-            WriteAttribute(mnEntry, "expected", Expected);
-            WriteAttribute(mnEntry, "expectedText", ExpectedText);
+            WriteAttribute(entry, "row", Row);
+            WriteAttribute(entry, "param", ParamName);
+            WriteAttribute(entry, "operator", Operator);
+            WriteAttribute(entry, "expected", Expected);
+            WriteAttribute(entry, "expectedText", ExpectedText);
 
             // As for text rows, an empty hotlink is left out.
             if (Hotlink != string.Empty)
             {
-                WriteAttribute(mnEntry, "hotlink", Hotlink);
+                WriteAttribute(entry, "hotlink", Hotlink);
             }
         }
 

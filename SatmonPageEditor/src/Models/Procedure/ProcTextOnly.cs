@@ -40,30 +40,30 @@ namespace SatmonPageEditor.Models.Procedure
 
         public override void Save(XmlDocument doc, XmlElement elem)
         {
-            XmlElement mnEntry = doc.CreateElement("LeanProcEntry");
-            elem.AppendChild(mnEntry);
+            XmlElement entry = doc.CreateElement("LeanProcEntry");
+            elem.AppendChild(entry);
 
-            WriteAttribute(mnEntry, "row", Row);
-            WriteAttribute(mnEntry, "text", Text);
+            WriteAttribute(entry, "row", Row);
+            WriteAttribute(entry, "text", Text);
 
             // An empty hotlink is left out of the XML. When the entry is loaded again, the missing
             // attribute keeps Hotlink's default.
             if (Hotlink != string.Empty)
             {
-                WriteAttribute(mnEntry, "hotlink", Hotlink);
+                WriteAttribute(entry, "hotlink", Hotlink);
             }
         }
 
         public override object Clone()
         {
-            ProcTextOnly saved = new()
+            ProcTextOnly clone = new()
             {
                 Row = this.Row,
                 Hotlink = this.Hotlink,
                 Text = this.Text,
             };
 
-            return saved;
+            return clone;
         }
     }
 }
