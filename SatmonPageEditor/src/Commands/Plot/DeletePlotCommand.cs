@@ -9,7 +9,7 @@ namespace SatmonPageEditor.Commands.Plot
     class DeletePlotCommand : ICommand
     {
         readonly Page mPlotPage;
-        readonly PlotBase mTimePlot;
+        readonly PlotBase mPlot;
         readonly int mIndex;
 
         bool mCanExecute = true;
@@ -20,33 +20,33 @@ namespace SatmonPageEditor.Commands.Plot
         }
 
         /// <summary>
-        /// Constructor that takes in the time plot.
+        /// Constructor that takes in the plot.
         /// </summary>
-        /// <param name="timePlot"></param>
-        public DeletePlotCommand(PlotBase timePlot)
+        /// <param name="plot"></param>
+        public DeletePlotCommand(PlotBase plot)
         {
-            mTimePlot = timePlot;
+            mPlot = plot;
             // The parent must be a plot Page, or the cast throws when the command is built.
-            mPlotPage = (Page)mTimePlot.Parent;
+            mPlotPage = (Page)mPlot.Parent;
             // The position is taken when the command is built, so undo restores the plot to its
             // original slot.
-            mIndex = mPlotPage.IndexOfChild(mTimePlot);
+            mIndex = mPlotPage.IndexOfChild(mPlot);
         }
 
         /// <summary>
-        /// Executes the command and removes the time plot.
+        /// Executes the command and removes the plot.
         /// </summary>
         public void Execute()
         {
-            mPlotPage.RemoveChild(mTimePlot);
+            mPlotPage.RemoveChild(mPlot);
         }
 
         /// <summary>
-        /// Undoes the command and inserts the time plot again.
+        /// Undoes the command and inserts the plot again.
         /// </summary>
         public void Undo()
         {
-            mPlotPage.InsertChild(mIndex, mTimePlot);
+            mPlotPage.InsertChild(mIndex, mPlot);
         }
     }
 }
