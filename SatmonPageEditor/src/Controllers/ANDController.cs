@@ -63,23 +63,22 @@ namespace SatmonPageEditor.Controllers
         /// Builds a label for a text or indicator item. The exact runtime type is compared, so a
         /// subclass of these types gets only the colour bindings and Tag.
         /// </summary>
-        public Label CreateView(AlphaBase obj, FontFamily fontFamily, double fontSize)
+        public Label CreateView(AlphaBase model, FontFamily fontFamily, double fontSize)
         {
-            AlphaBase model = obj;
             Label view = new Label();
             view.Margin = new Thickness(0);
             view.Padding = new Thickness(0);
             view.FontFamily = fontFamily;
             view.FontSize = fontSize;
-            if (obj.GetType() == typeof(FixedAlpha))
+            if (model.GetType() == typeof(FixedAlpha))
             {
                 DataBindingUtils.CreateBinding(model, FixedAlpha.TextProperty, view, Label.ContentProperty, ConverterFactory.GetStringToMyStringConverter());
             }
             else
             {
-                if (obj.GetType() == typeof(StaticAlpha))
+                if (model.GetType() == typeof(StaticAlpha))
                 {
-                    StaticAlpha alpha = (StaticAlpha)obj;
+                    StaticAlpha alpha = (StaticAlpha)model;
                     // A single underscore in Label content is read as an access-key marker and is
                     // not shown. Doubling it makes the underscore display literally. For example,
                     // "A_B" is set as "A__B". Without a resolved text (no database, or no '!'
@@ -88,9 +87,9 @@ namespace SatmonPageEditor.Controllers
                 }
                 else
                 {
-                    if (obj.GetType() == typeof(StateIndicator))
+                    if (model.GetType() == typeof(StateIndicator))
                     {
-                        StateIndicator alpha = (StateIndicator)obj;
+                        StateIndicator alpha = (StateIndicator)model;
                         // This item shows only blank cells of its length. Binding through the
                         // whitespace converter keeps the width in step when Length changes.
                         view.Content = new string(' ', alpha.Length);
@@ -101,10 +100,9 @@ namespace SatmonPageEditor.Controllers
                     }
                     else
                     {
-                        if (obj.GetType() == typeof(OutputAlpha))
+                        if (model.GetType() == typeof(OutputAlpha))
                         {
-                            OutputAlpha alpha = (OutputAlpha)obj;
-                            model = alpha;
+                            OutputAlpha alpha = (OutputAlpha)model;
                             // An output field is drawn as dashes, one per character. For example,
                             // a Length of 5 gives "-----".
                             view.Content = new string('-', alpha.Length);
@@ -127,23 +125,23 @@ namespace SatmonPageEditor.Controllers
         /// Line coordinates are stored in grid cells. The scale converters multiply them by the
         /// cell size, so lines need no canvas position of their own.
         /// </summary>
-        public System.Windows.Shapes.Line CreateView(Models.Alphanumeric.Line lm)
+        public System.Windows.Shapes.Line CreateView(Models.Alphanumeric.Line line)
         {
             System.Windows.Shapes.Line view = new System.Windows.Shapes.Line();
 
-            view.Tag = lm;
+            view.Tag = line;
 
             // The cell size comes from CanvasManager.Instance. The page overload below sets it
             // before any line views are made.
             var xScale = new ScaleConverter(CanvasManager.Instance.GridWidth);
             var yScale = new ScaleConverter(CanvasManager.Instance.GridHeight);
 
-            DataBindingUtils.CreateBinding(lm, Models.Alphanumeric.Line.X1Property, view, System.Windows.Shapes.Line.X1Property, xScale);
-            DataBindingUtils.CreateBinding(lm, Models.Alphanumeric.Line.Y1Property, view, System.Windows.Shapes.Line.Y1Property, yScale);
-            DataBindingUtils.CreateBinding(lm, Models.Alphanumeric.Line.X2Property, view, System.Windows.Shapes.Line.X2Property, xScale);
-            DataBindingUtils.CreateBinding(lm, Models.Alphanumeric.Line.Y2Property, view, System.Windows.Shapes.Line.Y2Property, yScale);
-            DataBindingUtils.CreateBinding(lm, Models.Alphanumeric.Line.ThicknessProperty, view, System.Windows.Shapes.Line.StrokeThicknessProperty);
-            DataBindingUtils.CreateBinding(lm, Models.Alphanumeric.Line.ColorProperty, view, System.Windows.Shapes.Line.StrokeProperty, ConverterFactory.GetStringToBrushConverter());
+            DataBindingUtils.CreateBinding(line, Models.Alphanumeric.Line.X1Property, view, System.Windows.Shapes.Line.X1Property, xScale);
+            DataBindingUtils.CreateBinding(line, Models.Alphanumeric.Line.Y1Property, view, System.Windows.Shapes.Line.Y1Property, yScale);
+            DataBindingUtils.CreateBinding(line, Models.Alphanumeric.Line.X2Property, view, System.Windows.Shapes.Line.X2Property, xScale);
+            DataBindingUtils.CreateBinding(line, Models.Alphanumeric.Line.Y2Property, view, System.Windows.Shapes.Line.Y2Property, yScale);
+            DataBindingUtils.CreateBinding(line, Models.Alphanumeric.Line.ThicknessProperty, view, System.Windows.Shapes.Line.StrokeThicknessProperty);
+            DataBindingUtils.CreateBinding(line, Models.Alphanumeric.Line.ColorProperty, view, System.Windows.Shapes.Line.StrokeProperty, ConverterFactory.GetStringToBrushConverter());
             return view;
         }
 
@@ -215,8 +213,8 @@ namespace SatmonPageEditor.Controllers
                 }
                 if (obj.GetType() == typeof(Models.Alphanumeric.Line))
                 {
-                    Models.Alphanumeric.Line lm = (Models.Alphanumeric.Line)obj;
-                    System.Windows.Shapes.Line view = CreateView(lm);
+                    Models.Alphanumeric.Line line = (Models.Alphanumeric.Line)obj;
+                    System.Windows.Shapes.Line view = CreateView(line);
                     // A line is placed at the origin because its own bound coordinates already
                     // carry its position.
                     CanvasManager.AddItem(view, 0, 0);
