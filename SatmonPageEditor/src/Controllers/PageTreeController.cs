@@ -54,20 +54,20 @@ namespace SatmonPageEditor.Controllers
         /// Adds a node and, for directory nodes, all of its descendants by recursion. Node types
         /// other than PageNode and DirNode are skipped.
         /// </summary>
-        private void AddTreeViewItem(NodeBase nodeBase, TreeViewItem tvItem)
+        private void AddTreeViewItem(NodeBase nodeBase, TreeViewItem parentItem)
         {
             // PageNode
             if (nodeBase.GetType() == typeof(PageNode))
             {
                 PageNode pageNode = (PageNode)nodeBase;
-                TreeViewItem vTvItem = new TreeViewItem();
+                TreeViewItem item = new TreeViewItem();
                 // The header is copied from the node text at creation time, so a later rename is
                 // not reflected here.
-                vTvItem.Header = pageNode.Text;
-                vTvItem.Tag = pageNode;
-                vTvItem.Background = Brushes.White;
-                vTvItem.IsExpanded = true;
-                tvItem.Items.Add(vTvItem);
+                item.Header = pageNode.Text;
+                item.Tag = pageNode;
+                item.Background = Brushes.White;
+                item.IsExpanded = true;
+                parentItem.Items.Add(item);
                 return;
             }
 
@@ -75,17 +75,17 @@ namespace SatmonPageEditor.Controllers
             if (nodeBase.GetType() == typeof(DirNode))
             {
                 DirNode dirNode = (DirNode)nodeBase;
-                TreeViewItem vTvItem = new TreeViewItem();
-                vTvItem.Header = dirNode.Text;
-                vTvItem.Tag = dirNode;
-                vTvItem.Background = Brushes.White;
-                vTvItem.IsExpanded = true;
-                tvItem.Items.Add(vTvItem);
+                TreeViewItem item = new TreeViewItem();
+                item.Header = dirNode.Text;
+                item.Tag = dirNode;
+                item.Background = Brushes.White;
+                item.IsExpanded = true;
+                parentItem.Items.Add(item);
 
                 // Create a child element
-                foreach (NodeBase nb in dirNode.Children)
+                foreach (NodeBase child in dirNode.Children)
                 {
-                    AddTreeViewItem(nb, vTvItem);
+                    AddTreeViewItem(child, item);
                 }
             }
 

@@ -76,9 +76,9 @@ namespace SatmonPageEditor.Controllers
                     List<FrameworkElement> children = new List<FrameworkElement>();
 
                     // Create a group of lines
-                    foreach (Models.ModelBase obj2 in timePlot.Children)
+                    foreach (Models.ModelBase lineModel in timePlot.Children)
                     {
-                        TimePlotLine timePlotLine = obj2 as TimePlotLine;
+                        TimePlotLine timePlotLine = lineModel as TimePlotLine;
                         if (timePlotLine != null)
                         {
                             Rectangle rectLine = new Rectangle();
@@ -104,9 +104,9 @@ namespace SatmonPageEditor.Controllers
                     List<FrameworkElement> children = new List<FrameworkElement>();
 
                     // Create a group of lines
-                    foreach (Models.ModelBase obj2 in parametricPlot.Children)
+                    foreach (Models.ModelBase lineModel in parametricPlot.Children)
                     {
-                        ParametricPlotLine parametricPlotLine = obj2 as ParametricPlotLine;
+                        ParametricPlotLine parametricPlotLine = lineModel as ParametricPlotLine;
                         if (parametricPlotLine != null)
                         {
                             Rectangle rectLine = new Rectangle();
@@ -128,9 +128,9 @@ namespace SatmonPageEditor.Controllers
                     List<FrameworkElement> children = new List<FrameworkElement>();
 
                     // Create a group of lines
-                    foreach (Models.ModelBase obj2 in polarPlot.Children)
+                    foreach (Models.ModelBase lineModel in polarPlot.Children)
                     {
-                        PolarPlotLine polarPlotLine = obj2 as PolarPlotLine;
+                        PolarPlotLine polarPlotLine = lineModel as PolarPlotLine;
                         if (polarPlotLine != null)
                         {
                             Rectangle rectLine = new Rectangle();
@@ -154,7 +154,7 @@ namespace SatmonPageEditor.Controllers
             // the stored models are matched again.
             SelectionManager.Clear();
 
-            foreach (Models.ModelBase mb in selectionList)
+            foreach (Models.ModelBase selectedModel in selectionList)
             {
                 foreach (FrameworkElement fe in PlotPagePanel.Children)
                 {
@@ -164,14 +164,14 @@ namespace SatmonPageEditor.Controllers
                         Models.ModelBase modelBase = plotPanel.Tag as Models.ModelBase;
                         // Reference equality is used for the match, so only the same model
                         // instance is reselected.
-                        if (mb == modelBase)
+                        if (selectedModel == modelBase)
                         {
                             SelectionManager.AddItem(plotPanel);
                         }
                         foreach (FrameworkElement f in plotPanel.Children)
                         {
-                            Models.ModelBase model2Base = f.Tag as Models.ModelBase;
-                            if (mb == model2Base)
+                            Models.ModelBase lineModel = f.Tag as Models.ModelBase;
+                            if (selectedModel == lineModel)
                             {
                                 SelectionManager.AddItem(f);
                             }

@@ -145,16 +145,16 @@ namespace SatmonPageEditor.Controllers
 
                     // The row order is name, value, lamp, expected. With fixed name and value
                     // widths the lamps and expected texts line up from row to row.
-                    StackPanel stp = new StackPanel();
-                    stp.Orientation = Orientation.Horizontal;
-                    stp.Children.Add(CreateParamNameLabel(procParam, fontFamily, fontSize));
-                    stp.Children.Add(CreateValueLabel(procParam, fontFamily, fontSize));
+                    StackPanel rowPanel = new StackPanel();
+                    rowPanel.Orientation = Orientation.Horizontal;
+                    rowPanel.Children.Add(CreateParamNameLabel(procParam, fontFamily, fontSize));
+                    rowPanel.Children.Add(CreateValueLabel(procParam, fontFamily, fontSize));
                     // The lamp is a square as wide and high as the font size, so it matches the
                     // text height.
-                    stp.Children.Add(CreateLED(fontSize));
-                    stp.Children.Add(CreateExpectedLabel(procParam, fontFamily, fontSize));
+                    rowPanel.Children.Add(CreateLED(fontSize));
+                    rowPanel.Children.Add(CreateExpectedLabel(procParam, fontFamily, fontSize));
 
-                    lbl.Content = stp;
+                    lbl.Content = rowPanel;
 
                     return lbl;
                 }
