@@ -140,7 +140,7 @@ namespace SatmonPageEditor.Project
         /// parent, then goes on to the next index.
         /// </summary>
         private TreeViewItem AddNodePath(TreeViewItem parent, string[] path, int index, bool expanded) {
-            TreeViewItem parameterDirNodeMarker;
+            TreeViewItem newTreeViewItem;
 
             foreach (TreeViewItem treeViewItem in parent.Items) {
                 if (treeViewItem.Header.ToString() == path[index]) {
@@ -151,17 +151,17 @@ namespace SatmonPageEditor.Project
                 }
             }
 
-            parameterDirNodeMarker = new TreeViewItem();
-            parameterDirNodeMarker.Header = path[index];
-            parameterDirNodeMarker.Tag = DirNodeMarker.Instance;
-            parameterDirNodeMarker.IsExpanded = expanded;
+            newTreeViewItem = new TreeViewItem();
+            newTreeViewItem.Header = path[index];
+            newTreeViewItem.Tag = DirNodeMarker.Instance;
+            newTreeViewItem.IsExpanded = expanded;
 
-            parent.Items.Add(parameterDirNodeMarker);
+            parent.Items.Add(newTreeViewItem);
 
             if (path.Length > index + 1)
-                return AddNodePath(parameterDirNodeMarker, path, index + 1, expanded);
+                return AddNodePath(newTreeViewItem, path, index + 1, expanded);
 
-            return parameterDirNodeMarker;
+            return newTreeViewItem;
         }
 
         /// <summary>
@@ -187,7 +187,6 @@ namespace SatmonPageEditor.Project
 
         protected void AddParameterNode(TreeViewItem dirNode, string mnemonic) {
             TreeViewItem item = new TreeViewItem();
-            item = new TreeViewItem();
             item.Header = GetParameterDisplayStringForTree(mnemonic);
             item.Tag = mnemonic;
 
@@ -268,7 +267,7 @@ namespace SatmonPageEditor.Project
 
             for (int i = 0; i < assemblies.Length; i++) {
                 // Check if the assembly is a plugin
-                this.EnumerateTypeConverters(assemblies[i]);
+                this.EnumerateProjectTypes(assemblies[i]);
             }
         }
 
@@ -296,7 +295,7 @@ namespace SatmonPageEditor.Project
         /// classes. Two types whose full names differ only in case make Add throw. Types that
         /// cannot be loaded are skipped.
         /// </summary>
-        private void EnumerateTypeConverters(Assembly assembly) {
+        private void EnumerateProjectTypes(Assembly assembly) {
             Type[] types;
             try {
                 types = assembly.GetTypes();
