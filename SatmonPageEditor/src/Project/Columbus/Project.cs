@@ -25,7 +25,7 @@ namespace SatmonPageEditor.Project.Columbus
         public override PageType.PageType GetPageType(string path)
         {
             // The shared lookup gets a resolver that maps the Satmon 1.4 plot type to Lineplot.
-            return GetPageType(path, new GetPageTypeDelegate(GetPageTypeImpl));
+            return GetPageType(path, GetPageTypeImpl);
         }
 
         private static PageType.PageType GetPageTypeImpl(string type)

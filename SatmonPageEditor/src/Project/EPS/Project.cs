@@ -22,7 +22,7 @@ namespace SatmonPageEditor.Project.EPS
         public override PageType.PageType GetPageType(string path)
         {
             // The shared lookup gets a resolver that maps the legacy grid type to Lineplot.
-            return GetPageType(path, new GetPageTypeDelegate(GetPageTypeImpl));
+            return GetPageType(path, GetPageTypeImpl);
         }
 
         private static PageType.PageType GetPageTypeImpl(string type)
