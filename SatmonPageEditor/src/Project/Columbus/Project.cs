@@ -112,9 +112,9 @@ namespace SatmonPageEditor.Project.Columbus
 
                 // Create an instance of the extension object and add it to
                 // the argument list.
-                XSLTfuncs obj = new XSLTfuncs();
+                XSLTfuncs extensionObject = new XSLTfuncs();
                 // The stylesheet can call XSLTfuncs methods through this namespace URI.
-                xslArg.AddExtensionObject("urn:satmonExt", obj);
+                xslArg.AddExtensionObject("urn:satmonExt", extensionObject);
                 // Transform the file.
                 MemoryStream stream=new MemoryStream();
                 try 

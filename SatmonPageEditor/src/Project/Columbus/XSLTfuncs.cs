@@ -26,8 +26,8 @@ namespace SatmonPageEditor.Project.Columbus
          SizeF textSize = new SizeF();
          // The 1x1 bitmap only supplies a Graphics context to measure with; nothing is drawn on
          // it.
-         Bitmap b = new Bitmap(1, 1);
-         Graphics g = Graphics.FromImage(b);
+         Bitmap bitmap = new Bitmap(1, 1);
+         Graphics g = Graphics.FromImage(bitmap);
          FontStyle fs;  //to store the font style: bold or not bold
          if (FontBold) fs = FontStyle.Bold; else fs = FontStyle.Regular;
          // This Font constructor takes the size in points.
@@ -35,7 +35,7 @@ namespace SatmonPageEditor.Project.Columbus
          // "W" stands in for one line of text; the returned height is the font's line height.
          textSize = g.MeasureString("W", fnt);
          g.Dispose();              //necessary measure to avoid mass ammounts of GDI+ exception when exiting the program.
-         b.Dispose();
+         bitmap.Dispose();
          return textSize.Height;
       
      }
@@ -51,8 +51,8 @@ namespace SatmonPageEditor.Project.Columbus
      public double GetStringWidth(string testString, string FontName, double FontSize, bool FontBold)
      {
          SizeF textSize = new SizeF();
-         Bitmap b = new Bitmap(1, 1);
-         Graphics g = Graphics.FromImage(b);
+         Bitmap bitmap = new Bitmap(1, 1);
+         Graphics g = Graphics.FromImage(bitmap);
          FontStyle fs;  //to store the font style: bold or not bold
          if (FontBold) fs = FontStyle.Bold; else fs = FontStyle.Regular;
          using Font fnt = new Font(FontName, (float)FontSize, fs);
@@ -60,7 +60,7 @@ namespace SatmonPageEditor.Project.Columbus
          // GetMonoSpaceStringWidth gives for the same string.
          textSize = g.MeasureString(testString, fnt);
          g.Dispose();              //necessary measure to avoid mass ammounts of GDI+ exception when exiting the program.
-         b.Dispose();
+         bitmap.Dispose();
 
          return textSize.Width;
      }
@@ -88,15 +88,15 @@ namespace SatmonPageEditor.Project.Columbus
      public double GetMonoSpaceStringWidth(string  testString, string FontName, double FontSize, bool FontBold)
      {
          SizeF textSize = new SizeF();
-         Bitmap b = new Bitmap(1, 1);
-         Graphics g = Graphics.FromImage(b);
+         Bitmap bitmap = new Bitmap(1, 1);
+         Graphics g = Graphics.FromImage(bitmap);
          FontStyle fs;  //to store the font style: bold or not bold
          if (FontBold) fs = FontStyle.Bold; else fs = FontStyle.Regular;
          using Font fnt = new Font(FontName, (float)FontSize, fs);
          // int.MaxValue keeps the text on one line; GenericTypographic drops the padding.
          textSize = g.MeasureString(testString, fnt, int.MaxValue, StringFormat.GenericTypographic);
          g.Dispose();              //necessary measure to avoid mass ammounts of GDI+ exception when exiting the program.
-         b.Dispose();
+         bitmap.Dispose();
 
          return textSize.Width;
 
