@@ -59,10 +59,10 @@ namespace SatmonPageEditor.Project.TDX
         /// </summary>
         public override PageBase LoadPage(Uri uri)
         {
-            Dictionary<string, string> elmts = new();
-            // The root element's attributes are collected into elmts, and the returned root name
+            Dictionary<string, string> attributes = new();
+            // The root element's attributes are collected into this dictionary, and the returned root name
             // picks the branch below.
-            string pageClass = XmlUtils.GetXmlInfo(uri.LocalPath, elmts); // get root element and attributes
+            string pageClass = XmlUtils.GetXmlInfo(uri.LocalPath, attributes); // get root element and attributes
             if (pageClass == "PageDef")
             {
                 // check for a satmon 1.4 page
@@ -74,14 +74,14 @@ namespace SatmonPageEditor.Project.TDX
                 {
                     MessageBox.Show("The format of the page will be changed from Satmon 1.4 to the new Satmon 2 generic page format when the page is saved",
                                       "Satmon Page Editor", MessageBoxButton.OK, MessageBoxImage.Information);
-                    XmlDocument doc1 = new();
-                    doc1.Load(uri.LocalPath);
+                    XmlDocument doc = new();
+                    doc.Load(uri.LocalPath);
                     // The converter gets the path only for its signature; the page content comes
-                    // from doc1.
-                    doc1 = ConvertANDPage(doc1, uri.LocalPath);
-                    return LoadPage(doc1, PageType.PageType.Alphanumeric, uri);
+                    // from doc.
+                    doc = ConvertANDPage(doc, uri.LocalPath);
+                    return LoadPage(doc, PageType.PageType.Alphanumeric, uri);
                 }
-                else if (elmts.ContainsKey("PageType") && IsSatmon14PlotPage(elmts["PageType"])) // test for plot page
+                else if (attributes.ContainsKey("PageType") && IsSatmon14PlotPage(attributes["PageType"])) // test for plot page
                 {
                     MessageBox.Show("The format of the page will be changed from Satmon 1.4 to the new Satmon 2 generic page format when the page is saved",
                                         "Satmon Page Editor", MessageBoxButton.OK, MessageBoxImage.Information);
@@ -100,7 +100,7 @@ namespace SatmonPageEditor.Project.TDX
             {
                 // Only this exact type string is converted; any other "Page" root goes to the base
                 // loader.
-                if (elmts.ContainsKey("type") && elmts["type"].Equals("HA.Satmon.S2K.S2K_Client.GRDPage"))
+                if (attributes.ContainsKey("type") && attributes["type"].Equals("HA.Satmon.S2K.S2K_Client.GRDPage"))
                 {
                     MessageBox.Show("The format of the page will be changed from TSX Satmon to the new Satmon 2 generic page format when the page is saved",
                                         "Satmon Page Editor", MessageBoxButton.OK, MessageBoxImage.Information);
