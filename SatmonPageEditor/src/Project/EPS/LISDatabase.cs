@@ -86,7 +86,7 @@ namespace SatmonPageEditor.Project.EPS
 			foreach (string name in marrSpacecraftSubSystems.Keys)
 			{
 				SubSystemInfo SSI = (SubSystemInfo)marrSpacecraftSubSystems[name];
-				ArrayList marrDirectSubSystems = new ArrayList();
+				ArrayList directSubSystems = new ArrayList();
 				foreach(SubSystemMember sm in SSI.SubSystems)
 				{
 					if ( sm.Type == "TELEMETRY")
@@ -101,12 +101,12 @@ namespace SatmonPageEditor.Project.EPS
 						// Each child keeps only one parent. If a child is listed under several
 						// systems, the last one processed wins.
 						mDicParentSubSystems[sm.Name] = SSI.Name;
-						marrDirectSubSystems.Add(sm.Name);
+						directSubSystems.Add(sm.Name);
 					}
 				}
-				if (marrDirectSubSystems.Count > 0)
+				if (directSubSystems.Count > 0)
 				{
-					mDicChildSubSystems[SSI.Name] = (string[])marrDirectSubSystems.ToArray(typeof(string));
+					mDicChildSubSystems[SSI.Name] = (string[])directSubSystems.ToArray(typeof(string));
 				}
 			}
 			// The roots are collected from the parent values only. A system that is never anyone's
@@ -348,7 +348,7 @@ namespace SatmonPageEditor.Project.EPS
 			int HighCode;
 			string StateString;
 			int pos;
-			ArrayList marr = new ArrayList();
+			ArrayList stateCodes = new ArrayList();
 			StateCodeTableEntry sce = null;
 			if (mLine != null)
 			{
@@ -477,7 +477,7 @@ namespace SatmonPageEditor.Project.EPS
 				mLine = mLISReader.ReadLine();
 				mNLines++;
 				mLine = mLine.Trim();
-				marr.Clear();
+				stateCodes.Clear();
 				// Reads until a blank line or the closing [TLM_STATE_CONTEXT] tag. ReadLine
 				// returns null at end of file, and Trim on null throws.
 				while (mLine != string.Empty && !mLine.StartsWith("[TLM_STATE_CONTEXT]"))
@@ -505,17 +505,17 @@ namespace SatmonPageEditor.Project.EPS
 						sce.HighCode = HighCode;
 						sce.LowCode = LowCode;
 						sce.StateString = StateString;
-						marr.Add(sce);
+						stateCodes.Add(sce);
 					}
 					mLine = mLISReader.ReadLine();
 					mNLines++;
 					mLine = mLine.Trim();
 				}
-				if (marr.Count > 0)
+				if (stateCodes.Count > 0)
 				{
 					// Entries attach to the last point read. A context block before any point
 					// throws on the null mCurrentTP.
-					mCurrentTP.StateCodeTable = (StateCodeTableEntry[])marr.ToArray(typeof(StateCodeTableEntry));
+					mCurrentTP.StateCodeTable = (StateCodeTableEntry[])stateCodes.ToArray(typeof(StateCodeTableEntry));
 				}
 			}
 			// This always returns false, even after a state context has been consumed.
@@ -933,15 +933,15 @@ namespace SatmonPageEditor.Project.EPS
 		{
 			if (mDicParentSubSystems.ContainsKey(subsysname))
 			{
-				ArrayList marr = new ArrayList();
+				ArrayList parentNames = new ArrayList();
 				string name = (string)mDicParentSubSystems[subsysname];
-				string[] strs = GetParentSubsystemNames(name);
-				marr.Add(name);
-				if (strs != null)
+				string[] parentsOfParent = GetParentSubsystemNames(name);
+				parentNames.Add(name);
+				if (parentsOfParent != null)
 				{
-					marr.AddRange(strs);
+					parentNames.AddRange(parentsOfParent);
 				}
-				return (string[])marr.ToArray(typeof(string));
+				return (string[])parentNames.ToArray(typeof(string));
 			}
 			return null;
 		}
