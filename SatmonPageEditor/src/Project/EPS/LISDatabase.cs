@@ -462,10 +462,10 @@ namespace SatmonPageEditor.Project.EPS
 					// Hashtable.Add throws on a duplicate key, so a mnemonic repeated anywhere in
 					// the file aborts the load.
 					mdicTLMPoints.Add(TPI.ID, TPI);
-					mdicParameterIds.Add(TPI.Mnemonic.ToString().ToUpper(),TPI.ID);
+					mdicParameterIds.Add(TPI.Mnemonic.ToUpper(),TPI.ID);
 					if (TPI.AliasMnemonic != string.Empty)
 					{
-						mdicAliasToParamID[TPI.AliasMnemonic.ToString().ToUpper()] = TPI.ID;
+						mdicAliasToParamID[TPI.AliasMnemonic.ToUpper()] = TPI.ID;
 					}
 					return true;
 				}
@@ -592,7 +592,7 @@ namespace SatmonPageEditor.Project.EPS
 					mdicGlobalVars.Add(gvi.ID, gvi);
 					// Global variable names share the key space with telemetry mnemonics. A name
 					// that collides with a mnemonic throws.
-					mdicParameterIds.Add(gvi.Name.ToString().ToUpper(), gvi.ID);
+					mdicParameterIds.Add(gvi.Name.ToUpper(), gvi.ID);
 					return true;
 				}
 			}
