@@ -25,7 +25,7 @@ namespace SatmonPageEditor.Project.Columbus
         public override PageType.PageType GetPageType(string path)
         {
             // The shared lookup gets a resolver that maps the Satmon 1.4 plot type to Lineplot.
-            return GetPageType(path, new GetPageTypeDelegate(GetPageTypeImpl));
+            return GetPageType(path, GetPageTypeImpl);
         }
 
         private static PageType.PageType GetPageTypeImpl(string type)
@@ -112,9 +112,9 @@ namespace SatmonPageEditor.Project.Columbus
 
                 // Create an instance of the extension object and add it to
                 // the argument list.
-                XSLTfuncs obj = new XSLTfuncs();
+                XSLTfuncs extensionObject = new XSLTfuncs();
                 // The stylesheet can call XSLTfuncs methods through this namespace URI.
-                xslArg.AddExtensionObject("urn:satmonExt", obj);
+                xslArg.AddExtensionObject("urn:satmonExt", extensionObject);
                 // Transform the file.
                 MemoryStream stream=new MemoryStream();
                 try 
