@@ -295,11 +295,9 @@ namespace SatmonPageEditor
       string directoryName = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
       OpenFileDialog openFileDialog = new OpenFileDialog();
       openFileDialog.InitialDirectory = directoryName;
-      bool? nullable = openFileDialog.ShowDialog();
-      bool flag = true;
       // ShowDialog returns bool?; only true continues, while false or null (dialog dismissed)
       // leaves everything unchanged.
-      if (!(nullable.GetValueOrDefault() == flag & nullable.HasValue))
+      if (openFileDialog.ShowDialog() != true)
         return;
       string fileName = openFileDialog.FileName;
       ProjectFactory instance = ProjectFactory.Instance;
@@ -328,9 +326,7 @@ namespace SatmonPageEditor
     private void OpenDatabaseFromUrlExecuted(object sender, ExecutedRoutedEventArgs e)
     {
       OpenDatabaseFromUrlDialog databaseFromUrlDialog = new OpenDatabaseFromUrlDialog();
-      bool? nullable = databaseFromUrlDialog.ShowDialog();
-      bool flag = true;
-      if (!(nullable.GetValueOrDefault() == flag & nullable.HasValue))
+      if (databaseFromUrlDialog.ShowDialog() != true)
         return;
       string text = databaseFromUrlDialog.textBoxUrl.Text;
       ProjectFactory instance = ProjectFactory.Instance;
@@ -521,9 +517,7 @@ namespace SatmonPageEditor
       openFileDialog.FileName = "page";
       openFileDialog.DefaultExt = ".xml";
       openFileDialog.Filter = "Satmon Page File (.xml)|*.xml";
-      bool? nullable = openFileDialog.ShowDialog();
-      bool flag = true;
-      if (!(nullable.GetValueOrDefault() == flag & nullable.HasValue))
+      if (openFileDialog.ShowDialog() != true)
         return;
       Uri uri = new Uri(openFileDialog.FileName);
       this.mPageModified = false;
@@ -659,9 +653,7 @@ namespace SatmonPageEditor
         saveFileDialog.FileName = this.mPage.FileName;
         saveFileDialog.DefaultExt = ".xml";
         saveFileDialog.Filter = "Satmon Page File (.xml)|*.xml";
-        bool? nullable = saveFileDialog.ShowDialog();
-        bool flag = true;
-        if (!(nullable.GetValueOrDefault() == flag & nullable.HasValue))
+        if (saveFileDialog.ShowDialog() != true)
           return;
         this.mPage.FileName = saveFileDialog.FileName;
         this.mPage.Save();
@@ -686,9 +678,7 @@ namespace SatmonPageEditor
       saveFileDialog.FileName = this.mPage.FileName;
       saveFileDialog.DefaultExt = ".xml";
       saveFileDialog.Filter = "Satmon Page File (.xml)|*.xml";
-      bool? nullable = saveFileDialog.ShowDialog();
-      bool flag = true;
-      if (!(nullable.GetValueOrDefault() == flag & nullable.HasValue))
+      if (saveFileDialog.ShowDialog() != true)
         return;
       this.mPage.FileName = saveFileDialog.FileName;
       this.mPage.Save();
@@ -873,9 +863,7 @@ namespace SatmonPageEditor
       saveFileDialog.FileName = "PageTree.xml";
       saveFileDialog.DefaultExt = ".xml";
       saveFileDialog.Filter = "Satmon Pagetree (.xml)|*.xml";
-      bool? nullable = saveFileDialog.ShowDialog();
-      bool flag = true;
-      if (!(nullable.GetValueOrDefault() == flag & nullable.HasValue))
+      if (saveFileDialog.ShowDialog() != true)
         return;
       XmlDocument pageTree = new SatmonPageTreeBuilder(new PageTreeIterator(this.pageTree.Items), saveFileDialog.FileName).CreatePageTree();
       pageTree.Save(saveFileDialog.FileName);
@@ -895,9 +883,7 @@ namespace SatmonPageEditor
       saveFileDialog.FileName = "PageIndex.xml";
       saveFileDialog.DefaultExt = ".xml";
       saveFileDialog.Filter = "Satmon Pagetree (.xml)|*.xml";
-      bool? nullable = saveFileDialog.ShowDialog();
-      bool flag = true;
-      if (!(nullable.GetValueOrDefault() == flag & nullable.HasValue))
+      if (saveFileDialog.ShowDialog() != true)
         return;
       XmlDocument pageIndex = new SatmonPageIndexBuilder(new PageTreeIterator(this.pageTree.Items), saveFileDialog.FileName).CreatePageIndex();
       pageIndex.Save(saveFileDialog.FileName);
@@ -917,9 +903,7 @@ namespace SatmonPageEditor
       saveFileDialog.FileName = "PageIndex.csv";
       saveFileDialog.DefaultExt = ".csv";
       saveFileDialog.Filter = "Page Index (.csv)|*.csv";
-      bool? nullable = saveFileDialog.ShowDialog();
-      bool flag = true;
-      if (!(nullable.GetValueOrDefault() == flag & nullable.HasValue))
+      if (saveFileDialog.ShowDialog() != true)
         return;
       new CSVPageIndexBuilder(new PageTreeIterator(this.pageTree.Items)).CreateCSVIndex(saveFileDialog.FileName);
     }
@@ -1009,9 +993,7 @@ namespace SatmonPageEditor
     private void ChangeDatabasePasswordExecuted(object sender, ExecutedRoutedEventArgs e)
     {
       ChangeDatabasePasswordDialog databasePasswordDialog = new ChangeDatabasePasswordDialog();
-      bool? nullable = databasePasswordDialog.ShowDialog();
-      bool flag = true;
-      if (!(nullable.GetValueOrDefault() == flag & nullable.HasValue))
+      if (databasePasswordDialog.ShowDialog() != true)
         return;
       // The new password is written to the user config only; the open database is not reloaded
       // here.
