@@ -190,24 +190,24 @@ namespace SatmonPageEditor
       this.IsVisibleChanged += new DependencyPropertyChangedEventHandler(this.MainWindow_IsVisibleChanged);
       // This per-user folder is created before the recent-file list persists into it.
       // DeleteUserConfig reads from the same folder.
-      string str = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "DalleRia\\SatmonPageEditor");
-      if (!Directory.Exists(str))
-        Directory.CreateDirectory(str);
-      this.RecentFileList.UseXmlPersister(Path.Combine(str, "RecentFiles.xml"));
+      string userFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "DalleRia\\SatmonPageEditor");
+      if (!Directory.Exists(userFolder))
+        Directory.CreateDirectory(userFolder);
+      this.RecentFileList.UseXmlPersister(Path.Combine(userFolder, "RecentFiles.xml"));
       this.RecentFileList.MenuClick += (EventHandler<RecentFileList.MenuClickEventArgs>) ((sender, e) => this.OpenPage(new Uri(e.Filepath)));
       // Setting SelectedItem raises SelectionChanged, which sets mInsertParamMode. The config is
       // not saved because the value already equals DefaultInsertMode.
       this.SetInsertParamModeComboBox(this.mConfig.DefaultInsertMode);
       string databaseFilename = this.mConfig.DatabaseFilename;
-      ProjectFactory instance = ProjectFactory.Instance;
+      ProjectFactory projectFactory = ProjectFactory.Instance;
       // If the configured database cannot be loaded at startup, the error is dropped and the
       // window opens with a Default project and an empty database, as with no database configured.
       try
       {
-        this.mProject = instance.CreateProject(databaseFilename);
+        this.mProject = projectFactory.CreateProject(databaseFilename);
         this.mDatabase = this.mProject.Database;
         this.mParamDefs = this.mDatabase.ParamDefs;
-        this.FillParameterTree(this.mParamDefs, (Predicate<string>) null);
+        this.FillParameterTree(this.mParamDefs, null);
         this.parametersExpander.IsExpanded = true;
         // An empty PageRoot means no pages folder has been chosen yet, so the pages tree is left
         // empty.
@@ -218,7 +218,7 @@ namespace SatmonPageEditor
       {
         if (this.mProject == null)
         {
-          this.mProject = instance.CreateProject(string.Empty);
+          this.mProject = projectFactory.CreateProject(string.Empty);
           this.mDatabase = this.mProject.Database;
           this.mParamDefs = this.mDatabase.ParamDefs;
         }
@@ -300,18 +300,16 @@ namespace SatmonPageEditor
       if (openFileDialog.ShowDialog() != true)
         return;
       string fileName = openFileDialog.FileName;
-      ProjectFactory instance = ProjectFactory.Instance;
-      this.mProject = instance.CreateProject(fileName);
+      this.mProject = ProjectFactory.Instance.CreateProject(fileName);
       this.mDatabase = this.mProject.Database;
       this.mParamDefs = this.mDatabase.ParamDefs;
-      this.FillParameterTree(this.mParamDefs, (Predicate<string>) null);
+      this.FillParameterTree(this.mParamDefs, null);
       this.parametersExpander.IsExpanded = true;
       if (this.mConfig.SaveRelativeDatabaseFilename)
       {
         // The path is stored relative to the executable's directory when the config asks for it,
         // so the setup can move as a whole.
-        string str = PathUtils.RelativePath(directoryName, openFileDialog.FileName);
-        this.mConfig.DatabaseFilename = str;
+        this.mConfig.DatabaseFilename = PathUtils.RelativePath(directoryName, openFileDialog.FileName);
       }
       else
         this.mConfig.DatabaseFilename = openFileDialog.FileName;
@@ -328,16 +326,15 @@ namespace SatmonPageEditor
       OpenDatabaseFromUrlDialog databaseFromUrlDialog = new OpenDatabaseFromUrlDialog();
       if (databaseFromUrlDialog.ShowDialog() != true)
         return;
-      string text = databaseFromUrlDialog.textBoxUrl.Text;
-      ProjectFactory instance = ProjectFactory.Instance;
-      this.mProject = instance.CreateProject(text);
+      string url = databaseFromUrlDialog.textBoxUrl.Text;
+      this.mProject = ProjectFactory.Instance.CreateProject(url);
       this.mDatabase = this.mProject.Database;
       this.mParamDefs = this.mDatabase.ParamDefs;
-      this.FillParameterTree(this.mParamDefs, (Predicate<string>) null);
+      this.FillParameterTree(this.mParamDefs, null);
       this.parametersExpander.IsExpanded = true;
       // A URL is stored in the same DatabaseFilename setting as a file path, so the startup
       // CreateProject call receives either form.
-      this.mConfig.DatabaseFilename = text;
+      this.mConfig.DatabaseFilename = url;
       this.mConfig.Save();
     }
 
