@@ -230,9 +230,9 @@ namespace SatmonPageEditor
       // Both page-tree property panels are added once, collapsed, to a shared stack panel. That
       // panel becomes the item properties content when a page tree is opened.
       this.mPageTreeViewManager.DirNodeProperties.Visibility = Visibility.Collapsed;
-      this.mPageTreeItemPropertiesStackPanel.Children.Add((UIElement) this.mPageTreeViewManager.DirNodeProperties);
+      this.mPageTreeItemPropertiesStackPanel.Children.Add(this.mPageTreeViewManager.DirNodeProperties);
       this.mPageTreeViewManager.PageNodeProperties.Visibility = Visibility.Collapsed;
-      this.mPageTreeItemPropertiesStackPanel.Children.Add((UIElement) this.mPageTreeViewManager.PageNodeProperties);
+      this.mPageTreeItemPropertiesStackPanel.Children.Add(this.mPageTreeViewManager.PageNodeProperties);
       this.column1CloneForLayer0 = new ColumnDefinition();
       this.column1CloneForLayer0.SharedSizeGroup = "column1";
       this.column2CloneForLayer0 = new ColumnDefinition();
@@ -241,28 +241,28 @@ namespace SatmonPageEditor
       this.column2CloneForLayer1.SharedSizeGroup = "column2";
       // Gestures are attached to the static commands, so they apply wherever these commands are
       // bound.
-      MainWindow.UndoCommand.InputGestures.Add((InputGesture) new KeyGesture(Key.Z, ModifierKeys.Control));
-      MainWindow.RedoCommand.InputGestures.Add((InputGesture) new KeyGesture(Key.Y, ModifierKeys.Control));
-      MainWindow.CheckPageForInvalidItemsCommand.InputGestures.Add((InputGesture) new KeyGesture(Key.F2));
-      MainWindow.CheckPageForOverlappingItemsCommand.InputGestures.Add((InputGesture) new KeyGesture(Key.F3));
-      this.parametersExpander.Header = (object) UserInterfaceUtils.CreateHeader("Parameters");
+      MainWindow.UndoCommand.InputGestures.Add(new KeyGesture(Key.Z, ModifierKeys.Control));
+      MainWindow.RedoCommand.InputGestures.Add(new KeyGesture(Key.Y, ModifierKeys.Control));
+      MainWindow.CheckPageForInvalidItemsCommand.InputGestures.Add(new KeyGesture(Key.F2));
+      MainWindow.CheckPageForOverlappingItemsCommand.InputGestures.Add(new KeyGesture(Key.F3));
+      this.parametersExpander.Header = UserInterfaceUtils.CreateHeader("Parameters");
       // Calling the handlers with null arguments shows pane 1 and then docks it, matching what a
       // user hover and pin would do.
-      this.pane1Button_MouseEnter((object) null, (RoutedEventArgs) null);
-      this.pane1Pin_Click((object) null, (RoutedEventArgs) null);
+      this.pane1Button_MouseEnter(null, null);
+      this.pane1Pin_Click(null, null);
       // Pane 2 starts shown and docked only when a pages folder is configured. Pane 1 always
       // starts docked.
       if (this.mConfig.PageRoot != string.Empty)
       {
-        this.pane2Button_MouseEnter((object) null, (RoutedEventArgs) null);
-        this.pane2Pin_Click((object) null, (RoutedEventArgs) null);
+        this.pane2Button_MouseEnter(null, null);
+        this.pane2Pin_Click(null, null);
       }
       this.InitTools();
       this.mToolManager.ToolChanged += new ToolChangedHandler(this.mToolManager_ToolChanged);
       this.mToolManager.SetCurrentTool("and_move_select_tool");
       // Startup ends with an empty alphanumeric page. mPageModified is still false, so no save
       // prompt appears.
-      this.NewANDPageExecuted((object) null, (ExecutedRoutedEventArgs) null);
+      this.NewANDPageExecuted(null, null);
     }
 
     /// <summary>
@@ -271,18 +271,18 @@ namespace SatmonPageEditor
     /// </summary>
     private void mToolManager_ToolChanged(ITool tool)
     {
-      this.itemPropertiesExpander.Header = (object) UserInterfaceUtils.CreateHeader("Item Properties");
-      this.itemPropertiesExpander.Content = (object) this.mToolManager.CurrentTool.Widget;
+      this.itemPropertiesExpander.Header = UserInterfaceUtils.CreateHeader("Item Properties");
+      this.itemPropertiesExpander.Content = this.mToolManager.CurrentTool.Widget;
     }
 
     private void InitTools()
     {
-      this.mToolManager.Add((ITool) new SatmonPageEditor.Tools.Alphanumeric.MoveSelectTool("Move + Select Tool", "Moves and selects items", "and_move_select_tool", this.mANDViewManager));
-      this.mToolManager.Add((ITool) new LineTool("Line Tool", "Draws lines on alphanumeric pages", "and_line_tool", this.mANDViewManager));
-      this.mToolManager.Add((ITool) new GraphicalLineTool("Graphical Line Tool", "Draws lines on alphanumeric pages", "and_graphical_line_tool", this.mANDViewManager));
-      this.mToolManager.Add((ITool) new RectangleTool("Rectangle Tool", "Draw rectangles on alphanumeric pages", "and_rectangle_tool", this.mANDViewManager));
-      this.mToolManager.Add((ITool) new SatmonPageEditor.Tools.Procedure.MoveSelectTool("Move + Select Tool", "Moves and selects items", "proc_move_select_tool", this.mProcViewManager));
-      this.mToolManager.Add((ITool) new SatmonPageEditor.Tools.Plot.MoveSelectTool("Move + Select Tool", "Moves and selects items", "plot_move_select_tool", this.mPlotViewManager));
+      this.mToolManager.Add(new SatmonPageEditor.Tools.Alphanumeric.MoveSelectTool("Move + Select Tool", "Moves and selects items", "and_move_select_tool", this.mANDViewManager));
+      this.mToolManager.Add(new LineTool("Line Tool", "Draws lines on alphanumeric pages", "and_line_tool", this.mANDViewManager));
+      this.mToolManager.Add(new GraphicalLineTool("Graphical Line Tool", "Draws lines on alphanumeric pages", "and_graphical_line_tool", this.mANDViewManager));
+      this.mToolManager.Add(new RectangleTool("Rectangle Tool", "Draw rectangles on alphanumeric pages", "and_rectangle_tool", this.mANDViewManager));
+      this.mToolManager.Add(new SatmonPageEditor.Tools.Procedure.MoveSelectTool("Move + Select Tool", "Moves and selects items", "proc_move_select_tool", this.mProcViewManager));
+      this.mToolManager.Add(new SatmonPageEditor.Tools.Plot.MoveSelectTool("Move + Select Tool", "Moves and selects items", "plot_move_select_tool", this.mPlotViewManager));
     }
 
     private void OpenDatabaseCanExecute(object sender, CanExecuteRoutedEventArgs e)
@@ -351,18 +351,18 @@ namespace SatmonPageEditor
         return;
       this.pagePropertiesExpander.Focus();
       this.mPageType = SatmonPageEditor.PageType.PageType.Alphanumeric;
-      this.mPage = (PageBase) new SatmonPageEditor.Models.Alphanumeric.Page();
+      this.mPage = new SatmonPageEditor.Models.Alphanumeric.Page();
       this.mPage.Init(this.mConfig);
       this.Title = "Satmon Page Editor - " + this.mPage.Title;
-      this.mScrollViewer.Content = (object) this.mANDViewManager.DragCanvas;
+      this.mScrollViewer.Content = this.mANDViewManager.DragCanvas;
       // The alphanumeric canvas scrolls vertically, while the procedure wrap panel below has
       // vertical scrolling disabled so it is held to the viewport height.
       this.mScrollViewer.VerticalScrollBarVisibility = ScrollBarVisibility.Auto;
       this.mController = this.mANDViewManager.Controller;
       this.mController.CreateView(this.mPage);
       this.mANDViewManager.PageProperties.ANDPage = (SatmonPageEditor.Models.Alphanumeric.Page) this.mPage;
-      this.pagePropertiesExpander.Header = (object) UserInterfaceUtils.CreateHeader("AND Page Properties");
-      this.pagePropertiesExpander.Content = (object) this.mANDViewManager.PageProperties;
+      this.pagePropertiesExpander.Header = UserInterfaceUtils.CreateHeader("AND Page Properties");
+      this.pagePropertiesExpander.Content = this.mANDViewManager.PageProperties;
       this.mSaveCanExecute = true;
       this.mSaveAsCanExecute = true;
       // A fresh page starts unmodified with an empty undo history. The other new-page and open
@@ -386,16 +386,16 @@ namespace SatmonPageEditor
         return;
       this.pagePropertiesExpander.Focus();
       this.mPageType = SatmonPageEditor.PageType.PageType.Procedure;
-      this.mPage = (PageBase) new SatmonPageEditor.Models.Procedure.Page();
+      this.mPage = new SatmonPageEditor.Models.Procedure.Page();
       this.mPage.Init(this.mConfig);
       this.Title = "Satmon Page Editor - " + this.mPage.Title;
-      this.mScrollViewer.Content = (object) this.mProcViewManager.DragWrapPanel;
+      this.mScrollViewer.Content = this.mProcViewManager.DragWrapPanel;
       this.mScrollViewer.VerticalScrollBarVisibility = ScrollBarVisibility.Disabled;
       this.mController = this.mProcViewManager.Controller;
       this.mProcViewManager.Controller.CreateView(this.mPage);
       this.mProcViewManager.PageProperties.ProcPage = (SatmonPageEditor.Models.Procedure.Page) this.mPage;
-      this.pagePropertiesExpander.Header = (object) UserInterfaceUtils.CreateHeader("Procedure Page Properties");
-      this.pagePropertiesExpander.Content = (object) this.mProcViewManager.PageProperties;
+      this.pagePropertiesExpander.Header = UserInterfaceUtils.CreateHeader("Procedure Page Properties");
+      this.pagePropertiesExpander.Content = this.mProcViewManager.PageProperties;
       this.mSaveCanExecute = true;
       this.mSaveAsCanExecute = true;
       this.mPageModified = false;
@@ -417,18 +417,18 @@ namespace SatmonPageEditor
         return;
       this.pagePropertiesExpander.Focus();
       this.mPageType = SatmonPageEditor.PageType.PageType.Lineplot;
-      this.mPage = (PageBase) new SatmonPageEditor.Models.Plot.Page();
+      this.mPage = new SatmonPageEditor.Models.Plot.Page();
       this.mPage.Init(this.mConfig);
       // The three plot commands differ only in the plot added here. All of them produce a Lineplot
       // page type.
       this.mPage.AddChild(new TimePlot());
       this.Title = "Satmon Page Editor - " + this.mPage.Title;
-      this.mScrollViewer.Content = (object) this.mPlotViewManager.PlotPagePanel;
+      this.mScrollViewer.Content = this.mPlotViewManager.PlotPagePanel;
       this.mController = this.mPlotViewManager.Controller;
       this.mPlotViewManager.Controller.CreateView(this.mPage);
       this.mPlotViewManager.PageProperties.PlotPage = (SatmonPageEditor.Models.Plot.Page) this.mPage;
-      this.pagePropertiesExpander.Header = (object) UserInterfaceUtils.CreateHeader("Plot Page Properties");
-      this.pagePropertiesExpander.Content = (object) this.mPlotViewManager.PageProperties;
+      this.pagePropertiesExpander.Header = UserInterfaceUtils.CreateHeader("Plot Page Properties");
+      this.pagePropertiesExpander.Content = this.mPlotViewManager.PageProperties;
       this.mSaveCanExecute = true;
       this.mSaveAsCanExecute = true;
       this.mPageModified = false;
@@ -450,16 +450,16 @@ namespace SatmonPageEditor
         return;
       this.pagePropertiesExpander.Focus();
       this.mPageType = SatmonPageEditor.PageType.PageType.Lineplot;
-      this.mPage = (PageBase) new SatmonPageEditor.Models.Plot.Page();
+      this.mPage = new SatmonPageEditor.Models.Plot.Page();
       this.mPage.Init(this.mConfig);
       this.mPage.AddChild(new ParametricPlot());
       this.Title = "Satmon Page Editor - " + this.mPage.Title;
-      this.mScrollViewer.Content = (object) this.mPlotViewManager.PlotPagePanel;
+      this.mScrollViewer.Content = this.mPlotViewManager.PlotPagePanel;
       this.mController = this.mPlotViewManager.Controller;
       this.mPlotViewManager.Controller.CreateView(this.mPage);
       this.mPlotViewManager.PageProperties.PlotPage = (SatmonPageEditor.Models.Plot.Page) this.mPage;
-      this.pagePropertiesExpander.Header = (object) UserInterfaceUtils.CreateHeader("Plot Page Properties");
-      this.pagePropertiesExpander.Content = (object) this.mPlotViewManager.PageProperties;
+      this.pagePropertiesExpander.Header = UserInterfaceUtils.CreateHeader("Plot Page Properties");
+      this.pagePropertiesExpander.Content = this.mPlotViewManager.PageProperties;
       this.mSaveCanExecute = true;
       this.mSaveAsCanExecute = true;
       this.mPageModified = false;
@@ -481,16 +481,16 @@ namespace SatmonPageEditor
         return;
       this.pagePropertiesExpander.Focus();
       this.mPageType = SatmonPageEditor.PageType.PageType.Lineplot;
-      this.mPage = (PageBase) new SatmonPageEditor.Models.Plot.Page();
+      this.mPage = new SatmonPageEditor.Models.Plot.Page();
       this.mPage.Init(this.mConfig);
       this.mPage.AddChild(new PolarPlot());
       this.Title = "Satmon Page Editor - " + this.mPage.Title;
-      this.mScrollViewer.Content = (object) this.mPlotViewManager.PlotPagePanel;
+      this.mScrollViewer.Content = this.mPlotViewManager.PlotPagePanel;
       this.mController = this.mPlotViewManager.Controller;
       this.mPlotViewManager.Controller.CreateView(this.mPage);
       this.mPlotViewManager.PageProperties.PlotPage = (SatmonPageEditor.Models.Plot.Page) this.mPage;
-      this.pagePropertiesExpander.Header = (object) UserInterfaceUtils.CreateHeader("Plot Page Properties");
-      this.pagePropertiesExpander.Content = (object) this.mPlotViewManager.PageProperties;
+      this.pagePropertiesExpander.Header = UserInterfaceUtils.CreateHeader("Plot Page Properties");
+      this.pagePropertiesExpander.Content = this.mPlotViewManager.PageProperties;
       this.mSaveCanExecute = true;
       this.mSaveAsCanExecute = true;
       this.mPageModified = false;
@@ -538,14 +538,14 @@ namespace SatmonPageEditor
         {
           case SatmonPageEditor.PageType.PageType.Alphanumeric:
             this.Title = "Satmon Page Editor - " + this.mPage.Title;
-            this.mScrollViewer.Content = (object) this.mANDViewManager.DragCanvas;
+            this.mScrollViewer.Content = this.mANDViewManager.DragCanvas;
             this.mScrollViewer.VerticalScrollBarVisibility = ScrollBarVisibility.Auto;
             this.mController = this.mANDViewManager.Controller;
             this.mController.CreateView(this.mPage);
             this.mANDViewManager.PageProperties.ANDPage = (SatmonPageEditor.Models.Alphanumeric.Page) this.mPage;
-            this.pagePropertiesExpander.Header = (object) UserInterfaceUtils.CreateHeader("AND Page Properties");
-            this.pagePropertiesExpander.Content = (object) this.mANDViewManager.PageProperties;
-            this.itemPropertiesExpander.Header = (object) UserInterfaceUtils.CreateHeader("Item Properties");
+            this.pagePropertiesExpander.Header = UserInterfaceUtils.CreateHeader("AND Page Properties");
+            this.pagePropertiesExpander.Content = this.mANDViewManager.PageProperties;
+            this.itemPropertiesExpander.Header = UserInterfaceUtils.CreateHeader("Item Properties");
             // Panels left visible from the previous page are collapsed, so no stale item
             // properties show for the new page.
             if (this.itemPropertiesExpander.Content is StackPanel andItemPanel)
@@ -562,27 +562,27 @@ namespace SatmonPageEditor
             break;
           case SatmonPageEditor.PageType.PageType.PageTree:
             this.Title = "Satmon Page Editor - " + this.mPage.Title;
-            this.mScrollViewer.Content = (object) this.mPageTreeViewManager.PageTree;
+            this.mScrollViewer.Content = this.mPageTreeViewManager.PageTree;
             this.mScrollViewer.VerticalScrollBarVisibility = ScrollBarVisibility.Disabled;
             this.mController = this.mPageTreeViewManager.Controller;
             this.mController.CreateView(this.mPage);
             this.mPageTreeViewManager.PageProperties.PageTree = (SatmonPageEditor.Models.PageTree.PageTree) this.mPage;
-            this.pagePropertiesExpander.Content = (object) this.mPageTreeViewManager.PageProperties;
-            this.itemPropertiesExpander.Content = (object) this.mPageTreeItemPropertiesStackPanel;
+            this.pagePropertiesExpander.Content = this.mPageTreeViewManager.PageProperties;
+            this.itemPropertiesExpander.Content = this.mPageTreeItemPropertiesStackPanel;
             this.EnableInsertParamButtons(false);
             this.RecentFileList.InsertFile(uri.LocalPath);
             this.mPageType = this.mPage.Type;
             break;
           case SatmonPageEditor.PageType.PageType.Lineplot:
             this.Title = "Satmon Page Editor - " + this.mPage.Title;
-            this.mScrollViewer.Content = (object) this.mPlotViewManager.PlotPagePanel;
+            this.mScrollViewer.Content = this.mPlotViewManager.PlotPagePanel;
             this.mScrollViewer.VerticalScrollBarVisibility = ScrollBarVisibility.Disabled;
             this.mController = this.mPlotViewManager.Controller;
             this.mController.CreateView(this.mPage);
             this.mPlotViewManager.PageProperties.PlotPage = (SatmonPageEditor.Models.Plot.Page) this.mPage;
-            this.pagePropertiesExpander.Header = (object) UserInterfaceUtils.CreateHeader("Plot Page Properties");
-            this.pagePropertiesExpander.Content = (object) this.mPlotViewManager.PageProperties;
-            this.itemPropertiesExpander.Header = (object) UserInterfaceUtils.CreateHeader("Item Properties");
+            this.pagePropertiesExpander.Header = UserInterfaceUtils.CreateHeader("Plot Page Properties");
+            this.pagePropertiesExpander.Content = this.mPlotViewManager.PageProperties;
+            this.itemPropertiesExpander.Header = UserInterfaceUtils.CreateHeader("Item Properties");
             if (this.itemPropertiesExpander.Content is StackPanel plotItemPanel)
             {
               foreach (UserControl child in plotItemPanel.Children)
@@ -595,14 +595,14 @@ namespace SatmonPageEditor
             break;
           case SatmonPageEditor.PageType.PageType.Procedure:
             this.Title = "Satmon Page Editor - " + this.mPage.Title;
-            this.mScrollViewer.Content = (object) this.mProcViewManager.DragWrapPanel;
+            this.mScrollViewer.Content = this.mProcViewManager.DragWrapPanel;
             this.mScrollViewer.VerticalScrollBarVisibility = ScrollBarVisibility.Disabled;
             this.mController = this.mProcViewManager.Controller;
             this.mProcViewManager.Controller.CreateView(this.mPage);
             this.mProcViewManager.PageProperties.ProcPage = (SatmonPageEditor.Models.Procedure.Page) this.mPage;
-            this.pagePropertiesExpander.Header = (object) UserInterfaceUtils.CreateHeader("Procedure Page Properties");
-            this.pagePropertiesExpander.Content = (object) this.mProcViewManager.PageProperties;
-            this.itemPropertiesExpander.Header = (object) UserInterfaceUtils.CreateHeader("Item Properties");
+            this.pagePropertiesExpander.Header = UserInterfaceUtils.CreateHeader("Procedure Page Properties");
+            this.pagePropertiesExpander.Content = this.mProcViewManager.PageProperties;
+            this.itemPropertiesExpander.Header = UserInterfaceUtils.CreateHeader("Item Properties");
             if (this.itemPropertiesExpander.Content is StackPanel procItemPanel)
             {
               foreach (UserControl child in procItemPanel.Children)
@@ -1011,21 +1011,21 @@ namespace SatmonPageEditor
       {
         // Filtered results are re-sorted by key. Unfiltered calls pass the database's own
         // dictionary through in its own order.
-        SortedDictionary<string, IParamDef> dictionary1 = new SortedDictionary<string, IParamDef>();
-        foreach (string key in (IEnumerable<string>) paramDefs.Keys)
+        SortedDictionary<string, IParamDef> filteredParamDefs = new SortedDictionary<string, IParamDef>();
+        foreach (string key in paramDefs.Keys)
         {
           // The filter is applied to the display string shown in the tree, not to the raw key, so
           // a match can come from any text that string contains.
           string parameterDisplayStringForTree = this.mDatabase.GetParameterDisplayStringForTree(key);
           if (filter(parameterDisplayStringForTree))
-            ((IDictionary<string, IParamDef>) dictionary1).Add(key, paramDefs[key]);
+            filteredParamDefs.Add(key, paramDefs[key]);
         }
         // The tree opens every node only when the filter actually narrowed the set and fewer than
         // 250 parameters remain. For example, if 120 of 10,000 match, all nodes open; if 300
         // match, they stay closed; if the filter matches everything, they stay closed.
-        if (((ICollection<KeyValuePair<string, IParamDef>>) dictionary1).Count < paramDefs.Count && ((ICollection<KeyValuePair<string, IParamDef>>) dictionary1).Count < 250)
+        if (filteredParamDefs.Count < paramDefs.Count && filteredParamDefs.Count < 250)
           openAll = true;
-        paramDefs = (IDictionary<string, IParamDef>) dictionary1;
+        paramDefs = filteredParamDefs;
       }
       this.mDatabase.CreateDirNodes(paramDefs, this.parameterTree, openAll);
       this.parameterTree.BringIntoView();
@@ -1035,8 +1035,8 @@ namespace SatmonPageEditor
     {
       // The root directory node itself is not shown; its children become the top level of the
       // pages tree.
-      this.mPageRoot = (INode) new SatmonPageEditor.PageTree.DirNode(this.mProject, new DirectoryInfo(directory));
-      this.pageTree.ItemsSource = (IEnumerable) this.mPageRoot.Children;
+      this.mPageRoot = new SatmonPageEditor.PageTree.DirNode(this.mProject, new DirectoryInfo(directory));
+      this.pageTree.ItemsSource = this.mPageRoot.Children;
     }
 
     /// <summary>
@@ -1122,8 +1122,8 @@ namespace SatmonPageEditor
       this.layer1.Visibility = Visibility.Visible;
       // Removing and re-adding the layer moves it to the end of parentGrid's children, so it is
       // drawn above layer0 and layer2.
-      this.parentGrid.Children.Remove((UIElement) this.layer1);
-      this.parentGrid.Children.Add((UIElement) this.layer1);
+      this.parentGrid.Children.Remove(this.layer1);
+      this.parentGrid.Children.Add(this.layer1);
       if (this.pane2Button.Visibility != Visibility.Visible)
         return;
       this.layer2.Visibility = Visibility.Collapsed;
@@ -1165,8 +1165,8 @@ namespace SatmonPageEditor
       this.layer2.Visibility = Visibility.Visible;
       // Same reordering as for pane 1, so pane 2 is drawn on top of the other layers while it is
       // shown.
-      this.parentGrid.Children.Remove((UIElement) this.layer2);
-      this.parentGrid.Children.Add((UIElement) this.layer2);
+      this.parentGrid.Children.Remove(this.layer2);
+      this.parentGrid.Children.Add(this.layer2);
       if (this.pane1Button.Visibility != Visibility.Visible)
         return;
       this.layer1.Visibility = Visibility.Collapsed;
@@ -1184,7 +1184,7 @@ namespace SatmonPageEditor
       if (paneNumber == 1)
       {
         this.pane1Button.Visibility = Visibility.Collapsed;
-        this.pane1PinImage.Source = (ImageSource) new BitmapImage(new Uri("Images/pin.gif", UriKind.Relative));
+        this.pane1PinImage.Source = new BitmapImage(new Uri("Images/pin.gif", UriKind.Relative));
         // A column in shared size group "column1" makes layer0 reserve the docked pane's width, so
         // the content area is not covered. The sharing works because parentGrid is a shared size
         // scope.
@@ -1200,7 +1200,7 @@ namespace SatmonPageEditor
         if (paneNumber != 2)
           return;
         this.pane2Button.Visibility = Visibility.Collapsed;
-        this.pane2PinImage.Source = (ImageSource) new BitmapImage(new Uri("Images/pin.gif", UriKind.Relative));
+        this.pane2PinImage.Source = new BitmapImage(new Uri("Images/pin.gif", UriKind.Relative));
         this.layer0.ColumnDefinitions.Add(this.column2CloneForLayer0);
         if (this.pane1Button.Visibility != Visibility.Collapsed)
           return;
@@ -1216,7 +1216,7 @@ namespace SatmonPageEditor
       {
         this.layer1.Visibility = Visibility.Collapsed;
         this.pane1Button.Visibility = Visibility.Visible;
-        this.pane1PinImage.Source = (ImageSource) new BitmapImage(new Uri("Images/pinHorizontal.gif", UriKind.Relative));
+        this.pane1PinImage.Source = new BitmapImage(new Uri("Images/pinHorizontal.gif", UriKind.Relative));
         // The reserved columns are removed so the content takes the full width again. The layer1
         // column is removed in either case because it is needed only while both panes are docked.
         this.layer0.ColumnDefinitions.Remove(this.column1CloneForLayer0);
@@ -1228,7 +1228,7 @@ namespace SatmonPageEditor
           return;
         this.layer2.Visibility = Visibility.Collapsed;
         this.pane2Button.Visibility = Visibility.Visible;
-        this.pane2PinImage.Source = (ImageSource) new BitmapImage(new Uri("Images/pinHorizontal.gif", UriKind.Relative));
+        this.pane2PinImage.Source = new BitmapImage(new Uri("Images/pinHorizontal.gif", UriKind.Relative));
         this.layer0.ColumnDefinitions.Remove(this.column2CloneForLayer0);
         this.layer1.ColumnDefinitions.Remove(this.column2CloneForLayer1);
       }
@@ -1244,7 +1244,7 @@ namespace SatmonPageEditor
       // Callers stop only on Cancel, which is also the answer when that save was cancelled.
       if (messageBoxResult == MessageBoxResult.Yes)
       {
-        this.SaveExecuted((object) null, (ExecutedRoutedEventArgs) null);
+        this.SaveExecuted(null, null);
         if (this.mPageModified)
           return MessageBoxResult.Cancel;
       }
@@ -1269,21 +1269,21 @@ namespace SatmonPageEditor
     /// The insert mode applies only to alphanumeric pages; the other page types disable the combo
     /// box.
     /// </summary>
-    private void EnableInsertParamButtons(bool b)
+    private void EnableInsertParamButtons(bool enabled)
     {
-      this.insertParameterModeComboBox.IsEnabled = b;
+      this.insertParameterModeComboBox.IsEnabled = enabled;
     }
 
     private void parameterTreeFilter_KeyUp(object sender, KeyEventArgs e)
     {
-      this.FillParameterTree(this.mParamDefs, (Predicate<string>) (s =>
+      this.FillParameterTree(this.mParamDefs, s =>
       {
         // The filter text is lower-cased before matching, and the tree is rebuilt on every key
         // release.
         if (this.mDatabase.FilterParameterName(s, this.parameterTreeFilter.Text.ToLower()))
           return true;
         return false;
-      }));
+      });
     }
 
     private void MainWindow_IsVisibleChanged(
@@ -1295,11 +1295,11 @@ namespace SatmonPageEditor
       // SystemIdle priority holds the splash close until the dispatcher has no higher-priority
       // work, such as the first layout and render of this window. Clearing mSplasher turns later
       // visibility changes into no-ops.
-      this.Dispatcher.BeginInvoke(DispatcherPriority.SystemIdle, (Delegate) new ArgsDelegate0(() =>
+      this.Dispatcher.BeginInvoke(DispatcherPriority.SystemIdle, new ArgsDelegate0(() =>
       {
-        this.mSplasher.Close((Window) this);
+        this.mSplasher.Close(this);
         this.mSplasher.Dispose();
-        this.mSplasher = (Splashing) null;
+        this.mSplasher = null;
       }));
     }
 
@@ -1312,37 +1312,37 @@ namespace SatmonPageEditor
       switch (mode)
       {
         case InsertParamMode.Parameter:
-          this.insertParameterModeComboBox.SelectedItem = (object) this.FindComboBoxItem("insertParameterMode_Parameter");
+          this.insertParameterModeComboBox.SelectedItem = this.FindComboBoxItem("insertParameterMode_Parameter");
           break;
         case InsertParamMode.ParameterName:
-          this.insertParameterModeComboBox.SelectedItem = (object) this.FindComboBoxItem("insertParameterMode_ParameterName");
+          this.insertParameterModeComboBox.SelectedItem = this.FindComboBoxItem("insertParameterMode_ParameterName");
           break;
         case InsertParamMode.Description:
-          this.insertParameterModeComboBox.SelectedItem = (object) this.FindComboBoxItem("insertParameterMode_Description");
+          this.insertParameterModeComboBox.SelectedItem = this.FindComboBoxItem("insertParameterMode_Description");
           break;
         case InsertParamMode.Unit:
-          this.insertParameterModeComboBox.SelectedItem = (object) this.FindComboBoxItem("insertParameterMode_Unit");
+          this.insertParameterModeComboBox.SelectedItem = this.FindComboBoxItem("insertParameterMode_Unit");
           break;
         case InsertParamMode.ParameterNameParameter:
-          this.insertParameterModeComboBox.SelectedItem = (object) this.FindComboBoxItem("insertParameterMode_ParameterNameParameter");
+          this.insertParameterModeComboBox.SelectedItem = this.FindComboBoxItem("insertParameterMode_ParameterNameParameter");
           break;
         case InsertParamMode.ParameterNameDescriptionParameter:
-          this.insertParameterModeComboBox.SelectedItem = (object) this.FindComboBoxItem("insertParameterMode_ParameterNameDescriptionParameter");
+          this.insertParameterModeComboBox.SelectedItem = this.FindComboBoxItem("insertParameterMode_ParameterNameDescriptionParameter");
           break;
         case InsertParamMode.ParameterNameDescriptionParameterUnit:
-          this.insertParameterModeComboBox.SelectedItem = (object) this.FindComboBoxItem("insertParameterMode_ParameterNameDescriptionParameterUnit");
+          this.insertParameterModeComboBox.SelectedItem = this.FindComboBoxItem("insertParameterMode_ParameterNameDescriptionParameterUnit");
           break;
         case InsertParamMode.ParameterNameDescriptionUnitParameter:
-          this.insertParameterModeComboBox.SelectedItem = (object) this.FindComboBoxItem("insertParameterMode_ParameterNameDescriptionUnitParameter");
+          this.insertParameterModeComboBox.SelectedItem = this.FindComboBoxItem("insertParameterMode_ParameterNameDescriptionUnitParameter");
           break;
         case InsertParamMode.ParameterNameParameterUnitDescription:
-          this.insertParameterModeComboBox.SelectedItem = (object) this.FindComboBoxItem("insertParameterMode_ParameterNameParameterUnitDescription");
+          this.insertParameterModeComboBox.SelectedItem = this.FindComboBoxItem("insertParameterMode_ParameterNameParameterUnitDescription");
           break;
         case InsertParamMode.StateIndicator:
-          this.insertParameterModeComboBox.SelectedItem = (object) this.FindComboBoxItem("insertParameterMode_StateIndicator");
+          this.insertParameterModeComboBox.SelectedItem = this.FindComboBoxItem("insertParameterMode_StateIndicator");
           break;
         case InsertParamMode.ParameterNameStateIndicator:
-          this.insertParameterModeComboBox.SelectedItem = (object) this.FindComboBoxItem("insertParameterMode_ParameterNameStateIndicator");
+          this.insertParameterModeComboBox.SelectedItem = this.FindComboBoxItem("insertParameterMode_ParameterNameStateIndicator");
           break;
         default:
           throw new Exception("Unknown InsertParameterMode");
@@ -1351,13 +1351,13 @@ namespace SatmonPageEditor
 
     private ComboBoxItem FindComboBoxItem(string name)
     {
-      foreach (object obj in (IEnumerable) this.insertParameterModeComboBox.Items)
+      foreach (object obj in this.insertParameterModeComboBox.Items)
       {
         if (obj is ComboBoxItem comboBoxItem && comboBoxItem.Name == name)
           return comboBoxItem;
       }
       // A missing name gives null, which clears the combo box selection rather than throwing.
-      return (ComboBoxItem) null;
+      return null;
     }
 
     private void insertParameterModeComboBox_SelectionChanged(
@@ -1422,27 +1422,27 @@ namespace SatmonPageEditor
     {
       if (tool == "and_move_select_tool" || tool == "proc_move_select_tool" || tool == "plot_move_select_tool")
       {
-        this.tool_move_select_button.IsChecked = new bool?(true);
-        this.SelectMoveSelectToolExecuted((object) null, (ExecutedRoutedEventArgs) null);
+        this.tool_move_select_button.IsChecked = true;
+        this.SelectMoveSelectToolExecuted(null, null);
       }
       else if (tool == "and_line_tool")
       {
-        this.tool_line_button.IsChecked = new bool?(true);
-        this.SelectLineToolExecuted((object) null, (ExecutedRoutedEventArgs) null);
+        this.tool_line_button.IsChecked = true;
+        this.SelectLineToolExecuted(null, null);
       }
       else if (tool == "and_graphical_line_tool")
       {
         // The toolbar has no graphical line button, so the line button is checked for both line
         // tools.
-        this.tool_line_button.IsChecked = new bool?(true);
-        this.SelectGraphicalLineToolExecuted((object) null, (ExecutedRoutedEventArgs) null);
+        this.tool_line_button.IsChecked = true;
+        this.SelectGraphicalLineToolExecuted(null, null);
       }
       else
       {
         if (!(tool == "and_rectangle_tool"))
           return;
-        this.tool_rectangle_button.IsChecked = new bool?(true);
-        this.SelectRectangleToolExecuted((object) null, (ExecutedRoutedEventArgs) null);
+        this.tool_rectangle_button.IsChecked = true;
+        this.SelectRectangleToolExecuted(null, null);
       }
     }
 
