@@ -1439,7 +1439,7 @@ namespace SatmonPageEditor
       }
       else
       {
-        if (!(tool == "and_rectangle_tool"))
+        if (tool != "and_rectangle_tool")
           return;
         this.tool_rectangle_button.IsChecked = true;
         this.SelectRectangleToolExecuted(null, null);
