@@ -42,9 +42,9 @@ namespace SatmonPageEditor.ToolTips
             {
                 // Unlike the output tooltip, a tag that is not a FixedAlpha throws here, since the
                 // access is not guarded.
-                FixedAlpha oa = fe.Tag as FixedAlpha;
+                FixedAlpha fixedAlpha = fe.Tag as FixedAlpha;
                 TextBlock block = new TextBlock();
-                block.Text = oa.Text;
+                block.Text = fixedAlpha.Text;
                 Content = block;
             }
         }

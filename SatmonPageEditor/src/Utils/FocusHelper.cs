@@ -16,9 +16,9 @@ namespace SatmonPageEditor.Utils
         /// </summary>
         public static void Focus(UIElement element)
         {
-            ThreadPool.QueueUserWorkItem((foo) =>
+            ThreadPool.QueueUserWorkItem((state) =>
             {
-                UIElement elem = (UIElement)foo;
+                UIElement elem = (UIElement)state;
 
                 elem.Dispatcher.Invoke(DispatcherPriority.Normal,
                     new MethodInvoker(() =>

@@ -7,13 +7,13 @@ namespace SatmonPageEditor.Utils {
 		/// Example: "C:\p\a\" to "C:\p\b\x.svg" gives "..\b\x.svg".
 		/// </summary>
 		public static string RelativePath(string relativeTo, string absolutePath) {
-			string[] parts = relativeTo.Split(new[] { System.IO.Path.DirectorySeparatorChar });
-			string[] parts2 = absolutePath.Split(new[] { System.IO.Path.DirectorySeparatorChar });
+			string[] relativeToParts = relativeTo.Split(new[] { System.IO.Path.DirectorySeparatorChar });
+			string[] absoluteParts = absolutePath.Split(new[] { System.IO.Path.DirectorySeparatorChar });
 
-			int len = parts.Length < parts2.Length ? parts.Length : parts2.Length;
+			int len = relativeToParts.Length < absoluteParts.Length ? relativeToParts.Length : absoluteParts.Length;
 			int lastCommon = -1;
 			for (int i = 0; i < len; i++) {
-				if (parts[i] == parts2[i]) {
+				if (relativeToParts[i] == absoluteParts[i]) {
 					lastCommon = i;
 				} else
 					break;
@@ -26,18 +26,18 @@ namespace SatmonPageEditor.Utils {
 			System.Text.StringBuilder sb = new System.Text.StringBuilder();
 
 			// Add Parent dir for current location (if we need it)
-			for (int i = lastCommon + 1; i < parts.Length; i++) {
+			for (int i = lastCommon + 1; i < relativeToParts.Length; i++) {
 				// Empty segments, as from a trailing backslash, add no "..".
-				if (parts[i].Length > 0) {
+				if (relativeToParts[i].Length > 0) {
 					sb.Append(".." + System.IO.Path.DirectorySeparatorChar);
 				}
 			}
 
 			// Now add the rest of the path
-			for (int i = lastCommon + 1; i < parts2.Length - 1; i++) {
-				sb.Append(parts2[i] + System.IO.Path.DirectorySeparatorChar);
+			for (int i = lastCommon + 1; i < absoluteParts.Length - 1; i++) {
+				sb.Append(absoluteParts[i] + System.IO.Path.DirectorySeparatorChar);
 			}
-			sb.Append(parts2[parts2.Length - 1]);
+			sb.Append(absoluteParts[absoluteParts.Length - 1]);
 
 			return sb.ToString();
 		}
