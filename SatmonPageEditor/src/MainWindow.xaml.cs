@@ -194,7 +194,7 @@ namespace SatmonPageEditor
       if (!Directory.Exists(userFolder))
         Directory.CreateDirectory(userFolder);
       this.RecentFileList.UseXmlPersister(Path.Combine(userFolder, "RecentFiles.xml"));
-      this.RecentFileList.MenuClick += (EventHandler<RecentFileList.MenuClickEventArgs>) ((sender, e) => this.OpenPage(new Uri(e.Filepath)));
+      this.RecentFileList.MenuClick += (sender, e) => this.OpenPage(new Uri(e.Filepath));
       // Setting SelectedItem raises SelectionChanged, which sets mInsertParamMode. The config is
       // not saved because the value already equals DefaultInsertMode.
       this.SetInsertParamModeComboBox(this.mConfig.DefaultInsertMode);
