@@ -2,7 +2,6 @@ namespace GALNONIX.Satmon.CoreLib2 {
     using com.dalleria.satmon.messages;
     using System;
     using System.Linq;
-    using FastArray = System.ArraySegment<byte>;
 
     /// <summary>
     /// Console harness that round-trips values and arrays through their serialized forms and prints
